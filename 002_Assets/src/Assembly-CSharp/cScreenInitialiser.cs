@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class cScreenInitialiser : MonoBehaviour 
+{
+    protected bool m_bInitialised = false;
+
+    public virtual void OnEnable()
+    {
+		m_bInitialised = true;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class cBikeMessengerBossBattle : cBossBattle
+{
+  public float m_TimeBetweenPoints;
+
+}

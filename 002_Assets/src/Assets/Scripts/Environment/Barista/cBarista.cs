@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class cBarista : MonoBehaviour
+{
+    public GameObject m_Sign;
+    public GameObject m_SpeechBubble;
+}

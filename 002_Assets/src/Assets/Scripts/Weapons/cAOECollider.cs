@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class cAOECollider : MonoBehaviour 
+{
+	public 	int			m_Damage = 1;
+}
