@@ -1,0 +1,5 @@
+// Stand-in for the ArabicSupport plug-in namespace: only `using` lines name it.
+namespace ArabicSupport
+{
+	internal class cArabicSupportMarker {}
+}
