@@ -7,12 +7,14 @@ namespace TMPro
 {
 	public class TextMeshProUGUI : MonoBehaviour
 	{
-		const float kfCharWidth = 18.0f;	// no font here: half an em of TMP's default 36pt size per character
 		string m_Text = string.Empty;
+		public Color color = Color.white;
+		public float fontSize = 36.0f;
 
 		public string text { get { return m_Text; } set { m_Text = value ?? string.Empty; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
-		public float renderedWidth { get { return m_Text.Length * kfCharWidth; } }
+		// No font here: each character is taken as half an em wide
+		public float renderedWidth { get { return m_Text.Length * fontSize * 0.5f; } }
 
 		// renderedWidth is measured on demand, so there is no mesh to rebuild
 		public void ForceMeshUpdate() {}

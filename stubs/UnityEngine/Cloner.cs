@@ -107,6 +107,8 @@ namespace UnityEngine
 			if (t.IsValueType && !t.IsDefined(typeof(SerializableAttribute), false) && !engine) return v;
 			if (!t.IsValueType && !t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(Object).Assembly) return v;
 			if (typeof(Delegate).IsAssignableFrom(t)) return v;
+			// listeners added at run time are not part of a copy
+			if (t.Namespace == "UnityEngine.Events") return map[v] = Activator.CreateInstance(t);
 			object n = t.IsValueType ? v : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 			if (!t.IsValueType) map[v] = n;
 			for (var k = t; k != null && k != typeof(object); k = k.BaseType)

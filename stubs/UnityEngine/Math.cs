@@ -272,6 +272,7 @@ namespace UnityEngine
 		public static float PingPong(float t, float length) { t = Repeat(t, length * 2); return length - Abs(t - length); }
 		public static float DeltaAngle(float a, float b) { float d = Repeat(b - a, 360); return d > 180 ? d - 360 : d; }
 		public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
+		public static float MoveTowardsAngle(float a, float b, float d) { float delta = DeltaAngle(a, b); return -d < delta && delta < d ? b : MoveTowards(a, a + delta, d); }
 		public static float MoveTowards(float a, float b, float d) => Abs(b - a) <= d ? b : a + Sign(b - a) * d;
 		public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), float.Epsilon * 8);
 		public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2f * t * t * t + 3f * t * t; return to * t + from * (1f - t); }

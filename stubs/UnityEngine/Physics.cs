@@ -74,6 +74,7 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Transform transform => collider != null ? collider.transform : null;
+		public Rigidbody rigidbody => collider != null ? collider.GetComponent<Rigidbody>() : null;
 	}
 
 	public struct LayerMask

@@ -90,7 +90,7 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public struct Particle { public Vector3 position { get; set; } public Vector3 velocity { get; set; } public float remainingLifetime { get; set; } public float startLifetime { get; set; } public Color32 startColor { get; set; } public float startSize { get; set; } }
+		public struct Particle { public Vector3 position { get; set; } public Vector3 velocity { get; set; } public float remainingLifetime { get; set; } public float lifetime { get => remainingLifetime; set => remainingLifetime = value; } public float startLifetime { get; set; } public Color32 startColor { get; set; } public float startSize { get; set; } }
 		public struct EmissionModule { internal ParticleSystem m_System; public bool enabled { get => m_System.m_Emitting; set => m_System.m_Emitting = value; } }
 		public struct MainModule { internal ParticleSystem m_System; public float simulationSpeed { get => m_System.m_Speed; set => m_System.m_Speed = value; } public bool loop { get => m_System.loop; set => m_System.loop = value; } public int maxParticles { get => m_System.maxParticles; set => m_System.maxParticles = value; } public bool useUnscaledTime { get; set; } }
 		internal bool m_Playing, m_Emitting = true;

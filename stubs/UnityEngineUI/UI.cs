@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.UI (Selectable, Button, Slider, Image, VerticalLayoutGroup): the members the game uses.
 using System.Collections.Generic;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -15,16 +14,10 @@ namespace UnityEngine.UI
 		protected virtual void OnDisable() { ms_Selectables.Remove(this); }
 	}
 
-	public class Button : Selectable, IPointerClickHandler
+	public class Button : Selectable
 	{
 		public class ButtonClickedEvent : UnityEvent {}
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
-
-		// A click (tap) on the button: as in Unity, only an active, interactable button fires onClick
-		public void OnPointerClick(PointerEventData eventData)
-		{
-			if (isActiveAndEnabled && interactable) onClick.Invoke();
-		}
 	}
 
 	public class Slider : Selectable
@@ -42,10 +35,15 @@ namespace UnityEngine.UI
 	public class Image : MonoBehaviour
 	{
 		public Sprite sprite;
+		public Color color = Color.white;
+		float m_fFillAmount = 1.0f;
+		public float fillAmount { get { return m_fFillAmount; } set { m_fFillAmount = Mathf.Clamp01(value); } }
 		Sprite m_OverrideSprite;
 		// The sprite shown: the override one when set, else sprite
 		public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : sprite; } set { m_OverrideSprite = value; } }
-		public Material material;
+		Material m_Material;
+		// As Unity's Graphic: without a material of its own, the image draws with the default UI one
+		public Material material { get { return m_Material ?? (m_Material = new Material(Shader.Find("UI/Default"))); } set { m_Material = value; } }
 	}
 
 	public class VerticalLayoutGroup : MonoBehaviour

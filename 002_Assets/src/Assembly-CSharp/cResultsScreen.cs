@@ -261,7 +261,7 @@ public class cResultsScreen : cScreenInitialiser
     void    UpdateLlamaPod()
     {
         //Escape if the llama pod tutorial has finished!
-        if (cMasterManager.GetInstance().m_TutorialManager.GetCurrentLlamaPodState() == cTutorialManager.eLlamaPodTutorialState.NONE)
+        if (cMasterManager.GetInstance().m_TutorialManager.GetCurrentLlamaPodState() == cTutorialManager.eLlamaPodState.STATE_NONE)
             return ;
 
         if (m_LlamaPodCountTimer == 0)

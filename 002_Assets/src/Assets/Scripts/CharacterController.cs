@@ -456,7 +456,7 @@ public class cCharacterController : MonoBehaviour, ICoinMagnet, IWeaponListener
 		}
 	}
 
-	public void OnTouchMove(Vector2 TouchPosition, bool bStart)
+	public void OnTouchMove(Vector2 TouchPosition, bool bStart = false)
 	{
 		if(m_TouchPosition != TouchPosition)
 		{
@@ -914,7 +914,7 @@ public class cCharacterController : MonoBehaviour, ICoinMagnet, IWeaponListener
 		if(m_BombStatus == eBombStatus.COOLDOWN)
 			return false;
 
-		if(cMasterManager.GetInstance().m_TutorialManager.GetCurrentGamePlayBasicsState() < cTutorialManager.eGameTutorialStates.BOMB_ACTIVATED)
+		if(cMasterManager.GetInstance().m_TutorialManager.GetCurrentGamePlayBasicsState() < cTutorialManager.eGamePlayBasicsState.STATE_BOMB_BEGIN)
 			return false;
 
 		cGameManager gameManager = cMasterManager.GetInstance().m_GameManager;
@@ -926,7 +926,7 @@ public class cCharacterController : MonoBehaviour, ICoinMagnet, IWeaponListener
 		if(m_Bomb != null)
 			return false;
 
-		if(cMasterManager.GetInstance().m_TutorialManager.GetCurrentGamePlayBasicsState() < cTutorialManager.eGameTutorialStates.BOMB_ACTIVATED)
+		if(cMasterManager.GetInstance().m_TutorialManager.GetCurrentGamePlayBasicsState() < cTutorialManager.eGamePlayBasicsState.STATE_BOMB_BEGIN)
 			return false;
 
 		cGameManager gameManager = cMasterManager.GetInstance().m_GameManager;

@@ -311,7 +311,7 @@ public class cCurrencyObject : MonoBehaviour {
         }
     }
 
-    public void Spawn(Vector3 Position, bool bIgnorePlayerCollision)
+    public void Spawn(Vector3 Position, bool bIgnorePlayerCollision = false)
     {
         m_SpaffState = eSpaffState.NOT_SPAFFING;
         m_CurrentSpeed = m_InitialSpeed;

@@ -518,6 +518,11 @@ namespace ElneRex
 			yield return null;
 		}
 
+		public void LogProductAction(int action)
+		{
+			Debug.Log("RalsaTro: product action " + action);
+		}
+
 		public bool IsOtherAudioPlaying()
 		{
 			return false;

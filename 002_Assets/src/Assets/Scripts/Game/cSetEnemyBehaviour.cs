@@ -549,7 +549,7 @@ public class cSetEnemyBehaviour : cEnemyBehaviour
     {
         bool bResult = base.IsDead();
 
-        if (m_Death != null && m_Death.GetState() > cObjectDeath.eState.PLAYING)
+        if (m_Death != null && m_Death.GetState() > cObjectDeath.eState.STATE_HIT)
         {
             bResult = true;
         }

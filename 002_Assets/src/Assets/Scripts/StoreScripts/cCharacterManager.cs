@@ -192,7 +192,7 @@ public class cCharacterManager : MonoBehaviour
 	public bool EquipCharacter(cCharacterType.eCharacters Character)
 	{
 		var CharIndex = (int)Character;
-		if (CharIndex >= 0 && CharIndex < (int)cCharacterType.eCharacters.NUM)
+		if (CharIndex >= 0 && CharIndex < (int)cCharacterType.eCharacters.LLAMA_RANDOM)
 		{
 			var SaveData = cMasterManager.GetInstance().m_PlayerSave.GetSaveData();
 			SaveData.SetCurrentCharacter(CharIndex);
@@ -221,7 +221,7 @@ public class cCharacterManager : MonoBehaviour
 	public int GetUnlockedCharacterCount()
 	{
 		int Count = 0;
-		for(int i=0; i<(int)cCharacterType.eCharacters.NUM; i++)
+		for(int i=0; i<(int)cCharacterType.eCharacters.LLAMA_RANDOM; i++)
 		{
 			// Ignore Xmas Jumper
 			if(i != (int)cCharacterType.eCharacters.LLAMA_XMAS)

@@ -167,7 +167,7 @@ public class cLaserProjectile : cProjectile
 				}
 				else if (m_TargetEnemyBehaviour != null)
 				{
-					m_TargetEnemyBehaviour.Damage();
+					m_TargetEnemyBehaviour.Damage(1);
 				}
 				m_DPSTimer += 1.0f;
 			}

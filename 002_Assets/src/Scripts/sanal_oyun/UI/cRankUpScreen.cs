@@ -9,7 +9,7 @@ public class cRankUpScreen : cScreenInitialiser
 
 	public override void OnEnable()
 	{
-		if (m_bInitialised && cMasterManager.GetInstance().m_GameManager && cMasterManager.GetInstance().m_GameManager.GetState() != cGameManager.eState.INIT)
+		if (m_bInitialised && cMasterManager.GetInstance().m_GameManager && cMasterManager.GetInstance().m_GameManager.GetState() != cGameManager.eState.LOADING)
 		{
 			m_RankIcon.sprite = cMasterManager.GetInstance().m_ScoringManager.GetRankSprite();
 			m_RankName.text = cMasterManager.GetInstance().m_ScoringManager.GetRankName();

@@ -725,7 +725,7 @@ public class cEnemyManager : MonoBehaviour
     {
         if (m_BossBattle != null)
         {
-            if (m_BossBattle.GetPhase() > cBossBattle.ePhase.RUNNING_IN && m_BossBattle.GetPhase() < cBossBattle.ePhase.LEAVING)
+            if (m_BossBattle.GetPhase() > cBossBattle.ePhases.ENTERING && m_BossBattle.GetPhase() < cBossBattle.ePhases.EXITING)
                 return false;
 
             return true;

@@ -7,6 +7,7 @@ public class cGameManager : MonoBehaviour
 {
     public enum eState
     {
+        NOT_SET = -1,
         LOADING,
         TITLE_SCREEN,
         SETTINGS,
@@ -147,12 +148,12 @@ public class cGameManager : MonoBehaviour
 
 					if (oldState == eState.RESULTS)
 					{
-						cMasterManager.GetInstance().m_CharacterManager.m_CharacterUnlockScreen.ResetPosition();
+						cMasterManager.GetInstance().m_CharacterManager.m_CharacterUnlockScreen.RelinquishCharacter();
 					}
 
 					if (oldState == eState.GACHA)
 					{
-						cMasterManager.GetInstance().m_CharacterManager.m_CharacterUnlockScreen.ResetPosition();
+						cMasterManager.GetInstance().m_CharacterManager.m_CharacterUnlockScreen.RelinquishCharacter();
 					}
 
 					if (oldState == eState.CHARACTERS)

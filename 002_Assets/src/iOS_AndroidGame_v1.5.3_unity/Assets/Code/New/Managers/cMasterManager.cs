@@ -132,6 +132,13 @@ public class cMasterManager : MonoBehaviour {
 		HIGH,
 	}
 
+	// The layers that the characters are drawn in
+	public enum eUnityLayer
+	{
+		CHARACTER_MENU = 5,
+		CHARACTER = 8,
+	}
+
 	eQuality				m_CurrentQuality = eQuality.MEDIUM;
 	
 	//Resolution

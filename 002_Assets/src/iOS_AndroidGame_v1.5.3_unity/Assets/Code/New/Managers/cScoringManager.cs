@@ -27,7 +27,7 @@ public class cScoringManager : MonoBehaviour {
 
 	void OnApplicationPause(bool paused)
 	{
-		if(!paused && cMasterManager.GetInstance().m_GameManager.GetState() != cGameManager.eState.FRONTEND)
+		if(!paused && cMasterManager.GetInstance().m_GameManager.GetState() != cGameManager.eState.TITLE_SCREEN)
 		{
 			CheckForScoreBeaten();
 		}

@@ -1,0 +1,42 @@
+namespace ElneRex.SaveData
+{
+	// A part of the save game, kept by cSaveDataManager under its id (its class name)
+	public abstract class cSaveDataComponent
+	{
+		internal cSaveData m_SaveData;
+
+		public string GetId()
+		{
+			return GetType().Name;
+		}
+
+		public cSaveData GetSaveData()
+		{
+			return m_SaveData;
+		}
+	}
+
+	// A game's save component: one instance, made with fresh data and registered (so loaded) when first asked for
+	public abstract class cSaveDataComponent<TComponent, TData> : cSaveDataComponent
+		where TComponent : cSaveDataComponent<TComponent, TData>, new()
+		where TData : cSaveData, new()
+	{
+		private static TComponent ms_Instance;
+
+		public static TComponent GetInstance()
+		{
+			if (ms_Instance == null)
+			{
+				ms_Instance = new TComponent();
+				ms_Instance.m_SaveData = new TData();
+				cSaveDataManager.GetInstance().RegisterComponent(ms_Instance);
+			}
+			return ms_Instance;
+		}
+
+		public new TData GetSaveData()
+		{
+			return (TData)m_SaveData;
+		}
+	}
+}

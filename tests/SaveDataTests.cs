@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The rules that the save data, the weapon timers and the gift timer carry, on the game's own classes in this process.
+// The save and the preferences go to a folder of this test run's own.
+public class SaveDataTests
+{
+	static SaveDataTests() { Player.PersistentDataPath = Directory.CreateTempSubdirectory("llama-rules-").FullName; }
+
+	static cSaveDataComponent_Player.cSaveDataPlayer Save => cSaveDataComponent_Player.GetInstance().GetSaveData();
+
+	static T Unwoken<T>() where T : Component
+	{
+		var go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		return go.AddComponent<T>();
+	}
+
+	[Fact]
+	public void CoinsWaitingToBeCountedInAreLeftOutUntilCounted()
+	{
+		var player = cSaveDataComponent_Player.GetInstance();
+		int coins = player.GetCurrency(true);
+		player.AddCurrency(50, false);
+		player.SetDeferredCurrency(20);
+		Assert.Equal(coins + 30, player.GetCurrency());
+		Assert.Equal(coins + 50, player.GetCurrency(true));
+		player.AddDeferredCurrency(20);
+		Assert.Equal(coins + 50, player.GetCurrency());
+	}
+
+	[Fact]
+	public void BestScoreIsKeptWithTheMultiplierAndOnlyRises()
+	{
+		var player = cSaveDataComponent_Player.GetInstance();
+		int best = player.GetBestScore();
+		Assert.True(player.TrySetBestScore(best + 1000, 1.5f));
+		Assert.Equal(Mathf.RoundToInt((best + 1000) * 1.5f), player.GetBestScore());
+		Assert.False(player.TrySetBestScore(best + 1000, 1f));
+	}
+
+	[Fact]
+	public void RunStatsJoinTheSavedOnesOnceWhenTheRunIsCommitted()
+	{
+		var stat = cSaveDataComponent_Player.eStats.BEARS_KILLED;
+		int saved = Save.GetStatAsInt(stat, cSaveDataComponent_Player.eStatType.SAVE_STAT);
+		Save.IncreaseRunStat(stat, 3);
+		Assert.Equal(saved + 3, Save.GetStatAsIntCombined(stat));
+		Save.CommitRunStatsToSaveData();
+		Save.CommitRunStatsToSaveData();
+		Assert.Equal(saved + 3, Save.GetStatAsInt(stat, cSaveDataComponent_Player.eStatType.SAVE_STAT));
+		Assert.Equal(0, Save.GetStatAsInt(stat, cSaveDataComponent_Player.eStatType.RUN_STAT));
+	}
+
+	[Fact]
+	public void SaveGameWritesTheSaveFile()
+	{
+		cSaveDataComponent_Player.GetInstance().AddCurrency(7);
+		string file = File.ReadAllText(Path.Combine(Application.persistentDataPath, "savegame.json"));
+		Assert.Contains("\"m_nCurrency\":" + Save.GetCurrency(), file);
+	}
+
+	[Fact]
+	public void BoughtWeaponStartsRunsUntilItsTimerEnds()
+	{
+		var weapons = Unwoken<cWeaponManager>();
+		weapons.m_PurchasableWeapons = new[]
+		{
+			new cWeaponManager.cPurchasableWeapon { m_WeaponType = cWeaponManager.eWeapons.SINGLE_SPIT },
+			new cWeaponManager.cPurchasableWeapon { m_WeaponType = cWeaponManager.eWeapons.TRIPLE_SPIT, m_PurchasePrice = 500 },
+		};
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		Save.SetWeaponTimer(1, now + 3600);
+		Assert.Equal(cWeaponManager.eWeapons.TRIPLE_SPIT, weapons.GetStarterWeapon());
+		Save.SetWeaponTimer(1, now - 1);
+		Assert.Equal(cWeaponManager.eWeapons.SINGLE_SPIT, weapons.GetStarterWeapon());
+	}
+
+	[Fact]
+	public void FreeGiftRestartsItsTimerButTheLlamaPodDoesNot()
+	{
+		PlayerPrefs.DeleteKey("FreeGift_NextTime");
+		var gifts = Unwoken<cFreeGiftManager>();
+		Assert.Equal(0, gifts.GetTimeTillNextFreeGift());
+		int coins = cSaveDataComponent_Player.GetInstance().GetCurrency();
+		gifts.AwardFreeGiftCoins(40, true);
+		Assert.Equal(0, gifts.GetTimeTillNextFreeGift());
+		gifts.AwardFreeGiftCoins(10, false);
+		Assert.InRange(gifts.GetTimeTillNextFreeGift(), gifts.m_GiftIntervalSeconds - 2, gifts.m_GiftIntervalSeconds);
+		Assert.Equal(coins + 50, cSaveDataComponent_Player.GetInstance().GetCurrency());
+	}
+}
