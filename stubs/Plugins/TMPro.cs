@@ -22,7 +22,7 @@ namespace TMPro
 		// As TMP: "{i}" takes args[i] with no decimals, "{i:d}" with d decimals
 		public void SetText(string text, params float[] args)
 		{
-			this.text = Regex.Replace(text, @"\{(\d)(?::(\d))?\}", m =>
+			this.text = text == null ? "" : Regex.Replace(text, @"\{(\d)(?::(\d))?\}", m =>
 			{
 				int i = m.Groups[1].Value[0] - '0';
 				return i < args.Length ? args[i].ToString("F" + (m.Groups[2].Success ? m.Groups[2].Value : "0"), CultureInfo.InvariantCulture) : m.Value;

@@ -93,6 +93,14 @@ namespace UnityEngine
 		public string Next;
 		public List<AnimatorTransition> Transitions = new List<AnimatorTransition>();
 		public List<StateMachineBehaviour> Behaviours = new List<StateMachineBehaviour>();
+		public List<AnimationEvent> Events = new List<AnimationEvent>();
+	}
+	/// <summary>A clip's event: at that time in its state the Animator sends the message to its object.</summary>
+	[Serializable]
+	public class AnimationEvent
+	{
+		public float time;
+		public string functionName;
 	}
 	/// <summary>The states an Animator moves between; the first is the default state. AnyState transitions apply from every state.</summary>
 	public class RuntimeAnimatorController : Object
@@ -182,16 +190,17 @@ namespace UnityEngine
 		{
 			Start();
 			if (m_State == null) return;
-			foreach (var t in m_State.Transitions.Concat(Controller.AnyState))
+			foreach (var t in m_State.Transitions.Concat(Controller.AnyState).ToArray())
 				if (t.To != m_State.Name || m_State.Transitions.Contains(t))
 					if (Holds(t)) { Enter(Controller.States.First(s => s.Name == t.To)); break; }
+			if (m_State == null) return;
+			float from = m_Time;
 			m_Time += dt;
-			if (!m_State.Loop && m_State.Next != null && m_Time >= m_State.Length)
-			{
+			foreach (var e in m_State.Events.ToArray()) if (e.time > from && e.time <= m_Time) SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
+			if (m_State != null && !m_State.Loop && m_State.Next != null && m_Time >= m_State.Length)
 				Enter(Controller.States.First(s => s.Name == m_State.Next));
-			}
 			var state = m_State;
-			foreach (var b in state.Behaviours) if (m_State == state) Own(b).OnStateUpdate(this, Info(), 0);
+			if (state != null) foreach (var b in state.Behaviours) if (m_State == state) Own(b).OnStateUpdate(this, Info(), 0);
 		}
 		bool Holds(AnimatorTransition t)
 		{
@@ -206,6 +215,7 @@ namespace UnityEngine
 			if (old != null) foreach (var b in old.Behaviours) Own(b).OnStateExit(this, Info(), 0);
 			m_State = s; m_Time = 0;
 			foreach (var b in s.Behaviours) if (m_State == s) Own(b).OnStateEnter(this, Info(), 0);
+			foreach (var e in s.Events) if (e.time <= 0 && m_State == s) SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
 		}
 		// Each Animator has its own copies of its states' behaviours, as in Unity.
 		StateMachineBehaviour Own(StateMachineBehaviour b)

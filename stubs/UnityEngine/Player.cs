@@ -190,6 +190,7 @@ namespace UnityEngine
 			foreach (var b in snapshot) if (b is MonoBehaviour mb && !mb.m_Destroyed) RunCoroutines(mb, false);
 			foreach (var b in snapshot) if (b is Animator a && a.isActiveAndEnabled) a.Tick();
 			foreach (var b in snapshot) if (b is MonoBehaviour && b.m_Started && b.isActiveAndEnabled) Call(b, "LateUpdate");
+			foreach (var b in snapshot) if (b is Camera c && c.isActiveAndEnabled) foreach (var mb in c.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Call(mb, "OnPostRender");
 			foreach (var b in snapshot) if (b is MonoBehaviour mb && !mb.m_Destroyed) RunCoroutines(mb, true);
 			foreach (var d in s_ToDestroy.ToArray()) if (d.at <= Time.time) { s_ToDestroy.Remove(d); DestroyNow(d.obj); }
 		}
@@ -269,10 +270,18 @@ namespace UnityEngine
 			s_Overlaps.Clear();
 			s_Overlaps.UnionWith(now);
 		}
+		// As in Unity, the message goes to the collider's object and to that of the Rigidbody it is attached to.
 		static void Touching((Collider a, Collider b) p, string message)
 		{
-			foreach (var mb in p.a.gameObject.GetComponents<MonoBehaviour>()) if (Object.Alive(p.b)) Call(mb, message, p.b, true);
-			foreach (var mb in p.b.gameObject.GetComponents<MonoBehaviour>()) if (Object.Alive(p.a)) Call(mb, message, p.a, true);
+			Send(p.a, p.b, message);
+			Send(p.b, p.a, message);
+		}
+		static void Send(Collider to, Collider other, string message)
+		{
+			var body = to.GetComponentInParent<Rigidbody>();
+			foreach (var mb in to.gameObject.GetComponents<MonoBehaviour>()) if (Object.Alive(other)) Call(mb, message, other, true);
+			if (body != null && body.gameObject != to.gameObject)
+				foreach (var mb in body.gameObject.GetComponents<MonoBehaviour>()) if (Object.Alive(other)) Call(mb, message, other, true);
 		}
 	}
 }

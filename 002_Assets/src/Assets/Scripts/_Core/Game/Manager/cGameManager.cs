@@ -131,6 +131,16 @@ public class cGameManager : MonoBehaviour
 				cAudioManager.GetInstance().PlayMusic(cAudioManager.eMusic.TITLE_LOOP, true, 0.5f); 
 				m_Score = 0;
 
+				// Leave the page that led here for the title
+				foreach (cPage.ePage Page in System.Enum.GetValues(typeof(cPage.ePage)))
+				{
+					if (Page != cPage.ePage.TITLE_SCREEN && Page != cPage.ePage.TRANSITION_SCREEN)
+					{
+						m_UIManager.HidePage(Page, false);
+					}
+				}
+				m_UIManager.ShowPage(cPage.ePage.TITLE_SCREEN);
+
                 if (oldState == eState.SETTINGS || oldState == eState.CHARACTERS || oldState == eState.WEAPONS || oldState == eState.VELRORO_MORE_GAMES || oldState == eState.EULA_OR_PP || oldState == eState.REALLY_QUIT)
 				{
 					//Cancel / Back out - don't break

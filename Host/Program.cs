@@ -1,0 +1,108 @@
+// The host's part of what Unity does for the game: settings, the scene, the frame loop, and the player's input as typed
+// commands read from standard input (one a line; see README.md).
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+
+public static class Program
+{
+	/// <summary>The fixed step of a frame, in seconds.</summary>
+	public const float kFrame = 1f / 30f;
+
+	public static int Main(string[] args)
+	{
+		Start(Setting(args, "--data", "LLAMA_DATA", "savedata"));
+		Console.Write(Show());
+		string line;
+		while (!Player.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) continue;
+			Console.WriteLine("> " + line.Trim());
+			string output = Do(line);
+			if (output.Length > 0) Console.Write(output);
+			if (line.Trim() == "quit") break;
+		}
+		if (!Player.QuitRequested) Player.Quit();
+		else Console.WriteLine("the game quit");
+		return 0;
+	}
+
+	static string Setting(string[] args, string flag, string env, string fallback)
+	{
+		int i = Array.IndexOf(args, flag);
+		return i >= 0 && i + 1 < args.Length ? args[i + 1] : Environment.GetEnvironmentVariable(env) ?? fallback;
+	}
+
+	/// <summary>Sets the engine's folders, builds the scene and runs the first second of frames.</summary>
+	public static void Start(string dataFolder)
+	{
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		Player.PersistentDataPath = Path.GetFullPath(dataFolder);
+		Player.StreamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+		if (Environment.GetEnvironmentVariable("LLAMA_LOG") == "1") Player.LogWriter = Console.Error;
+		Scene.Build();
+		Player.Run(1f, kFrame);
+	}
+
+	/// <summary>Carries out one command and returns what it prints.</summary>
+	public static string Do(string line)
+	{
+		string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		float F(int i) => float.Parse(w[i], CultureInfo.InvariantCulture);
+		switch (w.Length > 0 ? w[0] : "")
+		{
+			case "touch": Player.Touch(F(1), F(2)); Player.Step(kFrame); return "";
+			case "move": Player.Move(F(1), F(2)); Player.Step(kFrame); return "";
+			case "release": Player.Release(); Player.Step(kFrame); return "";
+			case "press": return Press(w[1]);
+			case "back": Player.Key(KeyCode.Escape); Player.Step(kFrame); return "";
+			case "pause": Player.SetPaused(true); return "";
+			case "resume": Player.SetPaused(false); Player.Step(kFrame); return "";
+			case "wait": Player.Run(F(1), kFrame); return "";
+			case "show": return Show();
+			case "quit": Player.Quit(); return "";
+			default: return "unknown command: " + line.Trim() + "\n";
+		}
+	}
+
+	static string Press(string name)
+	{
+		if (!Enum.TryParse(name, out cButton.eButton which)) return "no such button: " + name + "\n";
+		var button = UnityEngine.Object.FindObjectsOfType<cButton>().FirstOrDefault(b => b.m_Button == which && Interactable(b));
+		if (button == null) return "no active button " + name + "\n";
+		button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		Player.Step(kFrame);
+		return "";
+	}
+
+	static bool Interactable(cButton b)
+	{
+		var ui = b.GetComponent<UnityEngine.UI.Button>();
+		return ui != null && ui.isActiveAndEnabled && ui.interactable;
+	}
+
+	/// <summary>The game state, each page shown with its texts and the buttons that can be pressed, score and coins.</summary>
+	public static string Show()
+	{
+		var master = cMasterManager.GetInstance();
+		var s = new StringBuilder();
+		var save = cSaveDataComponent_Player.GetInstance();
+		s.AppendLine($"state {master.m_GameManager.GetState()}  score {master.m_GameManager.GetScore()}  coins {save.GetCurrency()}  best {save.GetBestScore()}  time scale {Time.timeScale:0.##}");
+		var audio = cAudioManager.GetInstance();
+		if (audio != null) s.AppendLine("music " + (audio.GetPlayingMusic()?.ToString() ?? "none"));
+		foreach (cPage.ePage p in Enum.GetValues(typeof(cPage.ePage)))
+		{
+			var page = master.m_UIManager.GetPage(p);
+			if (page == null || !page.IsPageActive()) continue;
+			s.Append("page " + p);
+			foreach (var t in page.GetComponentsInChildren<TextMeshProUGUI>().Where(t => t.text.Length > 0)) s.Append("  \"" + t.text.Replace("\n", " ") + "\"");
+			foreach (var b in page.GetComponentsInChildren<cButton>().Where(Interactable)) s.Append("  [" + b.m_Button + "]");
+			s.AppendLine();
+		}
+		return s.ToString();
+	}
+}
