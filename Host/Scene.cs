@@ -139,7 +139,7 @@ public static partial class Scene
 			c.m_EnvironmentEffect = 2; c.m_IntroTrigger = "Intro"; c.m_FidgetTrigger = "Fidget"; c.m_ResultsTrigger = "Results"; c.m_SpitFidgetTrigger = "SpitFidget";
 			c.m_FidgetTime = new Vector2(4, 8); c.m_IdleTrigger = "Idle"; c.m_ContinueInvincibleTime = 3; c.m_LlamageddonBossDamage = 20;
 			c.m_CloneOffset = new Vector2(1.2f, -0.3f); c.m_CloneScale = 0.6f; c.m_CloneDelay = 0.1f; c.m_CloneSpawnTime = 0.3f;
-			c.m_LlamaFingerOffset = new Vector3(0, 0, 1); c.m_CoinSpawnDelay = 0.1f; c.m_DefaultMagnetRadius = 1.5f; c.m_DefaultMagnetStrength = 3;
+			c.m_LlamaFingerOffset = new Vector3(0, 0, 1); c.m_CoinSpawnDelay = 0.1f; c.m_DefaultMagnetRadius = 4; c.m_DefaultMagnetStrength = 12;
 		});
 	}
 
@@ -342,11 +342,13 @@ public static partial class Scene
 		Btn(c, B.CHARACTERS_BACK, -420, -820, true);
 		var play = Btn(c, B.CHARACTERS_PLAY, 0, -820);
 		var holder = Obj("CharactersHolder", c.transform);
+		var locked = Img(c, "Locked", 0, -820).gameObject;
+		Text(locked, "HowToUnlock", "Win this llama in the gacha!", 0, 100);
 		Add<cCharacterStoreScreen>(c, s =>
 		{
 			s.m_StoreCharacters = Enum.GetValues<cCharacterType.eCharacters>().Where(x => x < cCharacterType.eCharacters.COUNT).OrderBy(x => x != cCharacterType.eCharacters.LLAMA_RANDOM).ToArray();
 			s.m_SnapCurve = Curve(0, 0, 0.3f, 1); s.m_ScrollSnapCurve = Curve(0, 0, 0.5f, 1); s.m_FirstTimeScrollSnapCurve = Curve(0, 0, 2, 1);
-			s.m_CharactersHolder = holder; s.m_PlayButton = play; s.m_LockedButton = Img(c, "Locked", 0, -820).gameObject; s.m_CharacterName = Text(c, "CharacterName", "", 0, 600);
+			s.m_CharactersHolder = holder; s.m_PlayButton = play; s.m_LockedButton = locked; s.m_CharacterName = Text(c, "CharacterName", "", 0, 600);
 			s.m_LockedColourTint = new Color(0.2f, 0.2f, 0.2f, 1); s.m_LockedLlamaTongue = Mat("LlamaTongueLocked"); s.m_NormalLlamaTongue = ms_Tongue;
 			s.m_ArrowLeft = arrows[0]; s.m_ArrowRight = arrows[1];
 		});

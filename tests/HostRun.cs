@@ -8,6 +8,25 @@ static class HostRun
 {
 	public static string NewSaveFolder() => Directory.CreateTempSubdirectory("llama-save-").FullName;
 
+	/// <summary>A save folder holding the given save file (JSON, as cSaveDataManager writes it).</summary>
+	public static string SaveFolder(string save)
+	{
+		string folder = NewSaveFolder();
+		File.WriteAllText(Path.Combine(folder, "savegame.json"), save);
+		return folder;
+	}
+
+	/// <summary>A player who has done every tutorial.</summary>
+	public const string kTutorialsDone = "{\"cSaveDataComponent_Player\":{\"m_CompletedTutorials\":[0,1,2,3,4,5]}}";
+
+	/// <summary>Builds the Host's scene once in this process, for the rule tests, with the save folder of SaveDataTests.</summary>
+	public static cMasterManager InProcessScene()
+	{
+		System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(SaveDataTests).TypeHandle);
+		if (cMasterManager.GetInstance() == null) Program.Start(UnityEngine.Player.PersistentDataPath);
+		return cMasterManager.GetInstance();
+	}
+
 	public static string Run(string saveFolder, params string[] commands)
 	{
 		var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --data \"{saveFolder}\"")
