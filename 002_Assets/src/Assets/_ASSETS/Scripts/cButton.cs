@@ -273,6 +273,7 @@ public class cButton : MonoBehaviour, IUIBackButtonListener
 			cAnalyticsManager.GetInstance().TrackCostumeChange();
 			cMasterManager.GetInstance().m_VOManager.PlayLlamaVO(cVOManager.eLlamaVOType.CHARACTER_EQUIP);
 		
+			cMasterManager.GetInstance().m_GameManager.m_TriggerGame = true;
 			cMasterManager.GetInstance().m_GameManager.TransitionToState(cGameManager.eState.TITLE_SCREEN);
 			break;
 		}
@@ -284,6 +285,7 @@ public class cButton : MonoBehaviour, IUIBackButtonListener
 		}
 		case eButton.WEAPONS_PLAY:
 		{
+			cMasterManager.GetInstance().m_GameManager.m_TriggerGame = true;
 			cMasterManager.GetInstance().m_GameManager.TransitionToState(cGameManager.eState.TITLE_SCREEN);
 			break;
 		}
