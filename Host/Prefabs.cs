@@ -164,6 +164,7 @@ public static partial class Scene
 		var go = Obj("PFX_" + type);
 		Add<ParticleSystem>(go);
 		Add<cPooledObject>(go, p => { p.m_Type = type; p.m_Lifetime = 0.75f; });
+		if (type == cPoolManager.eType.PFX_IMPACT_ROCKET) { Body(go, "PlayerAOE", 0, 2.5f, false); Add<cAOECollider>(go); }	// a rocket's blast hurts the enemies round it
 		return Template("PFX/" + type, go, false);
 	}
 

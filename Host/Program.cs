@@ -103,6 +103,10 @@ public static class Program
 			foreach (var b in page.GetComponentsInChildren<cButton>().Where(Interactable)) s.Append("  [" + b.m_Button + "]");
 			s.AppendLine();
 		}
+		foreach (var w in master.m_UpsightInitObject.GetComponent<LanvaZa.WebViewFactory>().m_WebViews) s.AppendLine("web view " + w.m_URL + (w.m_bVisible ? "" : " (hidden)"));
+		var calls = AndroidJavaObject.Calls;	// the device's notifications: the texts handed to it since it last cancelled them all
+		s.AppendLine($"online {master.m_OnlineChecker.State}  notifications set: " + string.Join(" | ", calls.Skip(calls.FindLastIndex(c => c.EndsWith(".cancelAll()")) + 1).Where(c => c.Contains("(TEXT_EXTRA, ")).Select(c => "\"" + c[(c.IndexOf("(TEXT_EXTRA, ") + 13)..^1] + "\"")));
+		if (ADBMobile.ms_TrackedStates.Count > 0) s.AppendLine($"analytics {ADBMobile.ms_TrackedStates.Count} events, last {ADBMobile.ms_TrackedStates[^1].Key} " + string.Join(", ", ADBMobile.ms_TrackedStates[^1].Value.Select(kv => kv.Key + "=" + kv.Value)));
 		return s.ToString();
 	}
 }

@@ -176,6 +176,8 @@ public static partial class Scene
 		Add<cTutorialCharacterNotification>(bottom[1], n => n.m_Notification = Img(bottom[1].transform, "New", 90, 50).gameObject);
 		var weaponNew = Img(bottom[2].transform, "New", 90, 50).gameObject;
 		Add<cTutorialWeaponNotification>(bottom[2], n => n.m_Notification = weaponNew);
+		var left = Rect("Left", c.transform, -400, 0, 200, 600);		// the left column's upsell and privacy text (Extra.Wrapper hides them)
+		Img(left, "NickUpsell", 0, 150); Text(left, "PrivacyPolicyText", "PRIVACY POLICY", 0, -150);
 		Add<cTitleScreen>(c, s => { s.m_Finger = finger.gameObject; s.m_WeaponNotification = weaponNew; });
 
 		c = Page(P.HUD_SCREEN);
@@ -231,7 +233,10 @@ public static partial class Scene
 		Text(c, "Title", "SETTINGS", 0, 800);
 		var settings = Row(c, 300, B.SETTINGS_SOUND, B.SETTINGS_HOW_TO_PLAY, B.SETTINGS_CREDITS);
 		Row(c, 100, B.SETTINGS_PRIVACY, B.SETTINGS_VELRORO);
-		Add<cSoundButton>(settings[0], s => { s.m_SoundOn = Img(settings[0].transform, "SoundOn"); s.m_SoundOff = Img(settings[0].transform, "SoundOff"); });
+		var sound = Add<cSoundButton>(settings[0], s => { s.m_SoundOn = Img(settings[0].transform, "SoundOn"); s.m_SoundOff = Img(settings[0].transform, "SoundOff"); });
+		var soundButton = settings[0].GetComponent<cButton>();		// its On Click: the toggle, then the icon
+		soundButton.m_bAutoAddListener = false;
+		settings[0].GetComponent<Button>().onClick.m_PersistentCalls.AddRange(new (UnityEngine.Object, string)[] { (soundButton, "ButtonPressed"), (sound, "OnButtonPress") });
 		var slider = Rect("GraphicsQuality", c.transform, 0, -150, 600, 60);
 		Add<Slider>(slider); Add<cSlider>(slider, s => { s.m_Slider = cSlider.eSlider.GRAPHICS_QUALITY; s.m_bAccessSliderGlobally = true; });
 		var unlockAll = Btn(c, B.SETTINGS_UNLOCK_ALL_CHARS, 0, -400);

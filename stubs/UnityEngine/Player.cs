@@ -168,8 +168,10 @@ namespace UnityEngine
 			if (paused) { Broadcast("OnApplicationFocus", false); Broadcast("OnApplicationPause", true); }
 			else { Broadcast("OnApplicationPause", false); Broadcast("OnApplicationFocus", true); }
 		}
+		/// <summary>The app quits: as an Android activity does, it goes to the background (pauses) before it ends.</summary>
 		public static void Quit()
 		{
+			if (!Paused) SetPaused(true);
 			Broadcast("OnApplicationQuit", null);
 			PlayerPrefs.Save();
 		}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events (UnityAction, UnityEvent): listeners added at run time, called in order by Invoke.
+// Stand-in for Unity's UnityEngine.Events (UnityAction, UnityEvent): listeners added at run time, called in order by Invoke (after the persistent calls a scene sets on a UnityEvent).
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -10,10 +10,16 @@ namespace UnityEngine.Events
 	public class UnityEvent
 	{
 		List<UnityAction> m_Listeners = new List<UnityAction>();
+		/// <summary>The persistent calls that a scene sets (an object and its method's name); as in Unity, they run before the listeners added at run time.</summary>
+		public readonly List<(Object target, string method)> m_PersistentCalls = new List<(Object target, string method)>();
 		public void AddListener(UnityAction call) { m_Listeners.Add(call); }
 		public void RemoveListener(UnityAction call) { m_Listeners.Remove(call); }
 		public void RemoveAllListeners() { m_Listeners.Clear(); }
-		public void Invoke() { foreach (UnityAction call in m_Listeners.ToArray()) call(); }
+		public void Invoke()
+		{
+			foreach (var (target, method) in m_PersistentCalls) target.GetType().GetMethod(method).Invoke(target, null);
+			foreach (UnityAction call in m_Listeners.ToArray()) call();
+		}
 	}
 
 	public class UnityEvent<T0>

@@ -260,8 +260,8 @@ public class cResultsScreen : cScreenInitialiser
     //Tweens the llama-pod progress meter.
     void    UpdateLlamaPod()
     {
-        //Escape if the llama pod tutorial has finished!
-        if (cMasterManager.GetInstance().m_TutorialManager.GetCurrentLlamaPodState() == cTutorialManager.eLlamaPodState.STATE_NONE)
+        //Escape while the llama pod tutorial waits for the player to tap on!
+        if (cMasterManager.GetInstance().m_TutorialManager.GetCurrentLlamaPodState() == cTutorialManager.eLlamaPodState.STATE_LLAMAPOD_WAIT_FOR_INPUT)
             return ;
 
         if (m_LlamaPodCountTimer == 0)

@@ -12,7 +12,9 @@ public class cCharacterClone : MonoBehaviour
 	public float m_ActiveTimer;			// Time left (0: for good)
 
 	private int m_Index;
-	private cProjectileWeapon m_Weapon;
+	private cWeapon m_Weapon;
+	private cProjectileWeapon m_ProjectileWeapon;
+	private cLightningWeapon m_LightningWeapon;		// The lightning clones strike as the llama's lightning does
 	private float m_fScale;
 	private float m_fSize;				// Grows to 1 when activated, shrinks to 0 when deactivated
 	private bool m_bLeaving;
@@ -20,7 +22,10 @@ public class cCharacterClone : MonoBehaviour
 	public void Initialise(int Index)
 	{
 		m_Index = Index;
-		m_Weapon = GetComponent<cProjectileWeapon>();
+		m_Weapon = m_ProjectileWeapon = GetComponent<cProjectileWeapon>();
+		m_LightningWeapon = gameObject.AddComponent<cLightningWeapon>();
+		m_LightningWeapon.m_Type = cWeaponManager.eTypes.PLAYER;
+		m_LightningWeapon.m_SpawnPoints = m_ProjectileWeapon.m_SpawnPoints;
 		gameObject.SetActive(false);
 	}
 
@@ -39,8 +44,10 @@ public class cCharacterClone : MonoBehaviour
 	{
 		m_WeaponType = WeaponType;
 		m_ActiveTimer = cMasterManager.GetInstance().m_WeaponManager.GetActiveTime(WeaponType, fActiveTime);
+		m_Weapon.CeaseFire();
+		m_Weapon = ProjectileType == cWeaponManager.eProjectiles.LIGHTNING_BOLT ? m_LightningWeapon : m_ProjectileWeapon;
 		m_Weapon.SetType(WeaponType);
-		m_Weapon.SetProjectile(ProjectileType);
+		m_Weapon.m_Projectile = ProjectileType;
 		m_bLeaving = false;
 		if (!gameObject.activeSelf)
 		{

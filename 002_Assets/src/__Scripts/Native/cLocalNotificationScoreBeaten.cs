@@ -22,20 +22,21 @@ namespace ElneRex
 
 		private const int m_nSecondsPerDay = 24 * 60 * 60;
 
-		void Awake()
+		// Called once by cUserNotificationManager when it wakes: from then on the rules answer for the game
+		public override void SetupRules()
 		{
 			ms_Instance = this;
 		}
 
 		void OnApplicationPause(bool bPaused)
 		{
-			if (bPaused)
+			if (bPaused && ms_Instance == this)
 			{
-				SetupRules();
+				ScheduleScoreBeaten();
 			}
 		}
 
-		public override void SetupRules()
+		void ScheduleScoreBeaten()
 		{
 			cUserNotificationManager notificationManager = cUserNotificationManager.GetInstance();
 			if (cSaveDataComponent_Player.GetInstance().GetBestScore() <= 0 || !notificationManager.CanScheduleNotifications())

@@ -172,6 +172,8 @@ public class cGachaScreen : cScreenInitialiser
 
             // Reduce coins
             playerSave.AddCurrency( -cMasterManager.GetInstance().m_TweakablesManager.m_GachaCost);
+            playerSave.IncreaseRunStat( cSaveDataComponent_Player.eStats.COINS_SPENT, cMasterManager.GetInstance().m_TweakablesManager.m_GachaCost);
+            cMasterManager.GetInstance().m_AchievementManager.CoinsSpent();
             if( m_Duplicate)
             {
                 playerSave.SetLostGachaCount(lostCount+1);

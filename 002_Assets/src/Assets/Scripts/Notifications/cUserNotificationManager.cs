@@ -407,6 +407,8 @@ namespace ElneRex
 				m_Instance = this;
 
 				m_Rules = gameObject.GetComponent<cLocalNotificationManagerRules>();
+				if (m_Rules != null)
+					m_Rules.SetupRules();
 			}
 
 			CancelAllNotifications();

@@ -323,6 +323,8 @@ public class cButton : MonoBehaviour, IUIBackButtonListener
 			if (coins >= coinPrice)
 			{
 				cSaveDataComponent_Player.GetInstance().AddCurrency(-coinPrice);
+				cSaveDataComponent_Player.GetInstance().GetSaveData().IncreaseRunStat(cSaveDataComponent_Player.eStats.COINS_SPENT, coinPrice);
+				cMasterManager.GetInstance().m_AchievementManager.CoinsSpent();
 				cAudioManager.GetInstance().TryPlaySound(cAudioManager.eSound.PURCHASE_SOUND);
 				cMasterManager.GetInstance().m_AchievementManager.UseAContinue();
 				cSaveDataComponent_Player.GetInstance().GetSaveData().IncreaseRunStat(cSaveDataComponent_Player.eStats.USED_CONTINUE);
@@ -441,6 +443,7 @@ public class cButton : MonoBehaviour, IUIBackButtonListener
 			cMasterManager.GetInstance().m_UIManager.ShowPage(cPage.ePage.SETTINGS_SCREEN);
 			break;
 		}
+		case eButton.TITLE_EULA:
 		case eButton.TITLE_PRIVACY:
 		{
 			m_PreEulaState = cGameManager.eState.TITLE_SCREEN;

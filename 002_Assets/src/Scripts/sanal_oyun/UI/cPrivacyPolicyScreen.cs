@@ -60,7 +60,7 @@ public class cPrivacyPolicyScreen : cScreenInitialiser
 		}
 		else if (locale.IndexOf("es") == 0)
 		{
-			if (locale == "es-ES")
+			if (locale != "es-ES")
 			{
 				pageUpdater.remoteURL = "https://policy-docs.example/docs/la";
 				m_FileName = pageUpdater.pageName = "es_MX_PP.html";

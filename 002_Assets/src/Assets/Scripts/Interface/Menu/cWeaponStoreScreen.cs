@@ -456,6 +456,8 @@ public class cWeaponStoreScreen : cScreenInitialiser
 				else
 				{
 					cSaveDataComponent_Player.GetInstance().AddCurrency( -m_WeaponManager.m_PurchasableWeapons[m_CurrentWeapon].m_PurchasePrice, false );
+					cSaveDataComponent_Player.GetInstance().GetSaveData().IncreaseRunStat(cSaveDataComponent_Player.eStats.COINS_SPENT, m_WeaponManager.m_PurchasableWeapons[m_CurrentWeapon].m_PurchasePrice);
+					cMasterManager.GetInstance().m_AchievementManager.CoinsSpent();
 
 					cAudioManager.GetInstance().TryPlaySound(cAudioManager.eSound.PURCHASE_SOUND);
 

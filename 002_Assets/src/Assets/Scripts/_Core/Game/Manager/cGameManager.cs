@@ -131,10 +131,10 @@ public class cGameManager : MonoBehaviour
 				cAudioManager.GetInstance().PlayMusic(cAudioManager.eMusic.TITLE_LOOP, true, 0.5f); 
 				m_Score = 0;
 
-				// Leave the page that led here for the title
+				// Leave the page that led here for the title (the title's own tutorials stay)
 				foreach (cPage.ePage Page in System.Enum.GetValues(typeof(cPage.ePage)))
 				{
-					if (Page != cPage.ePage.TITLE_SCREEN && Page != cPage.ePage.TRANSITION_SCREEN)
+					if (Page != cPage.ePage.TITLE_SCREEN && Page != cPage.ePage.TRANSITION_SCREEN && Page != cPage.ePage.TUTORIAL_CHARACTER_STORE && Page != cPage.ePage.TUTORIAL_WEAPON_STORE)
 					{
 						m_UIManager.HidePage(Page, false);
 					}
@@ -412,6 +412,7 @@ public class cGameManager : MonoBehaviour
 				Camera Camera = m_EnvironmentManager.m_Camera;
 				cCameraShake CameraShake = Camera.GetComponent<cCameraShake>();
 				CameraShake.Shake(cCameraShake.eType.PLAYER_DEATH);
+				cMasterManager.GetInstance().m_ScreenShotManager.TakeScreenShot();
 
 				StopSlowMo();
                 break;
@@ -687,7 +688,8 @@ public class cGameManager : MonoBehaviour
 
             case cPage.ePage.GACHA_SCREEN:
                 {
-                    cMasterManager.GetInstance().m_UIManager.ShowPage(cPage.ePage.CHARACTER_UNLOCK_SCREEN);
+                    if (m_State != eState.RESULTS)
+                        cMasterManager.GetInstance().m_UIManager.ShowPage(cPage.ePage.CHARACTER_UNLOCK_SCREEN);
                     cMasterManager.GetInstance().m_CharacterManager.m_GachaScreen.TransferLlamaToUnlockedScreen();
                 }
                 break;
