@@ -254,6 +254,11 @@ public static partial class Scene
 		// the Clamburglar: steals coins and pickups, and gives them back when beaten
 		var burglar = Enemy("Clamburglar", 5, null, go =>
 		{
+			// its death shows and hides the body's renderers, so the body (with the animator it grabs with) is apart from the popup
+			var body = Obj("Body", go.transform);
+			go.transform.Find("Model").SetParent(body.transform, false);
+			Anim(body, ms_EnemyCtrl);
+			go.GetComponent<cObjectDeath>().m_Object = body;
 			var holder = Obj("StolenHolder", go.transform, 0, 2, 0);
 			Add<cClamburglarItemPopup>(go, p =>
 			{
@@ -339,7 +344,7 @@ public static partial class Scene
 				b.m_StartMoustachePhase = Ph.PHASE_2; b.m_StartMouthLaserPhase = Ph.PHASE_3; b.m_DeadHeadDelay = 2; b.m_FireIntervals = new[] { 3f, 2.5f, 2f, 2f };
 			});
 		Battle<cBossBattle>(cBossBattle.eBossBattles.HIPSTER_HEAD, hipster, Rates(0, 0, 0, 0, 0, 0, 5, 7),
-			new[] { Helper<cBossChildBehaviour>("Hipster_Pigeon", pigeon, new[] { 0.5f, 0.78f, 0.3f, 0.5f, 0.2f, -0.1f }) });
+			new[] { Helper<cBossChildBehaviour>("Hipster_Pigeon", pigeon, new[] { 0.5f, 0.78f, 0.3f, 0.5f, 0.2f, -0.1f }) }, b => b.m_AutoExit = false);	// leaves once its dead head has shown
 
 		// Giant Chicken: shoots eggs, lays a giant egg in the last phase that mini chicks hatch from
 		var eggTemplate = Obj("GiantEgg", null, 0, 0, -2);
@@ -374,7 +379,7 @@ public static partial class Scene
 		var miniBarista = Enemy("MiniBarista", 1, Pr.ENEMY_SHOT);
 		Battle<cBaristaBossBattle>(cBossBattle.eBossBattles.BARISTA, baristaBoss, Rates(1, 1, 1, 1, 1, 1, 1, 1), new[] { 0.15f, 0.35f, 0.65f, 0.85f }.Select((x, i) =>
 			Helper<cMiniBaristaBehaviour>("MiniBarista" + i, miniBarista, new[] { x < 0.5f ? -0.1f : 1.1f, 0.7f, x, 0.7f, x, 0.55f, x, 0.45f, x, 0.35f }, b => { b.m_EndAction = End.STOP; b.m_StartFiringPhase = Ph.EXITING; })).ToArray(),
-			b => { b.m_MiniBaristasSpawnDelay = 1; b.m_MiniBaristasAngryDelay = 1; b.m_MiniBaristasShootOnShout = 2; b.m_MiniBaristaRushInterval = 3; b.m_WalkOffDelay = 2; });
+			b => { b.m_MiniBaristasSpawnDelay = 1; b.m_MiniBaristasAngryDelay = 1; b.m_MiniBaristasShootOnShout = 2; b.m_MiniBaristaRushInterval = 3; b.m_WalkOffDelay = 2; b.m_AutoExit = false; });	// walks off after m_WalkOffDelay
 
 		// Bike Messenger: rides between points throwing pizza, flies off when beaten
 		var bike = BossObject("BikeMessenger", kEnter + " Dying Flying:1>Dead Dead", "EXITING>Dying FLYING_OFF>Flying", go => Add<cBikeMessenger>(go, m =>
@@ -409,7 +414,8 @@ public static partial class Scene
 				r.m_BombWeapon = Gun(go.transform, "BombWeapon", W.HOMING_SHOT, Pr.GLITTER_BOMB).GetComponent<cProjectileWeapon>();
 			});
 		});
-		var rollerBoss = Boss<cRollerDerbyBehaviour>("RollerDerby", 8, End.LOOP, 2, new[] { 0.5f, 1.2f, 0.5f, 0.8f, 0.15f, 0.75f, 0.85f, 0.75f, 0.5f, 0.8f }, Phases(roller, roller, roller), (b, go) =>
+		// skates in, then back and forth between points 2 and 3 (cRollerDerbyBehaviour stops halfway between them by index)
+		var rollerBoss = Boss<cRollerDerbyBehaviour>("RollerDerby", 8, End.BOUNCE, 3, new[] { 0.5f, 1.2f, 0.5f, 0.8f, 0.15f, 0.75f, 0.85f, 0.75f }, Phases(roller, roller, roller), (b, go) =>
 		{
 			b.m_BombDelay = new[] { 2f, 1.5f, 1.2f, 1.2f }; b.m_StopTimes = new[] { 1.5f, 1.5f, 1.5f }; b.m_MiddleResumeDelay = 1;
 		});
@@ -435,10 +441,12 @@ public static partial class Scene
 		Resources.Add("Pickups/WeaponPickup", crate);
 
 		var bomb = Obj("BombPickup");
-		Body(bomb, "Untagged", 0, 1.5f, false);
+		Body(bomb, "Untagged", 0, 1.5f);
+		var blast = Model(bomb.transform, "Explosion");
+		Body(blast, "Untagged", 0, 1.5f, false);		// grows with the explosion: what it reaches is told to the pickup (through its body)
 		Add<cBombPickup>(bomb, p =>
 		{
-			p.m_Type = cPickupManager.ePickups.BOMB; p.m_ObjectRotation = 2; p.m_Probability = 0.2f; p.m_Box = Model(bomb.transform, "Box"); p.m_Explosion = Model(bomb.transform, "Explosion");
+			p.m_Type = cPickupManager.ePickups.BOMB; p.m_ObjectRotation = 2; p.m_Probability = 0.2f; p.m_Box = Model(bomb.transform, "Box"); p.m_Explosion = blast;
 			p.m_ExplosionScale = Curve(0, 1, 0.3f, 4, 0.6f, 0); p.m_PositionRange = new Vector2(0.5f, 0.85f); p.m_TimeRange = new Vector2(5, 7);
 		});
 		Resources.Add("Pickups/BombPickup", bomb);

@@ -84,7 +84,8 @@ public static partial class Scene
 		Add<cScoringManager>(Obj("ScoringManager"), s =>
 		{
 			long[] boundaries = { 50, 150, 300, 600, 1000, 1600, 2500, 4000, 6000, 9000 };
-			s.m_PlayerRanks = boundaries.Select((b, i) => new cPlayerRank { m_ScoreBoundary = b, m_ScoreMultiplier = 1f + 0.1f * (i + 1), m_RankSprite = Sprite("Rank" + (i + 1)) }).ToArray();
+			// the first rank multiplies by 1: the leaderboard counts the multiplier up from the second rank on (cLeaderboardScreen.Update)
+			s.m_PlayerRanks = boundaries.Select((b, i) => new cPlayerRank { m_ScoreBoundary = b, m_ScoreMultiplier = 1f + 0.1f * i, m_RankSprite = Sprite("Rank" + (i + 1)) }).ToArray();
 			s.m_VelroRoNames = new[] { "VEL", "ROR", "ZAP", "KIM", "BOB", "ACE", "JOE", "MAX", "SAM", "LOU" };
 			s.m_NaughtyWords = new List<string> { "ASS", "FUK", "FUC", "SEX", "TIT", "POO", "WTF", "CUM", "DIK", "FAG" };
 			s.m_VideoContinueLanguages = new List<string> { "en-US", "en-GB", "en-AU", "en-CA", "fr-FR", "de-DE", "es-ES", "it-IT", "pt-BR" };
@@ -127,7 +128,7 @@ public static partial class Scene
 
 	static void LlamaController()
 	{
-		var llama = Obj("Llama");
+		var llama = Obj("Llama", Obj("Game").transform);		// the scene has the llama under the game root
 		Body(llama, "Player", 9, 0.9f);
 		var holder = Obj("CharacterHolder", llama.transform);
 		var secondary = Obj("SecondaryWeapon", llama.transform);

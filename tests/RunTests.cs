@@ -10,8 +10,11 @@ public class RunTests
 	[Fact]
 	public void ARunShootsScoresSlowsOnReleaseAndEndsWhenTheLlamaIsHit()
 	{
-		string[] steps = HostRun.Run(HostRun.SaveFolder(HostRun.kTutorialsDone),
-			"touch 405 500", "wait 1", "show", "release", "wait 1", "show", "touch 405 500", "wait 1", "show", "wait 120", "show").Split("> show");
+		// the enemy sets are random: a llama hit before it hit anything plays again
+		string[] steps = null;
+		for (int i = 0; i < 4 && (steps == null || Number(steps[4], "best") == 0); i++)
+			steps = HostRun.Run(HostRun.SaveFolder(HostRun.kTutorialsDone),
+				"touch 405 500", "wait 1", "show", "release", "wait 1", "show", "touch 405 500", "wait 1", "show", "wait 120", "show").Split("> show");
 		Assert.Contains("state PLAYING", steps[1]);
 		Assert.Contains("page HUD_SCREEN", steps[1]);
 		Assert.Contains("music GAMEPLAY_LOOP_1", steps[1]);

@@ -14,18 +14,20 @@ public class WeaponTests
 {
 	static cMasterManager Master => HostRun.InProcessScene();
 
-	static int Stat(string save, string name) => int.Parse(Regex.Match(save, "\"" + name + "\":(\\d+)").Groups[1].Value);
+	// The number after the first match of what comes before it
+	static int Number(string text, string before) => int.Parse(Regex.Match(text, before + @"(\d+)").Groups[1].Value);
+	static int Stat(string save, string name) => Number(save, "\"" + name + "\":");
 
 	// The first run's tutorial sends a weapon crate across once its bomb has cleared the field: the llama's spit collects it.
 	// The llama starts with the homing missile bought in the store; its kills are counted in the stats saved when it dies.
 	[Fact]
 	public void ACollectedWeaponShowsItsNameAndABoughtWeaponsKillsReachTheStats()
 	{
-		string folder = HostRun.SaveFolder("{\"cSaveDataComponent_Player\":{\"m_WeaponTimers\":{\"7\":9999999999}}}");
+		string folder = HostRun.SaveFolder("{\"cSaveDataComponent_Player\":{\"m_WeaponTimers\":{\"7\":9999999999}}}");		// store weapon 7: the homing missile
 		var commands = new List<string> { "touch 405 300", "wait 2", "move 202 300", "wait 3", "move 405 300", "wait 3", "move 607 300", "wait 3",
 			"move 405 300", "wait 2", "release", "wait 10", "press HUD_BOMB", "wait 1", "touch 405 300" };
 		for (int i = 0; i < 12; i++) commands.AddRange(new[] { "wait 1", "show" });
-		commands.AddRange(new[] { "wait 120", "show" });
+		commands.AddRange(new[] { "move 405 1300", "wait 60", "show" });		// up among the enemies, where the llama soon dies
 		string output = HostRun.Run(folder, commands.ToArray());
 		Assert.Matches("page WEAPON_NAME_SCREEN  \"[A-Z][a-z]+", output);
 		Assert.DoesNotContain("state PLAYING", output.Split("> show").Last());
@@ -41,13 +43,11 @@ public class WeaponTests
 		string[] steps = HostRun.Run(HostRun.SaveFolder(HostRun.kTutorialsDone), "touch 405 300", "wait 3", "release", "wait 1", "show",
 			"press HUD_BOMB", "wait 6", "show", "touch 405 300", "wait 0.5", "release", "wait 1", "show").Split("> show");
 		Assert.Contains("[HUD_BOMB]", steps[1]);
-		Assert.True(Number(steps[2], "score") > Number(steps[1], "score"));
+		Assert.True(Number(steps[2], "score ") > Number(steps[1], "score "));
 		Assert.Contains("time scale 1\n", steps[2]);
 		Assert.Contains("[HUD_PAUSE]", steps[3]);
 		Assert.DoesNotContain("[HUD_BOMB]", steps[3]);
 	}
-
-	static int Number(string output, string name) => int.Parse(Regex.Match(output, name + @" (\d+)").Groups[1].Value);
 
 	[Fact]
 	public void APowerUpRunsOutAndTheBoughtWeaponComesBack()
@@ -124,13 +124,14 @@ public class WeaponTests
 		var master = Master;
 		var foe = Foe("Formation_Bear0", new Vector3(0, 0, 8));
 		var gun = foe.GetComponentInChildren<cWeapon>();
-		int frozen = cSaveDataComponent_Player.GetInstance().GetSaveData().GetStatAsInt(cSaveDataComponent_Player.eStats.FROZEN_ENEMIES, cSaveDataComponent_Player.eStatType.RUN_STAT);
+		int Frozen() => cSaveDataComponent_Player.GetInstance().GetSaveData().GetStatAsInt(cSaveDataComponent_Player.eStats.FROZEN_ENEMIES, cSaveDataComponent_Player.eStatType.RUN_STAT);
+		int frozen = Frozen();
 		master.m_WeaponManager.GetProjectile(Pr.POPSICLE).Fire(foe.transform.position, 0, 1);
 		Player.Step(Program.kFrame);
 		var ice = foe.GetComponentInChildren<cIcecubeFreeze>();
 		Assert.NotNull(ice);
 		Assert.False(gun.IsFiring());
-		Assert.Equal(frozen + 1, cSaveDataComponent_Player.GetInstance().GetSaveData().GetStatAsInt(cSaveDataComponent_Player.eStats.FROZEN_ENEMIES, cSaveDataComponent_Player.eStatType.RUN_STAT));
+		Assert.Equal(frozen + 1, Frozen());
 		Player.Run(master.m_WeaponManager.m_PopsicleFreezeTime + 1.5f, Program.kFrame);
 		Assert.False(ice.gameObject.activeSelf);
 		Assert.Same(master.m_WeaponManager.transform, ice.transform.parent);

@@ -14,9 +14,9 @@ public class cWeaponPickup : cPickup
 
 	public override void Update()
 	{
-		base.Update();
+		m_fTimer += Time.deltaTime;		// on past the end of its path until it leaves the play area (cPickup.LateUpdate)
 
-		transform.localPosition = Vector3.Lerp(m_From, m_To, Mathf.Max(m_fTimer, 0.0f) / m_fTravelTime);
+		transform.localPosition = Vector3.LerpUnclamped(m_From, m_To, Mathf.Max(m_fTimer, 0.0f) / m_fTravelTime);
 		if (m_ObjectRotation != 0.0f)
 		{
 			transform.localEulerAngles = new Vector3(0.0f, transform.localEulerAngles.y + (Time.deltaTime * (360.0f / m_ObjectRotation)), 0.0f);

@@ -161,6 +161,7 @@ public class cBossBattle : cEnemyBehaviourSpawner
 			break;
 		case ePhases.PHASE_1: 
 			SetChildSpawnRate( UnityEngine.Random.Range( m_ChildSpawnRates[1].x, m_ChildSpawnRates[1].y ) );
+			cMasterManager.GetInstance().m_GameManager.UpdateInGameMusic( false );
 			break;
 		case ePhases.PHASE_2: 
 			cMasterManager.GetInstance().m_VOManager.PlayBossVO( cVOManager.eBossVOType.CHANGED_PHASE );

@@ -131,12 +131,13 @@ public class cGameManager : MonoBehaviour
 				cAudioManager.GetInstance().PlayMusic(cAudioManager.eMusic.TITLE_LOOP, true, 0.5f); 
 				m_Score = 0;
 
-				// Leave the page that led here for the title (the title's own tutorials stay)
+				// Leave the page that led here for the title (the title's own tutorials stay); the results page at once, so that
+				// it gives the llama back before the llama restarts below
 				foreach (cPage.ePage Page in System.Enum.GetValues(typeof(cPage.ePage)))
 				{
 					if (Page != cPage.ePage.TITLE_SCREEN && Page != cPage.ePage.TRANSITION_SCREEN && Page != cPage.ePage.TUTORIAL_CHARACTER_STORE && Page != cPage.ePage.TUTORIAL_WEAPON_STORE)
 					{
-						m_UIManager.HidePage(Page, false);
+						m_UIManager.HidePage(Page, Page == cPage.ePage.RESULTS_SCREEN);
 					}
 				}
 				m_UIManager.ShowPage(cPage.ePage.TITLE_SCREEN);
