@@ -94,6 +94,11 @@ public static class Program
 		s.AppendLine($"state {master.m_GameManager.GetState()}  score {master.m_GameManager.GetScore()}  coins {save.GetCurrency()}  best {save.GetBestScore()}  time scale {Time.timeScale:0.##}");
 		var audio = cAudioManager.GetInstance();
 		if (audio != null) s.AppendLine("music " + (audio.GetPlayingMusic()?.ToString() ?? "none"));
+		var boss = master.m_EnemyManager.GetCurrentBossBattle();
+		if (boss != null) s.AppendLine($"boss {boss.m_BossBattle} {boss.GetPhase()}  damage {boss.GetBossBehaviour().GetDamage()}");
+		var thief = master.m_EnemyManager.GetCurrentClamburglar();
+		var popup = thief?.GetComponentInChildren<cClamburglarItemPopup>();
+		if (thief != null) s.AppendLine("clamburglar" + (thief.IsDead() ? " beaten" : "") + (popup.m_Currency.activeSelf ? "  popup coin" : popup.m_Star_1.activeSelf || popup.m_Star_2.activeSelf ? "  popup weapon" : ""));
 		foreach (cPage.ePage p in Enum.GetValues(typeof(cPage.ePage)))
 		{
 			var page = master.m_UIManager.GetPage(p);

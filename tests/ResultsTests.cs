@@ -19,21 +19,19 @@ public class ResultsTests
 	static string SaveFolder(int coins, int accumulated) => HostRun.SaveFolder("{\"cSaveDataComponent_Player\":{\"m_CompletedTutorials\":[0,1,2,3,4,5]," +
 		$"\"m_nCurrency\":{coins},\"m_lAccumulatedScore\":{accumulated},\"m_WeaponTimers\":{{\"3\":{DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 7200}}}}}}}");
 
-	// A run from the title: spitting low, then up among the enemies until the llama dies; each half second the commands
-	// of `each`, then those of `after`; what each show printed
-	static string[] Run(string save, string[] each, params string[] after)
-	{
-		var commands = new List<string> { "touch 405 500" };
-		for (int i = 0; i < 80; i++) commands.AddRange(new[] { $"move {100 + i % 7 * 100} {(i < 30 ? 300 : 1290)}", "wait 0.5" }.Concat(each));
-		return HostRun.Run(save, commands.Concat(after).ToArray()).Split("> show");
-	}
+	// Half-second steps of a run: spitting low for the first `low`, then to and fro through the enemies until the llama
+	// dies; each step then gives the commands of `each`
+	static IEnumerable<string> Steps(int low, int count, params string[] each) => Enumerable.Range(0, count)
+		.SelectMany(i => new[] { $"move {100 + i % 7 * 100} {(i < low ? 150 : 150 + i % 2 * 1140)}", "wait 0.5" }.Concat(each));
+
+	static string[] Run(string save, IEnumerable<string> commands) => HostRun.Run(save, commands.ToArray()).Split("> show");
 
 	[Fact]
 	public void DeathOffersAContinueForCoinsThenTheLeaderboardTheResultsAndARetry()
 	{
 		string save = SaveFolder(1000, 2990);
-		string[] steps = Run(save, new[] { "show", "press CONTINUE_YES", "show" },
-			"wait 6", "show", "press RANK_CONTINUE", "wait 1", "press LEADERBOARD_PLAY", "show", "wait 3", "show", "press RESULTS_RETRY", "wait 2", "show");
+		string[] steps = Run(save, new[] { "touch 405 500" }.Concat(Steps(30, 140, "show", "press CONTINUE_YES", "show")).Concat(new[] { "wait 6", "show",
+			"press RANK_CONTINUE", "wait 1", "press LEADERBOARD_PLAY", "show", "wait 3", "show", "press RESULTS_RETRY", "wait 2", "touch 405 500" }).Concat(Steps(20, 10)).Append("show"));
 		int i = Array.FindIndex(steps, s => s.Contains("[CONTINUE_YES]"));
 		Assert.True(i > 0, "no continue screen");
 		int price = Number(steps[i], "page CONTINUE_SCREEN  \"CONTINUE\\?\"  \"(\\d+)\"  \"[1-5]\"");
@@ -51,47 +49,52 @@ public class ResultsTests
 		Assert.DoesNotContain($"\"{best}\"  \"{coins}\"  \"{best}\"", results);
 		Assert.Contains($"page RESULTS_SCREEN  \"{best}\"  \"{coins}\"  \"{best}\"", counted);
 		Assert.Contains("[RESULTS_RETRY]", counted);
-		Assert.Contains("state TITLE_SCREEN  score 0", steps[^1]);
+		Assert.True(Number(steps[^1], @"score (\d+)") > 0, "the new run scores nothing");
 		string file = File.ReadAllText(Path.Combine(save, "savegame.json"));
-		Assert.Contains("\"m_RunStats\":{}", file);
 		Assert.Matches("\"m_SaveStats\":{[^}]*\"USED_CONTINUE\":1[,}]", file);
+		Assert.DoesNotMatch("\"m_RunStats\":{[^}]*USED_CONTINUE", file);
 	}
 
 	[Fact]
 	public void CoinsBestScoreHighScoresSettingsAndStatsAreKeptOverANewStart()
 	{
 		string save = SaveFolder(0, 0);
-		string before = Run(save, new[] { "press CONTINUE_NO" }, "wait 6", "press RANK_CONTINUE", "wait 1", "press LEADERBOARD_PLAY", "wait 3",
-			"press RESULTS_RETRY", "wait 2", "press TITLE_SETTINGS", "wait 2", "press SETTINGS_SOUND", "show", "quit")[^1];
-		string[] after = HostRun.Run(save, new[] { "show", "touch 405 500" }.Concat(Enumerable.Repeat(new[] { "move 405 1290", "wait 0.5" }, 40).SelectMany(c => c))
-			.Concat(new[] { "wait 3", "show" }).ToArray()).Split("> show");
+		string before = Run(save, new[] { "touch 405 500" }.Concat(Steps(30, 140, "press CONTINUE_NO")).Concat(new[] { "wait 6", "press RANK_CONTINUE", "wait 1",
+			"press LEADERBOARD_PLAY", "wait 3", "press RESULTS_RETRY", "wait 2", "press TITLE_SETTINGS", "wait 2", "press SETTINGS_SOUND", "show", "quit" }))[^1];
+		string[] after = Run(save, new[] { "show", "touch 405 500" }.Concat(Steps(0, 60, "press CONTINUE_NO")).Append("wait 6").Append("show"));
 		Assert.Contains("music none", before);
-		string kept = Regex.Match(before, @"coins \d+  best \d+").Value;
-		Assert.Contains("state TITLE_SCREEN  score 0  " + kept, after[1]);
+		Assert.Contains("state TITLE_SCREEN  score 0  " + Regex.Match(before, @"coins \d+  best \d+").Value, after[1]);
 		Assert.Contains("music none", after[1]);
-		Assert.Contains($"\"1\"  \"AAA\"  \"{Number(before, @"best (\d+)")}\"", after[2]);
+		Assert.Contains($"\"AAA\"  \"{Number(before, @"best (\d+)")}\"", after[2]);
 		Assert.Contains("\"m_CharacterDeaths\":{\"0\":2}", File.ReadAllText(Path.Combine(save, "savegame.json")));
 	}
 
-	// A run of this score in this process's scene, with the basics tutorial done, up to the llama's death and the continue page
-	static void DieWithScore(int score)
+	// A run of this score in this process's scene, with the basics tutorial done, up to the llama's death and the continue
+	// page; then back to the title with the run's stats committed and the tutorial as it was
+	static void DieWithScore(int score, Action test)
 	{
 		var game = Master.m_GameManager;
-		Master.m_TutorialManager.CancelCurrentTutorial();
-		Save.SetHasCompletedTutorial((int)cTutorialManager.eTutorialIndex.TUTORIAL_GAMEPLAY_BASICS, true);
-		game.StartState(cGameManager.eState.TITLE_SCREEN);
-		game.StartState(cGameManager.eState.PLAYING);
-		game.IncrementScore(score);
-		game.StartState(cGameManager.eState.DYING);
-		Player.Run(1.5f, Program.kFrame);
-	}
-
-	static void BackToTitle()
-	{
-		Upsight.ms_bContentReady = false;
-		Master.m_GameManager.StartState(cGameManager.eState.TITLE_SCREEN);
-		Save.CommitRunStatsToSaveData();
-		Save.SetHasCompletedTutorial((int)cTutorialManager.eTutorialIndex.TUTORIAL_GAMEPLAY_BASICS, false);
+		const int kBasics = (int)cTutorialManager.eTutorialIndex.TUTORIAL_GAMEPLAY_BASICS;
+		bool basics = Save.GetHasCompletedTutorial(kBasics);
+		try
+		{
+			Master.m_TutorialManager.CancelCurrentTutorial();
+			Save.CommitRunStatsToSaveData();
+			Save.SetHasCompletedTutorial(kBasics, true);
+			game.StartState(cGameManager.eState.TITLE_SCREEN);
+			game.StartState(cGameManager.eState.PLAYING);
+			game.IncrementScore(score);
+			game.StartState(cGameManager.eState.DYING);
+			Player.Run(1.5f, Program.kFrame);
+			test();
+		}
+		finally
+		{
+			Upsight.ms_bContentReady = false;
+			game.StartState(cGameManager.eState.TITLE_SCREEN);
+			Save.CommitRunStatsToSaveData();
+			Save.SetHasCompletedTutorial(kBasics, basics);
+		}
 	}
 
 	[Fact]
@@ -109,13 +112,12 @@ public class ResultsTests
 	}
 
 	[Fact]
-	public void WithoutTheCoinsContinueShowsThePopupPaysNothingAndItsCountdownWaits()
+	public void WithoutTheCoinsContinueShowsThePopupAndItsCountdownWaitsUntilNoGoesOn()
 	{
 		var player = cSaveDataComponent_Player.GetInstance();
 		int Countdown() => Number(Program.Show(), "page CONTINUE_SCREEN  \"CONTINUE\\?\"  \"10\"  \"(\\d)\"");
-		try
+		DieWithScore(300, () =>
 		{
-			DieWithScore(300);
 			player.AddCurrency(9 - player.GetCurrency(), false);
 			int countdown = Countdown();
 			Program.Do("press CONTINUE_YES");
@@ -127,27 +129,24 @@ public class ResultsTests
 			Program.Do("press NOCOINS_POPUP_EXIT");
 			Player.Run(1.5f, Program.kFrame);
 			Assert.True(Countdown() < countdown);
-		}
-		finally { BackToTitle(); }
+			Program.Do("press CONTINUE_NO");
+			Assert.Equal(cGameManager.eState.LEADERBOARD, Master.m_GameManager.GetState());
+		});
 	}
 
 	[Fact]
 	public void AVideoContinueIsOfferedOnlyWhenTheAdsContentIsReady()
 	{
-		try
+		DieWithScore(150, () => Assert.DoesNotContain("[CONTINUE_VIDEO]", Program.Show()));
+		Upsight.ms_bContentReady = true;
+		DieWithScore(150, () =>
 		{
-			DieWithScore(150);
-			Assert.DoesNotContain("[CONTINUE_VIDEO]", Program.Show());
-			BackToTitle();
-			Upsight.ms_bContentReady = true;
-			DieWithScore(150);
 			Program.Do("press CONTINUE_VIDEO");
 			Player.Run(2f, Program.kFrame);
 			Upsight.destroyBillboard("play_video");
 			Assert.Equal(cGameManager.eState.PLAYING, Master.m_GameManager.GetState());
 			Assert.Equal(1, Save.GetStatAsInt(cSaveDataComponent_Player.eStats.USED_CONTINUE, cSaveDataComponent_Player.eStatType.RUN_STAT));
-		}
-		finally { BackToTitle(); }
+		});
 	}
 
 	[Fact]

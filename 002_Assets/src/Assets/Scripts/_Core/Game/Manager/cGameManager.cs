@@ -441,7 +441,7 @@ public class cGameManager : MonoBehaviour
 					cSaveDataComponent_Player SaveDataPlayer = cSaveDataComponent_Player.GetInstance();
 
                     int score_multiplier = cMasterManager.GetInstance().m_TweakablesManager.m_ScoreMultiplier;
-					m_bNewHighScore = m_bNewHighScore || SaveDataPlayer.TrySetBestScore(m_Score, fScoreMultiplier);
+					m_bNewHighScore = SaveDataPlayer.TrySetBestScore(m_Score, fScoreMultiplier) || m_bNewHighScore;
 
                     // If there's enough in the score, then we can display the continue page,
                     // otherwise it's leaderboard time!
