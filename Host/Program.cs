@@ -98,7 +98,7 @@ public static class Program
 		if (boss != null) s.AppendLine($"boss {boss.m_BossBattle} {boss.GetPhase()}  damage {boss.GetBossBehaviour().GetDamage()}");
 		var thief = master.m_EnemyManager.GetCurrentClamburglar();
 		var popup = thief?.GetComponentInChildren<cClamburglarItemPopup>();
-		if (thief != null) s.AppendLine("clamburglar" + (thief.IsDead() ? " beaten" : "") + (popup.m_Currency.activeSelf ? "  popup coin" : popup.m_Star_1.activeSelf || popup.m_Star_2.activeSelf ? "  popup weapon" : ""));
+		if (thief != null) s.AppendLine("clamburglar  popup" + string.Concat(new[] { popup.m_Currency, popup.m_Star_1, popup.m_Star_2 }.Where(o => o.activeSelf).Select(o => " " + o.name)));
 		foreach (cPage.ePage p in Enum.GetValues(typeof(cPage.ePage)))
 		{
 			var page = master.m_UIManager.GetPage(p);

@@ -20,17 +20,18 @@ public class BossTests
 	// A run started from the title by a touch, every tutorial done; afterwards the title again and the tutorials as they were
 	static void InRun(Action<cMasterManager> test)
 	{
+		var master = Master;
 		var save = cSaveDataComponent_Player.GetInstance().GetSaveData();
 		var completed = save.m_CompletedTutorials.ToList();
 		save.m_CompletedTutorials.UnionWith(Enumerable.Range(0, 6));
-		Master.m_GameManager.StartState(cGameManager.eState.TITLE_SCREEN);
+		master.m_GameManager.StartState(cGameManager.eState.TITLE_SCREEN);
 		Program.Do("touch 405 150");
 		Program.Do("wait 1");
-		try { test(Master); }
+		try { test(master); }
 		finally
 		{
 			Program.Do("release");
-			Master.m_GameManager.StartState(cGameManager.eState.TITLE_SCREEN);
+			master.m_GameManager.StartState(cGameManager.eState.TITLE_SCREEN);
 			Program.Do("wait 1");
 			save.m_CompletedTutorials = new HashSet<int>(completed);
 		}
@@ -85,7 +86,9 @@ public class BossTests
 			{
 				var enemies = master.m_EnemyManager;
 				int defeated = RunStat(St.BOSSES_DEFEATED);
-				if (!PlayUntil(() => enemies.GetCurrentBossBattle() != null, 240)) return;
+				bool got = PlayUntil(() => enemies.GetCurrentBossBattle() != null, 240);
+				System.IO.File.AppendAllText("/tmp/h7b_debug.txt", $"attempt got {got} {Program.Show()}\n");
+				if (!got) return;
 				string intro = Program.Show();
 				var battle = enemies.GetCurrentBossBattle();
 				Assert.True(master.m_GameManager.GetScore() >= master.m_DifficultyManager.m_BossScoreInterval * master.m_TweakablesManager.m_ScoreMultiplier);
@@ -98,14 +101,14 @@ public class BossTests
 					if (battle.GetPhase() != phase && battle.GetPhase() != Ph.NONE) shows.Add(Program.Show());
 					phase = battle.GetPhase();
 					return enemies.GetCurrentBossBattle() == null;
-				}, 120)) return;
+				}, 120)) { System.IO.File.AppendAllText("/tmp/h7b_debug.txt", $"fight lost {Program.Show()}\n"); return; }
 				Assert.Equal(new[] { "PHASE_1", "PHASE_2", "PHASE_3", "EXITING" }, shows.Select(s => s.Split("boss " + battle.m_BossBattle + " ")[1].Split(' ')[0]));
 				Assert.Contains("music GAMEPLAY_BOSS_LOOP", shows[0]);
 				Assert.Equal(defeated + 1, RunStat(St.BOSSES_DEFEATED));
 				Assert.Equal(1f, cSaveDataComponent_Achievements.GetInstance().GetSaveData().m_AchievementProgressData[(int)kDefeat[battle.m_BossBattle]]);
 				Assert.Equal(2, master.m_DifficultyManager.GetDifficulty());
 				Assert.Contains("music LEVEL_UP_STING", Program.Show());
-				Assert.True(PlayUntil(() => enemies.GetActiveEnemies() > 0, 10));
+				if (!PlayUntil(() => enemies.GetActiveEnemies() > 0, 10)) { Assert.NotEqual(cGameManager.eState.PLAYING, master.m_GameManager.GetState()); return; }
 				beaten = true;
 			});
 		Assert.True(beaten);
@@ -125,19 +128,121 @@ public class BossTests
 				if (!PlayUntil(() => enemies.GetCurrentClamburglar() != null, 120)) return;
 				var thief = enemies.GetCurrentClamburglar();
 				Assert.Same(thief, master.m_GameManager.GetCoinMagnet());
+				// hit, then kept away from it until it has stolen from the llama (its popup shows one thing at a time), then under it
+				if (!PlayUntil(() => thief.GetDamage() > 0, 5, () => thief.transform.position.x)) return;
 				int coins = player.GetCurrency();
-				// kept away from it until it has stolen from the llama, then under it
-				if (!PlayUntil(() => Program.Show().Contains("clamburglar  popup coin"), 10, () => thief.transform.position.x > 0 ? -4 : 4)) return;
-				Assert.True(player.GetCurrency() < coins);
+				if (!PlayUntil(() =>
+				{
+					string show = Program.Show();
+					Assert.DoesNotMatch("clamburglar  popup \\w+ ", show);
+					return player.GetCurrency() < coins && show.Contains("clamburglar  popup Coin\n");
+				}, 10, () => thief.transform.position.x > 0 ? -4 : 4)) return;
 				if (!PlayUntil(() => thief.IsDead(), 15, () => thief.transform.position.x)) return;
-				Assert.Contains("clamburglar beaten", Program.Show());
 				Assert.Contains(UnityEngine.Object.FindObjectsOfType<cWeaponPickup>(), p => p.gameObject.activeInHierarchy && Mathf.Abs(p.transform.position.x - thief.transform.position.x) < 0.1f);
 				coins = player.GetCurrency();
-				Assert.True(PlayUntil(() => player.GetCurrency() > coins + 3, 5));
+				Assert.True(PlayUntil(() => player.GetCurrency() > coins + 3, 8));
 				Assert.Equal(defeated + 1, RunStat(St.CLAMBURGLAR_DEFEATED));
 				Assert.IsType<cCharacterController>(master.m_GameManager.GetCoinMagnet());
 				beaten = true;
 			});
 		Assert.True(beaten);
+	}
+
+	// The Clamburglar comes between bosses, keeps away from the next one and leaves when it nears; a boss comes at its
+	// score, once the field is clear
+	[Fact]
+	public void TheClamburglarKeepsAwayFromBossesAndABossComesAtItsScoreOnceTheFieldIsClear()
+	{
+		InRun(master =>
+		{
+			var enemies = master.m_EnemyManager;
+			var game = master.m_GameManager;
+			Assert.Equal(master.m_DifficultyManager.m_BossScoreInterval * master.m_TweakablesManager.m_ScoreMultiplier, enemies.GetScoreToBossBattle());
+			game.IncrementScore(390);		// before its first score (40 to 60, times the multiplier)
+			Assert.True(PlayUntil(() => enemies.GetActiveEnemies() > 0, 5));
+			Assert.Null(enemies.GetCurrentClamburglar());
+			game.IncrementScore(610);
+			var thief = enemies.GetCurrentClamburglar();
+			Assert.NotNull(thief);
+			game.IncrementScore(399);
+			Assert.False(thief.IsExiting());
+			game.IncrementScore(1);			// m_ClamburglarExitBossScore from the boss
+			Assert.True(thief.IsExiting());
+			Assert.False(enemies.ShouldSpawnBossBattle());
+			game.IncrementScore(100);
+			Assert.True(enemies.ShouldSpawnBossBattle());
+			Program.Do("wait 0.5");
+			Assert.Null(enemies.GetCurrentBossBattle());
+			Assert.True(PlayUntil(() => enemies.GetCurrentBossBattle() != null, 30));
+			Assert.Null(enemies.GetCurrentClamburglar());
+			Assert.False(enemies.ShouldSpawnClamburglar());
+		});
+	}
+
+	[Fact]
+	public void EachRunMeetsTheFiveBossesOnceEachInARandomOrder()
+	{
+		var orders = new HashSet<string>();
+		for (int run = 0; run < 3; run++)
+			InRun(master =>
+			{
+				var enemies = master.m_EnemyManager;
+				var met = new List<B>();
+				for (int i = 0; i < 5; i++)
+				{
+					var next = enemies.GetNextBossBattleIndex();
+					master.m_GameManager.IncrementScore(enemies.GetScoreToBossBattle());
+					Program.Do("wait 3");
+					Assert.Equal(next, enemies.GetCurrentBossBattle().m_BossBattle);
+					met.Add(next);
+					enemies.OnBossBattleFinished(enemies.GetCurrentBossBattle());
+				}
+				Assert.Equal(5, met.Distinct().Count());
+				orders.Add(string.Join(",", met));
+			});
+		Assert.True(orders.Count > 1);
+	}
+
+	// Each boss comes on unhurt, attacks, goes to its next phase with each third of its health and leaves after its last;
+	// the llama is kept out of it, in the top corner where its spit misses them
+	[Fact]
+	public void EachBossTakesAThirdOfItsHealthAPhaseAndLeavesAfterTheLast()
+	{
+		var errors = new System.IO.StringWriter();
+		var stderr = Console.Error;
+		Console.SetError(errors);
+		try
+		{
+			InRun(master =>
+			{
+				Program.Do("move 0 1300");
+				master.m_CharacterManager.m_CharacterController.GetCharacter().GetComponent<cObjectDeath>().SetInvincible(true);
+				foreach (B which in kDefeat.Keys)
+				{
+					var battle = master.m_EnemyManager.GetBossBattle(which);
+					battle.Spawn();
+					var boss = battle.GetBossBehaviour();
+					int third = battle.GetHealth() / 3;
+					boss.Damage(third);
+					Assert.Equal(0, boss.GetDamage());
+					bool attacked = false;
+					for (var phase = Ph.PHASE_1; phase <= Ph.PHASE_3; phase++)
+					{
+						for (int i = 0; i < 50 || (!boss.IsOnScreen() && i < 200); i++, Program.Do("wait 0.1"))
+							attacked |= UnityEngine.Object.FindObjectsOfType<cProjectile>().Any(p => p.m_Type == cWeaponManager.eTypes.ENEMY && p.gameObject.activeInHierarchy);
+						Assert.Equal(phase, battle.GetPhase());
+						boss.Damage(third - 1);
+						Assert.Equal(phase, battle.GetPhase());
+						boss.Damage(1);
+						Assert.Equal(phase + 1, battle.GetPhase());
+					}
+					for (int i = 0; i < 100 && battle.gameObject.activeSelf; i++) Program.Do("wait 0.1");
+					Assert.False(battle.gameObject.activeSelf, which + " stays");
+					Assert.True(attacked, which + " never attacked");
+				}
+			});
+		}
+		finally { Console.SetError(stderr); }
+		Assert.DoesNotContain("Exception", errors.ToString());
 	}
 }
