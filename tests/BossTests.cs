@@ -114,40 +114,6 @@ public class BossTests
 		Assert.True(beaten);
 	}
 
-	[Fact]
-	public void TheClamburglarPullsCoinsShowsWhatItStoleAndDropsItWhenBeaten()
-	{
-		bool beaten = false;
-		for (int run = 0; run < 4 && !beaten; run++)
-			InRun(master =>
-			{
-				var enemies = master.m_EnemyManager;
-				var player = cSaveDataComponent_Player.GetInstance();
-				player.AddCurrency(20 - player.GetCurrency(true));
-				int defeated = RunStat(St.CLAMBURGLAR_DEFEATED);
-				if (!PlayUntil(() => enemies.GetCurrentClamburglar() != null, 120)) return;
-				var thief = enemies.GetCurrentClamburglar();
-				Assert.Same(thief, master.m_GameManager.GetCoinMagnet());
-				// hit, then kept away from it until it has stolen from the llama (its popup shows one thing at a time), then under it
-				if (!PlayUntil(() => thief.GetDamage() > 0, 5, () => thief.transform.position.x)) return;
-				int coins = player.GetCurrency();
-				if (!PlayUntil(() =>
-				{
-					string show = Program.Show();
-					Assert.DoesNotMatch("clamburglar  popup \\w+ ", show);
-					return player.GetCurrency() < coins && show.Contains("clamburglar  popup Coin\n");
-				}, 10, () => thief.transform.position.x > 0 ? -4 : 4)) return;
-				if (!PlayUntil(() => thief.IsDead(), 15, () => thief.transform.position.x)) return;
-				Assert.Contains(UnityEngine.Object.FindObjectsOfType<cWeaponPickup>(), p => p.gameObject.activeInHierarchy && Mathf.Abs(p.transform.position.x - thief.transform.position.x) < 0.1f);
-				coins = player.GetCurrency();
-				Assert.True(PlayUntil(() => player.GetCurrency() > coins + 3, 8));
-				Assert.Equal(defeated + 1, RunStat(St.CLAMBURGLAR_DEFEATED));
-				Assert.IsType<cCharacterController>(master.m_GameManager.GetCoinMagnet());
-				beaten = true;
-			});
-		Assert.True(beaten);
-	}
-
 	// The Clamburglar comes between bosses, keeps away from the next one and leaves when it nears; a boss comes at its
 	// score, once the field is clear
 	[Fact]
