@@ -47,6 +47,7 @@ public class SaveDataTests
 	public void RunStatsJoinTheSavedOnesOnceWhenTheRunIsCommitted()
 	{
 		var stat = cSaveDataComponent_Player.eStats.BEARS_KILLED;
+		Save.CommitRunStatsToSaveData();
 		int saved = Save.GetStatAsInt(stat, cSaveDataComponent_Player.eStatType.SAVE_STAT);
 		Save.IncreaseRunStat(stat, 3);
 		Assert.Equal(saved + 3, Save.GetStatAsIntCombined(stat));
