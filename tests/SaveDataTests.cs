@@ -9,7 +9,8 @@ using Xunit;
 // The save and the preferences go to a folder of this test run's own.
 public class SaveDataTests
 {
-	static SaveDataTests() { Player.PersistentDataPath = Directory.CreateTempSubdirectory("llama-rules-").FullName; }
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void UseAFolderOfThisRun() { Player.PersistentDataPath = Directory.CreateTempSubdirectory("llama-rules-").FullName; }
 
 	static cSaveDataComponent_Player.cSaveDataPlayer Save => cSaveDataComponent_Player.GetInstance().GetSaveData();
 
