@@ -87,7 +87,6 @@ public class BossTests
 				var enemies = master.m_EnemyManager;
 				int defeated = RunStat(St.BOSSES_DEFEATED);
 				bool got = PlayUntil(() => enemies.GetCurrentBossBattle() != null, 240);
-				System.IO.File.AppendAllText("/tmp/h7b_debug.txt", $"attempt got {got} {Program.Show()}\n");
 				if (!got) return;
 				string intro = Program.Show();
 				var battle = enemies.GetCurrentBossBattle();
@@ -101,7 +100,7 @@ public class BossTests
 					if (battle.GetPhase() != phase && battle.GetPhase() != Ph.NONE) shows.Add(Program.Show());
 					phase = battle.GetPhase();
 					return enemies.GetCurrentBossBattle() == null;
-				}, 120)) { System.IO.File.AppendAllText("/tmp/h7b_debug.txt", $"fight lost {Program.Show()}\n"); return; }
+				}, 120)) return;
 				Assert.Equal(new[] { "PHASE_1", "PHASE_2", "PHASE_3", "EXITING" }, shows.Select(s => s.Split("boss " + battle.m_BossBattle + " ")[1].Split(' ')[0]));
 				Assert.Contains("music GAMEPLAY_BOSS_LOOP", shows[0]);
 				Assert.Equal(defeated + 1, RunStat(St.BOSSES_DEFEATED));
