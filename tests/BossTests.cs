@@ -17,13 +17,15 @@ public class BossTests
 	static int RunStat(St stat) => cSaveDataComponent_Player.GetInstance().GetSaveData().GetStatAsInt(stat, cSaveDataComponent_Player.eStatType.RUN_STAT);
 	static readonly Dictionary<B, A> kDefeat = new() { [B.BARISTA] = A.DEFEAT_BARISTA, [B.BIKE_MESSENGER] = A.DEFEAT_BIKE_MESSENGER, [B.GIANT_CHICKEN] = A.DEFEAT_CHICKEN, [B.HIPSTER_HEAD] = A.DEFEAT_HIPSTER, [B.ROLLER_DERBY] = A.DEFEAT_ROLLER_DERBY };
 
-	// A run started from the title by a touch, every tutorial done; afterwards the title again and the tutorials as they were
+	// A run started from the title by a touch, every tutorial done; afterwards its stats committed (as quitting it does), the
+	// title again and the tutorials as they were
 	static void InRun(Action<cMasterManager> test)
 	{
 		var master = Master;
 		var save = cSaveDataComponent_Player.GetInstance().GetSaveData();
 		var completed = save.m_CompletedTutorials.ToList();
 		save.m_CompletedTutorials.UnionWith(Enumerable.Range(0, 6));
+		master.m_TutorialManager.CancelCurrentTutorial();
 		master.m_GameManager.StartState(cGameManager.eState.TITLE_SCREEN);
 		Program.Do("touch 405 150");
 		Program.Do("wait 1");
@@ -31,6 +33,7 @@ public class BossTests
 		finally
 		{
 			Program.Do("release");
+			save.CommitRunStatsToSaveData();
 			master.m_GameManager.StartState(cGameManager.eState.TITLE_SCREEN);
 			Program.Do("wait 1");
 			save.m_CompletedTutorials = new HashSet<int>(completed);
@@ -86,8 +89,7 @@ public class BossTests
 			{
 				var enemies = master.m_EnemyManager;
 				int defeated = RunStat(St.BOSSES_DEFEATED);
-				bool got = PlayUntil(() => enemies.GetCurrentBossBattle() != null, 240);
-				if (!got) return;
+				if (!PlayUntil(() => enemies.GetCurrentBossBattle() != null, 240)) return;
 				string intro = Program.Show();
 				var battle = enemies.GetCurrentBossBattle();
 				Assert.True(master.m_GameManager.GetScore() >= master.m_DifficultyManager.m_BossScoreInterval * master.m_TweakablesManager.m_ScoreMultiplier);
@@ -108,6 +110,40 @@ public class BossTests
 				Assert.Equal(2, master.m_DifficultyManager.GetDifficulty());
 				Assert.Contains("music LEVEL_UP_STING", Program.Show());
 				if (!PlayUntil(() => enemies.GetActiveEnemies() > 0, 10)) { Assert.NotEqual(cGameManager.eState.PLAYING, master.m_GameManager.GetState()); return; }
+				beaten = true;
+			});
+		Assert.True(beaten);
+	}
+
+	[Fact]
+	public void TheClamburglarPullsCoinsShowsWhatItStoleAndDropsItWhenBeaten()
+	{
+		bool beaten = false;
+		for (int run = 0; run < 4 && !beaten; run++)
+			InRun(master =>
+			{
+				var enemies = master.m_EnemyManager;
+				var player = cSaveDataComponent_Player.GetInstance();
+				player.AddCurrency(20 - player.GetCurrency(true));
+				int defeated = RunStat(St.CLAMBURGLAR_DEFEATED);
+				if (!PlayUntil(() => enemies.GetCurrentClamburglar() != null, 120)) return;
+				var thief = enemies.GetCurrentClamburglar();
+				Assert.Same(thief, master.m_GameManager.GetCoinMagnet());
+				// hit, then kept away from it until it has stolen from the llama (its popup shows one thing at a time), then under it
+				if (!PlayUntil(() => thief.GetDamage() > 0, 5, () => thief.transform.position.x)) return;
+				int coins = player.GetCurrency();
+				if (!PlayUntil(() =>
+				{
+					string show = Program.Show();
+					Assert.DoesNotMatch("clamburglar  popup \\w+ ", show);
+					return player.GetCurrency() < coins && show.Contains("clamburglar  popup Coin\n");
+				}, 10, () => thief.transform.position.x > 0 ? -4 : 4)) return;
+				if (!PlayUntil(() => thief.IsDead(), 15, () => thief.transform.position.x)) return;
+				Assert.Contains(UnityEngine.Object.FindObjectsOfType<cWeaponPickup>(), p => p.gameObject.activeInHierarchy && Mathf.Abs(p.transform.position.x - thief.transform.position.x) < 0.1f);
+				coins = player.GetCurrency();
+				Assert.True(PlayUntil(() => player.GetCurrency() > coins + 3, 8));
+				Assert.Equal(defeated + 1, RunStat(St.CLAMBURGLAR_DEFEATED));
+				Assert.IsType<cCharacterController>(master.m_GameManager.GetCoinMagnet());
 				beaten = true;
 			});
 		Assert.True(beaten);
@@ -169,7 +205,7 @@ public class BossTests
 	}
 
 	// Each boss comes on unhurt, attacks, goes to its next phase with each third of its health and leaves after its last;
-	// the llama is kept out of it, in the top corner where its spit misses them
+	// the llama is kept out of it, not shooting and unhurt
 	[Fact]
 	public void EachBossTakesAThirdOfItsHealthAPhaseAndLeavesAfterTheLast()
 	{
@@ -180,7 +216,7 @@ public class BossTests
 		{
 			InRun(master =>
 			{
-				Program.Do("move 0 1300");
+				master.m_CharacterManager.m_CharacterController.StopShooting();
 				master.m_CharacterManager.m_CharacterController.GetCharacter().GetComponent<cObjectDeath>().SetInvincible(true);
 				foreach (B which in kDefeat.Keys)
 				{
