@@ -15,6 +15,8 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
+		string seed = Setting(args, "--seed", "LLAMA_SEED", null);
+		if (seed != null) Player.Seed = int.Parse(seed);
 		Start(Setting(args, "--data", "LLAMA_DATA", "savedata"));
 		Console.Write(Show());
 		string line;

@@ -27,9 +27,12 @@ static class HostRun
 		return cMasterManager.GetInstance();
 	}
 
+	/// <summary>The seed of every start's Random, so that each run plays the same way every time.</summary>
+	public const int kSeed = 1;
+
 	public static string Run(string saveFolder, params string[] commands)
 	{
-		var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --data \"{saveFolder}\"")
+		var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --data \"{saveFolder}\" --seed {kSeed}")
 		{
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
 		};

@@ -17,6 +17,8 @@ namespace UnityEngine
 		public static string PersistentDataPath = Path.Combine(Directory.GetCurrentDirectory(), "savedata");
 		public static string StreamingAssetsPath = Path.Combine(Directory.GetCurrentDirectory(), "StreamingAssets");
 		public static string PingHost = "127.0.0.1";
+		/// <summary>The seed of Random when the host fixes it: the game's own InitState then takes it instead of its own.</summary>
+		public static int? Seed;
 		public static int ScreenWidth = 1080, ScreenHeight = 1920;
 		public static TextWriter LogWriter = TextWriter.Null;
 		public static bool QuitRequested;

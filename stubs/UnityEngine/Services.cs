@@ -170,8 +170,8 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random s_Random = new System.Random();
-		public static void InitState(int seed) => s_Random = new System.Random(seed);
+		static System.Random s_Random = Player.Seed.HasValue ? new System.Random(Player.Seed.Value) : new System.Random();
+		public static void InitState(int seed) => s_Random = new System.Random(Player.Seed ?? seed);
 		public static int seed { set => InitState(value); }
 		public static float value => (float)s_Random.NextDouble();
 		public static int Range(int min, int max) => max <= min ? min : s_Random.Next(min, max);
