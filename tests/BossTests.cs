@@ -13,6 +13,8 @@ using St = cSaveDataComponent_Player.eStats;
 // the Host's own commands (Program.Do) and show (Program.Show), moved by a player who watches the screen.
 public class BossTests
 {
+	public BossTests() => HostRun.NewRuleTest();
+
 	static cMasterManager Master => HostRun.InProcessScene();
 	static int RunStat(St stat) => cSaveDataComponent_Player.GetInstance().GetSaveData().GetStatAsInt(stat, cSaveDataComponent_Player.eStatType.RUN_STAT);
 	static readonly Dictionary<B, A> kDefeat = new() { [B.BARISTA] = A.DEFEAT_BARISTA, [B.BIKE_MESSENGER] = A.DEFEAT_BIKE_MESSENGER, [B.GIANT_CHICKEN] = A.DEFEAT_CHICKEN, [B.HIPSTER_HEAD] = A.DEFEAT_HIPSTER, [B.ROLLER_DERBY] = A.DEFEAT_ROLLER_DERBY };
@@ -80,73 +82,75 @@ public class BossTests
 		return done();
 	}
 
+	// The llama is kept alive (as its bomb and a continue keep it) while it plays on to a boss and spits it down
+	static void Invincible(cMasterManager master) => master.m_CharacterManager.m_CharacterController.GetCharacter().GetComponent<cObjectDeath>().SetInvincible(true);
+
 	[Fact]
 	public void ABossComesAtItsScoreWithItsIntroAndMusicChangesPhaseIsBeatenAndHarderWavesComeBack()
 	{
-		bool beaten = false;
-		for (int run = 0; run < 4 && !beaten; run++)		// the llama may still be shot down: another run
-			InRun(master =>
+		InRun(master =>
+		{
+			var enemies = master.m_EnemyManager;
+			int defeated = RunStat(St.BOSSES_DEFEATED);
+			Invincible(master);
+			Assert.True(PlayUntil(() => enemies.GetCurrentBossBattle() != null, 240));
+			string intro = Program.Show();
+			var battle = enemies.GetCurrentBossBattle();
+			Assert.True(master.m_GameManager.GetScore() >= master.m_DifficultyManager.m_BossScoreInterval * master.m_TweakablesManager.m_ScoreMultiplier);
+			Assert.Contains("boss " + battle.m_BossBattle + " ENTERING", intro);
+			Assert.Matches("page INCOMING_BOSS_SCREEN  \"The [A-Z]", intro);
+			var shows = new List<string>();
+			Ph phase = Ph.ENTERING;
+			Assert.True(PlayUntil(() =>
 			{
-				var enemies = master.m_EnemyManager;
-				int defeated = RunStat(St.BOSSES_DEFEATED);
-				if (!PlayUntil(() => enemies.GetCurrentBossBattle() != null, 240)) return;
-				string intro = Program.Show();
-				var battle = enemies.GetCurrentBossBattle();
-				Assert.True(master.m_GameManager.GetScore() >= master.m_DifficultyManager.m_BossScoreInterval * master.m_TweakablesManager.m_ScoreMultiplier);
-				Assert.Contains("boss " + battle.m_BossBattle + " ENTERING", intro);
-				Assert.Matches("page INCOMING_BOSS_SCREEN  \"The [A-Z]", intro);
-				var shows = new List<string>();
-				Ph phase = Ph.ENTERING;
-				if (!PlayUntil(() =>
-				{
-					if (battle.GetPhase() != phase && battle.GetPhase() != Ph.NONE) shows.Add(Program.Show());
-					phase = battle.GetPhase();
-					return enemies.GetCurrentBossBattle() == null;
-				}, 120)) return;
-				Assert.Equal(new[] { "PHASE_1", "PHASE_2", "PHASE_3", "EXITING" }, shows.Select(s => s.Split("boss " + battle.m_BossBattle + " ")[1].Split(' ')[0]));
-				Assert.Contains("music GAMEPLAY_BOSS_LOOP", shows[0]);
-				Assert.Equal(defeated + 1, RunStat(St.BOSSES_DEFEATED));
-				Assert.Equal(1f, cSaveDataComponent_Achievements.GetInstance().GetSaveData().m_AchievementProgressData[(int)kDefeat[battle.m_BossBattle]]);
-				Assert.Equal(2, master.m_DifficultyManager.GetDifficulty());
-				Assert.Contains("music LEVEL_UP_STING", Program.Show());
-				if (!PlayUntil(() => enemies.GetActiveEnemies() > 0, 10)) { Assert.NotEqual(cGameManager.eState.PLAYING, master.m_GameManager.GetState()); return; }
-				beaten = true;
-			});
-		Assert.True(beaten);
+				if (battle.GetPhase() != phase && battle.GetPhase() != Ph.NONE) shows.Add(Program.Show());
+				phase = battle.GetPhase();
+				return enemies.GetCurrentBossBattle() == null;
+			}, 120));
+			Assert.Equal(new[] { "PHASE_1", "PHASE_2", "PHASE_3", "EXITING" }, shows.Select(s => s.Split("boss " + battle.m_BossBattle + " ")[1].Split(' ')[0]));
+			Assert.Contains("music GAMEPLAY_BOSS_LOOP", shows[0]);
+			Assert.Equal(defeated + 1, RunStat(St.BOSSES_DEFEATED));
+			Assert.Equal(1f, cSaveDataComponent_Achievements.GetInstance().GetSaveData().m_AchievementProgressData[(int)kDefeat[battle.m_BossBattle]]);
+			Assert.Equal(2, master.m_DifficultyManager.GetDifficulty());
+			Assert.Contains("music LEVEL_UP_STING", Program.Show());
+			Assert.True(PlayUntil(() => enemies.GetActiveEnemies() > 0, 10));
+		});
 	}
 
+	// The field cleared and the score past the Clamburglar's: it comes, takes a hit, steals from the llama (kept alive) and
+	// drops what it stole when beaten, where the finger waits for it
 	[Fact]
 	public void TheClamburglarPullsCoinsShowsWhatItStoleAndDropsItWhenBeaten()
 	{
-		bool beaten = false;
-		for (int run = 0; run < 4 && !beaten; run++)
-			InRun(master =>
+		InRun(master =>
+		{
+			var enemies = master.m_EnemyManager;
+			var player = cSaveDataComponent_Player.GetInstance();
+			player.AddCurrency(20 - player.GetCurrency(true));
+			int defeated = RunStat(St.CLAMBURGLAR_DEFEATED);
+			Invincible(master);
+			enemies.KillAllSpawned();
+			master.m_GameManager.IncrementScore(1000);
+			var thief = enemies.GetCurrentClamburglar();
+			Assert.NotNull(thief);
+			Assert.Same(thief, master.m_GameManager.GetCoinMagnet());
+			// hit, then kept away from it until it has stolen from the llama (its popup shows one thing at a time), then under it
+			Assert.True(PlayUntil(() => thief.GetDamage() > 0, 5, () => thief.transform.position.x));
+			int coins = player.GetCurrency();
+			Assert.True(PlayUntil(() =>
 			{
-				var enemies = master.m_EnemyManager;
-				var player = cSaveDataComponent_Player.GetInstance();
-				player.AddCurrency(20 - player.GetCurrency(true));
-				int defeated = RunStat(St.CLAMBURGLAR_DEFEATED);
-				if (!PlayUntil(() => enemies.GetCurrentClamburglar() != null, 120)) return;
-				var thief = enemies.GetCurrentClamburglar();
-				Assert.Same(thief, master.m_GameManager.GetCoinMagnet());
-				// hit, then kept away from it until it has stolen from the llama (its popup shows one thing at a time), then under it
-				if (!PlayUntil(() => thief.GetDamage() > 0, 5, () => thief.transform.position.x)) return;
-				int coins = player.GetCurrency();
-				if (!PlayUntil(() =>
-				{
-					string show = Program.Show();
-					Assert.DoesNotMatch("clamburglar  popup \\w+ ", show);
-					return player.GetCurrency() < coins && show.Contains("clamburglar  popup Coin\n");
-				}, 10, () => thief.transform.position.x > 0 ? -4 : 4)) return;
-				if (!PlayUntil(() => thief.IsDead(), 15, () => thief.transform.position.x)) return;
-				Assert.Contains(UnityEngine.Object.FindObjectsOfType<cWeaponPickup>(), p => p.gameObject.activeInHierarchy && Mathf.Abs(p.transform.position.x - thief.transform.position.x) < 0.1f);
-				coins = player.GetCurrency();
-				Assert.True(PlayUntil(() => player.GetCurrency() > coins + 3, 8));
-				Assert.Equal(defeated + 1, RunStat(St.CLAMBURGLAR_DEFEATED));
-				Assert.IsType<cCharacterController>(master.m_GameManager.GetCoinMagnet());
-				beaten = true;
-			});
-		Assert.True(beaten);
+				string show = Program.Show();
+				Assert.DoesNotMatch("clamburglar  popup \\w+ ", show);
+				return player.GetCurrency() < coins && show.Contains("clamburglar  popup Coin\n");
+			}, 10, () => thief.transform.position.x > 0 ? -4 : 4));
+			Assert.True(PlayUntil(() => thief.IsDead(), 15, () => thief.transform.position.x));
+			float drop = thief.transform.position.x;
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<cWeaponPickup>(), p => p.gameObject.activeInHierarchy && Mathf.Abs(p.transform.position.x - drop) < 0.1f);
+			coins = player.GetCurrency();
+			Assert.True(PlayUntil(() => player.GetCurrency() > coins + 3, 8, () => drop));
+			Assert.Equal(defeated + 1, RunStat(St.CLAMBURGLAR_DEFEATED));
+			Assert.IsType<cCharacterController>(master.m_GameManager.GetCoinMagnet());
+		});
 	}
 
 	// The Clamburglar comes between bosses, keeps away from the next one and leaves when it nears; a boss comes at its
@@ -217,7 +221,7 @@ public class BossTests
 			InRun(master =>
 			{
 				master.m_CharacterManager.m_CharacterController.StopShooting();
-				master.m_CharacterManager.m_CharacterController.GetCharacter().GetComponent<cObjectDeath>().SetInvincible(true);
+				Invincible(master);
 				foreach (B which in kDefeat.Keys)
 				{
 					var battle = master.m_EnemyManager.GetBossBattle(which);

@@ -30,6 +30,20 @@ static class HostRun
 	/// <summary>The seed of every start's Random, so that each run plays the same way every time.</summary>
 	public const int kSeed = 1;
 
+	/// <summary>The start of each rule test: the scene of this process with its Random seeded, and the save values that the
+	/// tests change as a new player has them: no weapon bought or free, the first llama alone unlocked and equipped.</summary>
+	public static void NewRuleTest()
+	{
+		var master = InProcessScene();
+		UnityEngine.Random.InitState(kSeed);
+		var save = cSaveDataComponent_Player.GetInstance().GetSaveData();
+		save.m_WeaponTimers.Clear();
+		save.m_FreeWeapons.Clear();
+		save.SetPlayerSetting(cSaveDataComponent_Player.ePlayerSettings.PLAYER_IS_RANDOM, false);
+		save.m_UnlockedCharacters = new System.Collections.Generic.HashSet<int> { (int)cCharacterType.eCharacters.LLAMA };
+		master.m_CharacterManager.EquipCharacter(cCharacterType.eCharacters.LLAMA);
+	}
+
 	public static string Run(string saveFolder, params string[] commands)
 	{
 		var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Host.dll")}\" --data \"{saveFolder}\" --seed {kSeed}")

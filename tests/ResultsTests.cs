@@ -10,6 +10,8 @@ using Xunit;
 // the Host; then the rules they rest on, on the host's scene built in this process.
 public class ResultsTests
 {
+	public ResultsTests() => HostRun.NewRuleTest();
+
 	static cMasterManager Master => HostRun.InProcessScene();
 	static cSaveDataComponent_Player.cSaveDataPlayer Save => cSaveDataComponent_Player.GetInstance().GetSaveData();
 	static int Number(string output, string pattern) => int.Parse(Regex.Match(output, pattern).Groups[1].Value);

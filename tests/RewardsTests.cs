@@ -11,6 +11,8 @@ using S = cGameManager.eState;
 // then the rules they rest on, on the host's scene built in this process (the save folder of SaveDataTests).
 public class RewardsTests
 {
+	public RewardsTests() => HostRun.NewRuleTest();
+
 	static cMasterManager Master => HostRun.InProcessScene();
 	static cSaveDataComponent_Player.cSaveDataPlayer Save => cSaveDataComponent_Player.GetInstance().GetSaveData();
 	static int Coins(string show) => int.Parse(Regex.Match(show, @"coins (\d+)").Groups[1].Value);

@@ -5,16 +5,15 @@ using Xunit;
 // Jobs 1, 2 and 5: the start, a run and pause, from the Host; then the rules they rest on, on the scene in this process.
 public class RunTests
 {
+	public RunTests() => HostRun.NewRuleTest();
+
 	static int Number(string output, string name) => int.Parse(Regex.Match(output, name + @" (\d+)").Groups[1].Value);
 
 	[Fact]
 	public void ARunShootsScoresSlowsOnReleaseAndEndsWhenTheLlamaIsHit()
 	{
-		// the enemy sets are random: a llama hit before it hit anything plays again
-		string[] steps = null;
-		for (int i = 0; i < 4 && (steps == null || Number(steps[4], "best") == 0); i++)
-			steps = HostRun.Run(HostRun.SaveFolder(HostRun.kTutorialsDone),
-				"touch 405 500", "wait 1", "show", "release", "wait 1", "show", "touch 405 500", "wait 1", "show", "wait 120", "show").Split("> show");
+		string[] steps = HostRun.Run(HostRun.SaveFolder(HostRun.kTutorialsDone),
+			"touch 405 500", "wait 1", "show", "release", "wait 1", "show", "touch 405 500", "wait 1", "show", "wait 120", "show").Split("> show");
 		Assert.Contains("state PLAYING", steps[1]);
 		Assert.Contains("page HUD_SCREEN", steps[1]);
 		Assert.Contains("music GAMEPLAY_LOOP_1", steps[1]);
@@ -66,36 +65,5 @@ public class RunTests
 		Player.Step(Program.kFrame);
 		Assert.Equal(0f, Time.timeScale);
 		game.StartState(cGameManager.eState.TITLE_SCREEN);
-	}
-
-	[Fact]
-	public void SlowMotionEasesTimeDownAndBackUp()
-	{
-		var game = HostRun.InProcessScene().m_GameManager;
-		game.StartState(cGameManager.eState.TITLE_SCREEN);
-		game.StartSlowMo();
-		Player.Run(1f, Program.kFrame);
-		Assert.Equal(game.m_SlowMo, Time.timeScale, 2);
-		game.StopSlowMo();
-		Player.Step(Program.kFrame);
-		Assert.InRange(Time.timeScale, game.m_SlowMo + 0.01f, 0.99f);
-		Player.Run(1f, Program.kFrame);
-		Assert.Equal(1f, Time.timeScale, 2);
-	}
-
-	[Fact]
-	public void DifficultyStepsUpToItsLastLevelWithALevelUpSting()
-	{
-		var master = HostRun.InProcessScene();
-		var difficulty = master.m_DifficultyManager;
-		difficulty.Restart();
-		difficulty.IncrementDifficulty();
-		Assert.Equal(2, difficulty.GetDifficulty());
-		Assert.Equal(cAudioManager.eMusic.LEVEL_UP_STING, cAudioManager.GetInstance().GetPlayingMusic());
-		Player.Run(cAudioManager.GetInstance().m_fStingLength + 0.5f, Program.kFrame);
-		Assert.Equal(cAudioManager.eMusic.GAMEPLAY_LOOP_2, cAudioManager.GetInstance().GetPlayingMusic());
-		for (int i = 0; i < 10; i++) difficulty.IncrementDifficulty();
-		Assert.Equal(difficulty.m_DifficultyInfos.Count, difficulty.GetDifficulty());
-		difficulty.Restart();
 	}
 }

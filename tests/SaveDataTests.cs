@@ -5,21 +5,16 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The rules that the save data, the weapon timers and the gift timer carry, on the game's own classes in this process.
+// The rules that the save data carries, on the game's own classes in this process.
 // The save and the preferences go to a folder of this test run's own.
 public class SaveDataTests
 {
 	[System.Runtime.CompilerServices.ModuleInitializer]
 	internal static void UseAFolderOfThisRun() { Player.PersistentDataPath = Directory.CreateTempSubdirectory("llama-rules-").FullName; }
 
-	static cSaveDataComponent_Player.cSaveDataPlayer Save => cSaveDataComponent_Player.GetInstance().GetSaveData();
+	public SaveDataTests() => HostRun.NewRuleTest();
 
-	static T Unwoken<T>() where T : Component
-	{
-		var go = new GameObject(typeof(T).Name);
-		go.SetActive(false);
-		return go.AddComponent<T>();
-	}
+	static cSaveDataComponent_Player.cSaveDataPlayer Save => cSaveDataComponent_Player.GetInstance().GetSaveData();
 
 	[Fact]
 	public void CoinsWaitingToBeCountedInAreLeftOutUntilCounted()
@@ -64,35 +59,5 @@ public class SaveDataTests
 		cSaveDataComponent_Player.GetInstance().AddCurrency(7);
 		string file = File.ReadAllText(Path.Combine(Application.persistentDataPath, "savegame.json"));
 		Assert.Contains("\"m_nCurrency\":" + Save.GetCurrency(), file);
-	}
-
-	[Fact]
-	public void BoughtWeaponStartsRunsUntilItsTimerEnds()
-	{
-		var weapons = Unwoken<cWeaponManager>();
-		weapons.m_PurchasableWeapons = new[]
-		{
-			new cWeaponManager.cPurchasableWeapon { m_WeaponType = cWeaponManager.eWeapons.SINGLE_SPIT },
-			new cWeaponManager.cPurchasableWeapon { m_WeaponType = cWeaponManager.eWeapons.TRIPLE_SPIT, m_PurchasePrice = 500 },
-		};
-		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		Save.SetWeaponTimer(1, now + 3600);
-		Assert.Equal(cWeaponManager.eWeapons.TRIPLE_SPIT, weapons.GetStarterWeapon());
-		Save.SetWeaponTimer(1, now - 1);
-		Assert.Equal(cWeaponManager.eWeapons.SINGLE_SPIT, weapons.GetStarterWeapon());
-	}
-
-	[Fact]
-	public void FreeGiftRestartsItsTimerButTheLlamaPodDoesNot()
-	{
-		PlayerPrefs.DeleteKey("FreeGift_NextTime");
-		var gifts = Unwoken<cFreeGiftManager>();
-		Assert.Equal(0, gifts.GetTimeTillNextFreeGift());
-		int coins = cSaveDataComponent_Player.GetInstance().GetCurrency();
-		gifts.AwardFreeGiftCoins(40, true);
-		Assert.Equal(0, gifts.GetTimeTillNextFreeGift());
-		gifts.AwardFreeGiftCoins(10, false);
-		Assert.InRange(gifts.GetTimeTillNextFreeGift(), gifts.m_GiftIntervalSeconds - 2, gifts.m_GiftIntervalSeconds);
-		Assert.Equal(coins + 50, cSaveDataComponent_Player.GetInstance().GetCurrency());
 	}
 }

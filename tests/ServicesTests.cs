@@ -12,6 +12,8 @@ using Rule = ElneRex.cUserNotificationManager.eNotificationRule;
 // start (Host/); then the rules they rest on, on the host's scene built in this process (the save folder of SaveDataTests).
 public class ServicesTests
 {
+	public ServicesTests() => HostRun.NewRuleTest();
+
 	const string kBeaten = "\"Notifications/SCORE_BEATEN_BODY\"";
 
 	// The texts of the notifications set on the device, as the Host's show prints them

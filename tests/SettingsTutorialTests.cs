@@ -10,6 +10,8 @@ using Tut = cTutorialManager.eTutorialIndex;
 // on, on the host's scene built in this process.
 public class SettingsTutorialTests
 {
+	public SettingsTutorialTests() => HostRun.NewRuleTest();
+
 	[Fact]
 	public void SettingsInfoPagesAndTheBackKeyLeadWhereTheCodeSaysAndTheSoundChoiceIsKept()
 	{

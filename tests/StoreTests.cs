@@ -11,6 +11,8 @@ using C = cCharacterType.eCharacters;
 // file, then the rules they rest on, on the host's scene built in this process (the save folder of SaveDataTests).
 public class StoreTests
 {
+	public StoreTests() => HostRun.NewRuleTest();
+
 	static cMasterManager Master => HostRun.InProcessScene();
 	static cSaveDataComponent_Player.cSaveDataPlayer Save => cSaveDataComponent_Player.GetInstance().GetSaveData();
 

@@ -12,6 +12,8 @@ using Pr = cWeaponManager.eProjectiles;
 // this process.
 public class WeaponTests
 {
+	public WeaponTests() => HostRun.NewRuleTest();
+
 	static cMasterManager Master => HostRun.InProcessScene();
 
 	// The number after the first match of what comes before it
