@@ -108,6 +108,11 @@ public static class Program
 			s.Append("page " + p);
 			foreach (var t in page.GetComponentsInChildren<TextMeshProUGUI>().Where(t => t.text.Length > 0)) s.Append("  \"" + t.text.Replace("\n", " ") + "\"");
 			foreach (var b in page.GetComponentsInChildren<cButton>().Where(Interactable)) s.Append("  [" + b.m_Button + "]");
+			foreach (var h in page.GetComponentsInChildren<UnityEngine.EventSystems.IEventSystemHandler>().OfType<MonoBehaviour>().Where(h => h.isActiveAndEnabled).Select(h => (RectTransform)h.transform).Distinct())
+			{
+				Vector3 at = master.m_UIManager.m_UICamera.WorldToScreenPoint(h.TransformPoint(h.rect.center));
+				s.Append($"  <{h.parent.name}/{h.name} {at.x:0},{at.y:0}>");
+			}
 			s.AppendLine();
 		}
 		foreach (var w in master.m_UpsightInitObject.GetComponent<LanvaZa.WebViewFactory>().m_WebViews) s.AppendLine("web view " + w.m_URL + (w.m_bVisible ? "" : " (hidden)"));

@@ -24,6 +24,9 @@ public class ResultsTests
 	static IEnumerable<string> Steps(int low, int count, params string[] each) => Enumerable.Range(0, count)
 		.SelectMany(i => new[] { $"move {100 + i % 7 * 100} {(i < low ? 150 : 150 + i % 2 * 1140)}", "wait 0.5" }.Concat(each));
 
+	// Taps on a point of the screen, each a touch of a tenth of a second
+	static IEnumerable<string> Taps(int x, int y, int count) => Enumerable.Repeat(new[] { $"touch {x} {y}", "wait 0.1", "release" }, count).SelectMany(t => t);
+
 	static string[] Run(string save, IEnumerable<string> commands) => HostRun.Run(save, commands.ToArray()).Split("> show");
 
 	[Fact]
@@ -31,7 +34,8 @@ public class ResultsTests
 	{
 		string save = SaveFolder(1000, 2990);
 		string[] steps = Run(save, new[] { "touch 405 500" }.Concat(Steps(30, 140, "show", "press CONTINUE_YES", "show")).Concat(new[] { "wait 6", "show",
-			"press RANK_CONTINUE", "wait 1", "press LEADERBOARD_PLAY", "show", "wait 3", "show", "press RESULTS_RETRY", "wait 2", "touch 405 500" }).Concat(Steps(20, 10)).Append("show"));
+			"press RANK_CONTINUE", "wait 1" }).Concat(Taps(255, 405, 5)).Concat(Taps(555, 405, 6)).Concat(new[] { "press LEADERBOARD_PLAY", "wait 1", "show", "press PROFANITY_OK", "wait 1" })
+			.Concat(Taps(555, 285, 7)).Concat(new[] { "press LEADERBOARD_PLAY", "show", "wait 3", "show", "press RESULTS_RETRY", "wait 2", "touch 405 500" }).Concat(Steps(20, 10)).Append("show"));
 		int i = Array.FindIndex(steps, s => s.Contains("[CONTINUE_YES]"));
 		Assert.True(i > 0, "no continue screen");
 		int price = Number(steps[i], "page CONTINUE_SCREEN  \"CONTINUE\\?\"  \"(\\d+)\"  \"[1-5]\"");
@@ -39,18 +43,22 @@ public class ResultsTests
 		Assert.Contains("state PLAYING", steps[i + 1]);
 		Assert.Equal(Number(steps[i], @"coins (\d+)") - price, Number(steps[i + 1], @"coins (\d+)"));
 		Assert.DoesNotContain("CONTINUE_SCREEN", string.Concat(steps[(i + 2)..]));
-		string board = steps[^4], results = steps[^3], counted = steps[^2];
+		string board = steps[^5], naughty = steps[^4], results = steps[^3], counted = steps[^2];
 		int best = Number(board, @"best (\d+)"), coins = Number(board, @"coins (\d+)");
 		Assert.Equal(Mathf.RoundToInt(Number(board, @"score (\d+)") * 1.1f), best);
 		Assert.Contains($"page LEADERBOARD_SCREEN  \"{best}\"", board);
 		Assert.Contains($"\"1\"  \"AAA\"  \"{best}\"", board);
 		Assert.Contains("page NEW_RANK_SCREEN  \"RANK UP!\"  \"Fluffy Spitter\"  [RANK_CONTINUE]", board);
+		Assert.Contains("<Letter1/ButtonUp 255,405>  <Letter1/ButtonDown 255,285>", board);
+		Assert.Contains("\"F\"  \"A\"  \"G\"  \"NEW HIGH SCORE!\"", naughty);
+		Assert.Contains("page POPUP_PROFANITY_SCREEN", naughty);
 		Assert.Contains("state RESULTS", results);
 		Assert.DoesNotContain($"\"{best}\"  \"{coins}\"  \"{best}\"", results);
 		Assert.Contains($"page RESULTS_SCREEN  \"{best}\"  \"{coins}\"  \"{best}\"", counted);
 		Assert.Contains("[RESULTS_RETRY]", counted);
 		Assert.True(Number(steps[^1], @"score (\d+)") > 0, "the new run scores nothing");
 		string file = File.ReadAllText(Path.Combine(save, "savegame.json"));
+		Assert.Contains("\"m_Names\":[\"FA.\",\"---\"", file);
 		Assert.Matches("\"m_SaveStats\":{[^}]*\"USED_CONTINUE\":1[,}]", file);
 		Assert.DoesNotMatch("\"m_RunStats\":{[^}]*USED_CONTINUE", file);
 	}
