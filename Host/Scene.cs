@@ -22,7 +22,8 @@ using Sched = ElneRex.cUserNotificationManager;
 
 public static partial class Scene
 {
-	const float kW = 1080, kH = 1920;		// the UI's reference size (a screen-space overlay: UI world units are pixels)
+	const float kW = 1080, kH = 1920;		// the UI's reference size, in the UI root's units
+	const float kUIScale = 1f / 150;		// the UI root's scale: one UI camera unit is 150 of them, as the stores' swipe code expects
 
 	/// <summary>Builds the scene; its objects wake (Awake/OnEnable) in the order they are made, as Unity's script order had them.</summary>
 	public static void Build() => Player.Load(() =>
@@ -118,9 +119,10 @@ public static partial class Scene
 		Notifications();
 
 		var uiCamera = Obj("UI Camera", null, kW / 2, kH / 2, -1000);
-		var uiCam = Add<Camera>(uiCamera, c => { c.orthographic = true; c.orthographicSize = kH / 2; c.depth = 1; c.clearFlags = CameraClearFlags.Depth; });
+		var uiCam = Add<Camera>(uiCamera, c => { c.orthographic = true; c.orthographicSize = kH / 2 * kUIScale; c.depth = 1; c.clearFlags = CameraClearFlags.Depth; });
 		var ui = Rect("UIManager", null, kW / 2, kH / 2, kW, kH);
 		ui.layer = 5;
+		ui.transform.localScale = Vector3.one * kUIScale;
 		Add<cUIManager>(ui, u => { u.m_UIPrefabsFolder = "UI"; u.m_DefaultImageMaterial = Mat("UI_Default"); u.m_UICamera = uiCam; });
 		Add<cGameManager>(Obj("GameManager"), g => { g.m_SlowMo = 0.2f; g.m_SlowMoLerp = 0.1f; g.m_PauseOnLoseFocus = true; });
 		Add<cUI_3D_ObjectsPool>(Obj("UI_3D_ObjectsPool"));

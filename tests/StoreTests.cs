@@ -53,6 +53,20 @@ public class StoreTests
 		Assert.Contains("\"m_UsedWeaponStats\":[" + (int)cWeaponManager.ePlayerWeaponStats.STAT_TRIPLE_SPIT + "]", File.ReadAllText(Path.Combine(save, "savegame.json")));
 	}
 
+	// A finger along the store's row (the 810x1440 screen): a slow drag of one weapon's width (210 pixels) held still before
+	// it lifts moves one weapon along, a drag back returns, a quick flick of 200 pixels moves on further by its speed
+	[Fact]
+	public void WeaponStoreBrowsesBySwipe()
+	{
+		static string[] Drag(int x, int by, int moves, params string[] end) =>
+			Enumerable.Range(0, moves + 1).Select(i => (i == 0 ? "touch " : "move ") + (x + by * i / moves) + " 810").Concat(end).Concat(new[] { "release", "wait 3", "show" }).ToArray();
+		string[] shows = HostRun.Run(HostRun.NewSaveFolder(), new[] { "press TITLE_WEAPONS", "wait 2" }.Concat(Drag(600, -210, 10, "wait 0.5"))
+			.Concat(Drag(390, 210, 10, "wait 0.5")).Concat(Drag(600, -200, 2)).ToArray()).Split("> show");
+		Assert.Contains("\"Double Spit\"", shows[1]);
+		Assert.Contains("\"Spit\"", shows[2]);
+		Assert.Contains("\"Freeze Ray\"", shows[3]);
+	}
+
 	// The weapon store open, with these coins and no weapon bought
 	static cWeaponStoreScreen WeaponStore(int coins)
 	{

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.EventSystems: pointer handler interfaces and a UI raycast over the enabled buttons/sliders.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
@@ -27,14 +28,15 @@ namespace UnityEngine.EventSystems
 
 		void OnEnable() { current = this; }
 
-		// Screen-space overlay UI: a screen point hits a button/slider whose RectTransform contains it
+		// Screen-space camera UI: a screen point, through the camera drawn last (the UI's), hits a button/slider whose RectTransform contains it
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
 		{
 			raycastResults.Clear();
+			Vector3 point = Camera.allCameras.OrderBy(c => c.depth).Last().ScreenToWorldPoint(eventData.position);
 			foreach (Selectable s in Selectable.allSelectablesArray)
 			{
 				RectTransform rt = s.transform as RectTransform;
-				if (rt != null && rt.rect.Contains(rt.InverseTransformPoint(eventData.position)))
+				if (rt != null && rt.rect.Contains(rt.InverseTransformPoint(point)))
 					raycastResults.Add(new RaycastResult { gameObject = s.gameObject });
 			}
 		}
