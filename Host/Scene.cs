@@ -150,7 +150,6 @@ public static partial class Scene
 		Add<cLocalNotificationScoreBeaten>(go);
 		Add<Sched>(go, n =>
 		{
-			n.m_UseI2Transalation = false;		// I2Languages.csv holds no notification terms
 			foreach (int days in new[] { 1, 3, 7 })
 				n.m_LocalNotificationSchedule.Add(new Sched.cLocalNotificationSchedule
 				{
@@ -160,7 +159,7 @@ public static partial class Scene
 			n.m_LocalNotifications.Add(new Sched.cLocalNotification
 			{
 				m_NotificationGroupName = "ComeBack", m_Rules = { new Sched.cNotificationRule { m_Rules = Sched.eNotificationRule.REQUIRE_NO_FACEBOOK_LOGIN } },
-				m_TextOptions = { new Sched.cLocalNotification.cLocalNotificationContents { m_NotificationTitle = "Llama Spit", m_NotificationBody = "The llamas miss you! Come back and spit!" } },
+				m_TextOptions = { new Sched.cLocalNotification.cLocalNotificationContents { m_NotificationTitle = "Llama Spit", m_NotificationBody = "Notifications/COME_BACK_BODY" } },
 			});
 		});
 	}

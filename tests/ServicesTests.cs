@@ -12,7 +12,7 @@ using Rule = ElneRex.cUserNotificationManager.eNotificationRule;
 // start (Host/); then the rules they rest on, on the host's scene built in this process (the save folder of SaveDataTests).
 public class ServicesTests
 {
-	const string kBeaten = "\"Notifications/SCORE_BEATEN_BODY\"";
+	const string kBeaten = "\"Someone just beat your best score. Come back and spit harder!\"", kComeBack = "\"The llamas miss you! Come back and spit!\"";
 
 	// The texts of the notifications set on the device, as the Host's show prints them
 	static string[] NotificationsSet(string shown) =>
@@ -36,6 +36,7 @@ public class ServicesTests
 		var set = NotificationsSet(steps[2]);
 		Assert.Equal(6, set.Length);							// one a schedule: 3 "score beaten", 3 "come back"
 		Assert.Equal(3, set.Count(t => t == kBeaten));
+		Assert.Equal(3, set.Count(t => t == kComeBack));
 		Assert.Empty(NotificationsSet(steps[3]));
 	}
 
@@ -68,7 +69,7 @@ public class ServicesTests
 			return shown;
 		}
 		save.m_nBestScore = 0;
-		Assert.Equal(new[] { "\"\"", "\"\"", "\"\"" }, NotificationsSet(Paused(1)));		// no best score to beat: "come back" only
+		Assert.Equal(new[] { kComeBack, kComeBack, kComeBack }, NotificationsSet(Paused(1)));		// no best score to beat: "come back" only
 		Assert.False(PlayerPrefs.HasKey("Notif_SBT_Ref0"));
 		comeBack.m_Rules = Rule.REQUIRE_FACEBOOK_LOGIN;
 		Assert.Empty(NotificationsSet(Paused(1)));

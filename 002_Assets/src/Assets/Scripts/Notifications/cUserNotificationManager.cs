@@ -368,8 +368,11 @@ namespace ElneRex
 
 			public void GetNotificationText(out string title, out string body, string playerName, string friendName, int scheduledTimeInSeconds)
 			{
-				title = String.Empty;
-				body = String.Empty;
+				cLocalNotificationContents contents = m_TextOptions[0];
+				if (IsMemberOfAGroup())
+					contents = m_TextOptions[UnityEngine.Random.Range(0, m_TextOptions.Count)];
+				title = contents.m_NotificationTitle;
+				body = contents.m_NotificationBody;
 			}
 		}
 
