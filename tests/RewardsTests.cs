@@ -23,7 +23,7 @@ public class RewardsTests
 			+ string.Join(",", Enumerable.Range(0, 31)) + "],\"m_CompletedTutorials\":[0,1,2,3,4,5]}}");
 		string[] s = HostRun.Run(save, "touch 405 500", "wait 60", "press LEADERBOARD_PLAY", "wait 8", "show", "press LLAMA_POD_PLAY", "wait 2",
 			"press RESULTS_FREE_GIFT", "wait 2", "press FREE_GIFT_COLLECT", "wait 10", "show", "press FREE_GIFT_PLAY", "wait 2", "press RESULTS_PHOTO", "wait 1", "show",
-			"press SCREENSHOT_SAVE", "wait 1", "press RESULTS_GACHA", "wait 2", "press GACHA_BACK", "wait 2", "show",
+			"press SCREENSHOT_SAVE", "wait 1", "press RESULTS_PHOTO", "wait 1", "press SCREENSHOT_SAVE", "wait 1", "press RESULTS_GACHA", "wait 2", "press GACHA_BACK", "wait 2", "show",
 			"press RESULTS_GACHA", "wait 2", "press GACHA_COLLECT", "wait 4", "press GACHA_PLAY", "wait 2", "show", "pause").Split("> show");
 		Assert.Matches("page LLAMA_POD_SCREEN  (\"[1-9][0-9]*\"  \" \"|\"0\"  \"[A-Z][^\"]+\")  \\[LLAMA_POD_BACK\\]  \\[LLAMA_POD_PLAY\\]", s[1]);
 		Assert.Contains("page FREE_GIFT_SCREEN", s[2]);
@@ -36,6 +36,9 @@ public class RewardsTests
 		string file = File.ReadAllText(Path.Combine(save, "savegame.json"));
 		Assert.Contains("\"m_nLlamaPodProgress\":0,", file);
 		Assert.Contains("\"m_nLostGachaCount\":1,", file);
+		string[] photos = Directory.GetFiles(save, "*.png");		// one a visit to the photo page: a PNG of the 810x1440 screen
+		Assert.Equal(2, photos.Length);
+		Assert.All(photos, p => Assert.Equal(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 3, 42, 0, 0, 5, 160 }, File.ReadAllBytes(p)[..24]));
 	}
 
 	[Fact]

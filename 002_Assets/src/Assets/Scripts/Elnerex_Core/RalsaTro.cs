@@ -530,7 +530,16 @@ namespace ElneRex
 
 		public void SaveTextureToCameraRoll(Texture2D texture)
 		{
-
+			string filePath = Application.persistentDataPath + "/Screenshot_" + DateTime.Now.ToString("yyyyMMdd_HHmmssfff") + ".png";
+			try
+			{
+				System.IO.File.WriteAllBytes(filePath, texture.EncodeToPNG());
+				onImageSaveSuccess(filePath);
+			}
+			catch (SystemException e)
+			{
+				onImageSaveFailed(e.Message);
+			}
 		}
 
 		public void ShowVersionUpdate()
