@@ -187,7 +187,7 @@ public static partial class Scene
 		var bomb = Btn(c, B.HUD_BOMB, 400, -820);
 		var bombButton = Add<cBombButton>(bomb, b => b.m_ChargeTime = 0.5f);
 		Add<cBombStatusIndicator>(Rect("BombStatus", c.transform, 400, -700, 200, 40), s => s.m_Fill = Img(s.transform, "Fill", 0, 0, 200, 40));
-		Add<cWeaponIndicator>(Rect("WeaponIndicator", c.transform, -400, -700), w => w.m_Star = Img(w.transform, "Star").gameObject);
+		Add<cWeaponIndicator>(Rect("WeaponIndicator", c.transform, -400, -700), w => { w.m_Star = Img(w.transform, "Star").gameObject; w.m_Star.SetActive(false); });		// the star saved hidden
 		Add<cHUDController>(c, h => { h.m_BombButton = bombButton; h.m_PauseButton = pause; });
 
 		c = Page(P.WEAPON_NAME_SCREEN);

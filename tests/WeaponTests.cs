@@ -53,7 +53,8 @@ public class WeaponTests
 	public void APowerUpRunsOutAndTheBoughtWeaponComesBack()
 	{
 		var master = Master;
-		master.m_GameManager.StartState(cGameManager.eState.TITLE_SCREEN);
+		UnityEngine.Random.InitState(1);
+		master.m_GameManager.StartState(cGameManager.eState.PLAYING);		// the HUD, where the weapon indicator is
 		var llama = master.m_CharacterManager.m_CharacterController;
 		var secondary = llama.transform.Find("SecondaryWeapon");
 		var rockets = secondary.GetComponent<cProjectileWeapon>();
@@ -64,11 +65,15 @@ public class WeaponTests
 		try
 		{
 			llama.StartShooting();
-			llama.ActivateWeapon(W.SINGLE_MISSILE, 1f);
-			Player.Run(0.9f, Program.kFrame);
+			llama.ActivateWeapon(W.SINGLE_MISSILE, 1f);		// under m_WeaponIndicatorTime: the HUD's star flashes at once
+			var star = llama.m_WeaponIndicator.m_Star;
+			var seen = new HashSet<bool>();
+			for (int i = 0; i < 27; i++) { Player.Step(Program.kFrame); seen.Add(star.activeSelf); }
+			Assert.Equal(2, seen.Count);
 			Assert.True(rockets.IsFiring());
 			Assert.False(lightning.IsFiring());
 			Player.Run(0.2f, Program.kFrame);
+			Assert.False(star.activeSelf);
 			Assert.False(rockets.IsWeaponActive());
 			Assert.False(rockets.IsFiring());
 			Assert.Equal(W.LIGHTNING_BOLT, lightning.GetWeaponType());

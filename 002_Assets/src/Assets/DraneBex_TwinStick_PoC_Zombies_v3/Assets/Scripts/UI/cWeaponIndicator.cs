@@ -16,13 +16,27 @@ public class cWeaponIndicator : MonoBehaviour
 
 	public void StartFlashing()
 	{
+		m_bFlashingActive = true;
+		m_FlashTimer = m_FlashDuration;
+		m_Star.SetActive(true);
 	}
 
 	public void StopIndicator()
 	{
+		m_bFlashingActive = false;
+		m_Star.SetActive(false);
 	}
 
 	void Update () 
 	{
+		if(m_bFlashingActive)
+		{
+			m_FlashTimer -= Time.deltaTime;
+			if(m_FlashTimer <= 0f)
+			{
+				m_Star.SetActive(!m_Star.activeSelf);
+				m_FlashTimer = m_FlashDuration;
+			}
+		}
 	}
 }
