@@ -28,8 +28,8 @@ public static class Program
 			if (output.Length > 0) Console.Write(output);
 			if (line.Trim() == "quit") break;
 		}
-		if (!Player.QuitRequested) Player.Quit();
-		else Console.WriteLine("the game quit");
+		Player.Quit();
+		if (Player.QuitRequested) Console.WriteLine("the game quit");
 		return 0;
 	}
 
@@ -84,7 +84,7 @@ public static class Program
 	static bool Interactable(cButton b)
 	{
 		var ui = b.GetComponent<UnityEngine.UI.Button>();
-		return ui != null && ui.isActiveAndEnabled && ui.interactable;
+		return ui != null && ui.isActiveAndEnabled && ui.interactable && !cMasterManager.GetInstance().m_UIManager.IsPageActive(cPage.ePage.TRANSITION_SCREEN);	// the wipe takes the touch
 	}
 
 	/// <summary>The game state, each page shown with its texts and the buttons that can be pressed, score and coins.</summary>

@@ -13,8 +13,8 @@ public class SettingsTutorialTests
 	[Fact]
 	public void SettingsInfoPagesAndTheBackKeyLeadWhereTheCodeSaysAndTheSoundChoiceIsKept()
 	{
-		string folder = HostRun.NewSaveFolder();
-		string output = HostRun.Run(folder,
+		string folder = HostRun.SaveFolder(HostRun.kTutorialsDone);
+		string output = HostRun.Run(folder, "touch 540 600", "wait 90", "press LEADERBOARD_PLAY", "wait 30", "press RESULTS_RETRY", "wait 3",	// the title grants the notifications
 			"press TITLE_SETTINGS", "wait 2", "press SETTINGS_SOUND", "show",
 			"press SETTINGS_CREDITS", "wait 1", "show", "press CREDITS_BACK", "wait 1",
 			"press SETTINGS_PRIVACY", "wait 1", "press EULA_OR_PP_EULA", "wait 10", "show", "back", "wait 1", "show", "back", "wait 1", "show",
@@ -34,7 +34,9 @@ public class SettingsTutorialTests
 		Assert.Contains("state TITLE_SCREEN", steps[7]);
 		Assert.Contains("page POPUP_REALLY_QUIT_SCREEN", steps[8]);
 		Assert.EndsWith("the game quit\n", output);
-		Assert.Contains("music none", HostRun.Run(folder, "show"));
+		string after = HostRun.Run(folder, "pause", "show");
+		Assert.Contains("music none", after);
+		Assert.Contains("notifications set: \"", after);		// the permission kept after quitting through the popup
 	}
 
 	[Fact]
