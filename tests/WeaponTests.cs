@@ -55,7 +55,6 @@ public class WeaponTests
 	public void APowerUpRunsOutAndTheBoughtWeaponComesBack()
 	{
 		var master = Master;
-		UnityEngine.Random.InitState(1);
 		master.m_GameManager.StartState(cGameManager.eState.PLAYING);		// the HUD, where the weapon indicator is
 		var llama = master.m_CharacterManager.m_CharacterController;
 		var secondary = llama.transform.Find("SecondaryWeapon");
@@ -80,6 +79,11 @@ public class WeaponTests
 			Assert.False(rockets.IsFiring());
 			Assert.Equal(W.LIGHTNING_BOLT, lightning.GetWeaponType());
 			Assert.True(lightning.IsFiring());
+			llama.ActivateWeapon(W.SINGLE_MISSILE, 1f);
+			Player.Step(Program.kFrame);
+			Assert.True(star.activeSelf);
+			llama.ActivateWeapon(W.FREEZE_RAY, 10f);			// a new weapon taken while the star flashes stops it
+			for (int i = 0; i < 9; i++) { Player.Step(Program.kFrame); Assert.False(star.activeSelf); }
 		}
 		finally
 		{

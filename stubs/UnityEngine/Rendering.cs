@@ -142,32 +142,12 @@ namespace UnityEngine
 		public void SetPixel(int x, int y, Color c) => m_Pixels[y * width + x] = c;
 		public Color GetPixel(int x, int y) => m_Pixels[y * width + x];
 		public Color[] GetPixels() => (Color[])m_Pixels.Clone();
-		// A PNG file: 8-bit RGB rows from the top, each with filter 0, compressed with zlib.
+		// A PNG file, written by the BigGustave package: 8-bit RGB rows from the top.
 		public byte[] EncodeToPNG()
 		{
-			var rows = new System.IO.MemoryStream();
-			for (int y = height - 1; y >= 0; y--) { rows.WriteByte(0); for (int x = 0; x < width; x++) { Color32 c = m_Pixels[y * width + x]; rows.WriteByte(c.r); rows.WriteByte(c.g); rows.WriteByte(c.b); } }
-			var zlib = new System.IO.MemoryStream();
-			using (var z = new System.IO.Compression.ZLibStream(zlib, System.IO.Compression.CompressionLevel.Fastest)) rows.WriteTo(z);
-			byte[] header = new byte[13] { 0, 0, 0, 0, 0, 0, 0, 0, 8, 2, 0, 0, 0 };
-			System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header, width);
-			System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
-			var png = new System.IO.MemoryStream();
-			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-			PngChunk(png, "IHDR", header); PngChunk(png, "IDAT", zlib.ToArray()); PngChunk(png, "IEND", new byte[0]);
-			return png.ToArray();
-		}
-		// A PNG chunk: length, type, data and the CRC-32 of type and data
-		static void PngChunk(System.IO.MemoryStream png, string type, byte[] data)
-		{
-			byte[] b = new byte[data.Length + 12];
-			System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(b, data.Length);
-			System.Text.Encoding.ASCII.GetBytes(type, 0, 4, b, 4);
-			data.CopyTo(b, 8);
-			uint crc = ~0u;
-			for (int i = 4; i < b.Length - 4; i++) { crc ^= b[i]; for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320u & (0u - (crc & 1))); }
-			System.Buffers.Binary.BinaryPrimitives.WriteUInt32BigEndian(b.AsSpan(b.Length - 4), ~crc);
-			png.Write(b);
+			var png = BigGustave.PngBuilder.Create(width, height, false);
+			for (int y = 0; y < height; y++) for (int x = 0; x < width; x++) { Color32 c = m_Pixels[y * width + x]; png.SetPixel(c.r, c.g, c.b, x, height - 1 - y); }
+			return png.Save();
 		}
 		public byte[] EncodeToJPG() => EncodeToPNG();
 		public bool LoadImage(byte[] data) => data != null && data.Length > 0;

@@ -639,6 +639,8 @@ public class cCharacterController : MonoBehaviour, ICoinMagnet, IWeaponListener
 
 	public void SetSecondaryWeapon(cWeaponManager.eWeapons weaponType, cWeaponManager.eProjectiles projectileType, float fActiveTime)
 	{
+		StopWeaponIndicator();
+
 		switch(weaponType)
 		{
 		case cWeaponManager.eWeapons.SINGLE_MISSILE:
