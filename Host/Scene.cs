@@ -172,7 +172,7 @@ public static partial class Scene
 		Text(c, "Title", "LLAMA SPIT", 0, 700);
 		var finger = Img(c, "Finger", 0, -300);
 		Text(c, "BestScore", "", 0, 560, T.HUD_HIGH_SCORE); Text(c, "Coins", "", 300, 860, T.HUD_COINS);
-		var top = Row(c, 860, B.TITLE_PRIVACY, B.TITLE_EULA, B.TITLE_VELRORO);
+		var top = Row(c, 860, B.TITLE_PRIVACY, B.TITLE_VELRORO);
 		var bottom = Row(c, -820, B.TITLE_SETTINGS, B.TITLE_CHARACTERS, B.TITLE_WEAPONS);
 		Add<cTutorialCharacterNotification>(bottom[1], n => n.m_Notification = Img(bottom[1].transform, "New", 90, 50).gameObject);
 		var weaponNew = Img(bottom[2].transform, "New", 90, 50).gameObject;

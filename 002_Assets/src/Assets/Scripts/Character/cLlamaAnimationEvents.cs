@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Sits beside a llama model's Animator to receive its animation events; its presence marks the model as a llama (cObjectDeath)
+/// A marker on a llama model: cObjectDeath looks for it to tell a llama from other objects
 /// </summary>
 public class cLlamaAnimationEvents : MonoBehaviour
 {

@@ -1,17 +1,15 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
 namespace ElneRex.RemoteData
 {
 	// Remote data: named XML documents (such as the game's "tweakables") handed out by the ElneRex server and kept
-	// under Application.persistentDataPath/RemoteData/<name>.xml. A registered component is called with each
-	// document (and its name) that is there when it registers or that comes in while it is registered.
+	// under Application.persistentDataPath/RemoteData/<name>.xml. A registered component is called with the
+	// document (and its name) that is there when it registers.
 	public class cRemoteDataManager
 	{
 		private static cRemoteDataManager ms_Instance;
-		private readonly List<Action<cRemoteData, string>> m_Components = new List<Action<cRemoteData, string>>();
 
 		public static cRemoteDataManager GetInstance()
 		{
@@ -29,28 +27,15 @@ namespace ElneRex.RemoteData
 
 		public static void RegisterComponent(Action<cRemoteData, string> onRemoteDataProcessed, string sName)
 		{
-			GetInstance().m_Components.Add(onRemoteDataProcessed);
 			if (File.Exists(GetPath(sName)))
 			{
 				onRemoteDataProcessed(new cRemoteData(File.ReadAllText(GetPath(sName))), sName);
 			}
 		}
 
+		// Nothing of a registered component is kept, so there is nothing to undo
 		public static void UnregisterComponent(Action<cRemoteData, string> onRemoteDataProcessed)
 		{
-			GetInstance().m_Components.Remove(onRemoteDataProcessed);
-		}
-
-		// A document has come in from the server: keep it and hand it to the registered components
-		public void ProcessRemoteData(string sName, string sXml)
-		{
-			cRemoteData remoteData = new cRemoteData(sXml);
-			Directory.CreateDirectory(Path.GetDirectoryName(GetPath(sName)));
-			File.WriteAllText(GetPath(sName), sXml);
-			foreach (Action<cRemoteData, string> component in m_Components.ToArray())
-			{
-				component(remoteData, sName);
-			}
 		}
 	}
 }

@@ -1,18 +1,11 @@
 namespace ElneRex.SaveData
 {
-	// The data of a save component: the manager writes its public fields to the save file and reads them back.
-	// Callers that hold a component by id (cGameManager) read the player's settings and deaths through it;
-	// data that keeps none of them answers none.
-	public class cSaveData
+	// The player's data as callers that hold a component by id (cGameManager) see it: they read the player's settings
+	// and deaths through it
+	public abstract class cSaveData
 	{
-		public virtual bool GetPlayerSetting(cSaveDataComponent_Player.ePlayerSettings eSetting)
-		{
-			return false;
-		}
+		public abstract bool GetPlayerSetting(cSaveDataComponent_Player.ePlayerSettings eSetting);
 
-		public virtual int GetTotaLlamaDeaths()
-		{
-			return 0;
-		}
+		public abstract int GetTotaLlamaDeaths();
 	}
 }

@@ -1,9 +1,10 @@
 namespace ElneRex.SaveData
 {
-	// A part of the save game, kept by cSaveDataManager under its id (its class name)
+	// A part of the save game, kept by cSaveDataManager under its id (its class name); the manager writes its data's
+	// public fields to the save file and reads them back
 	public abstract class cSaveDataComponent
 	{
-		internal cSaveData m_SaveData;
+		internal object m_SaveData;
 
 		public string GetId()
 		{
@@ -12,14 +13,14 @@ namespace ElneRex.SaveData
 
 		public cSaveData GetSaveData()
 		{
-			return m_SaveData;
+			return (cSaveData)m_SaveData;
 		}
 	}
 
 	// A game's save component: one instance, made with fresh data and registered (so loaded) when first asked for
 	public abstract class cSaveDataComponent<TComponent, TData> : cSaveDataComponent
 		where TComponent : cSaveDataComponent<TComponent, TData>, new()
-		where TData : cSaveData, new()
+		where TData : new()
 	{
 		private static TComponent ms_Instance;
 

@@ -38,7 +38,7 @@ namespace ElneRex.SaveData
 			JsonNode saved = m_SaveFile[component.GetId()];
 			if (saved != null)
 			{
-				component.m_SaveData = (cSaveData)saved.Deserialize(component.m_SaveData.GetType(), ms_JsonOptions);
+				component.m_SaveData = saved.Deserialize(component.m_SaveData.GetType(), ms_JsonOptions);
 			}
 		}
 
@@ -53,9 +53,7 @@ namespace ElneRex.SaveData
 			{
 				m_SaveFile[component.GetId()] = JsonSerializer.SerializeToNode(component.m_SaveData, component.m_SaveData.GetType(), ms_JsonOptions);
 			}
-			// Written aside then moved over, so that a kill mid-write never leaves half a save
-			File.WriteAllText(m_sPath + ".tmp", m_SaveFile.ToJsonString());
-			File.Move(m_sPath + ".tmp", m_sPath, true);
+			File.WriteAllText(m_sPath, m_SaveFile.ToJsonString());
 		}
 	}
 }

@@ -50,7 +50,7 @@ public class cSaveDataComponent_Achievements : cSaveDataComponent<cSaveDataCompo
 		ACHIEVEMENT_COUNT = 40,	// the achievement table (cAchievementManager, cAchievementScreen) has 40 entries
 	}
 
-	public class cSaveDataAchievements : cSaveData
+	public class cSaveDataAchievements
 	{
 		public float[] m_AchievementProgressData = new float[(int)eAchievements.ACHIEVEMENT_COUNT];
 	}

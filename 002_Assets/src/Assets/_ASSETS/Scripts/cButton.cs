@@ -443,7 +443,6 @@ public class cButton : MonoBehaviour, IUIBackButtonListener
 			cMasterManager.GetInstance().m_UIManager.ShowPage(cPage.ePage.SETTINGS_SCREEN);
 			break;
 		}
-		case eButton.TITLE_EULA:
 		case eButton.TITLE_PRIVACY:
 		{
 			m_PreEulaState = cGameManager.eState.TITLE_SCREEN;

@@ -7,7 +7,7 @@ public class cSaveDataComponent_HighScores : cSaveDataComponent<cSaveDataCompone
 {
 	public const int NUM_HIGH_SCORES = 10;
 
-	public class cSaveDataHighScores : cSaveData
+	public class cSaveDataHighScores
 	{
 		public int[] m_Scores = new int[NUM_HIGH_SCORES];
 		public string[] m_Names = Enumerable.Repeat("---", NUM_HIGH_SCORES).ToArray();

@@ -136,7 +136,7 @@ public class cMasterManager : MonoBehaviour {
 	public enum eUnityLayer
 	{
 		CHARACTER_MENU = 5,
-		CHARACTER = 8,
+		CHARACTER = 9,
 	}
 
 	eQuality				m_CurrentQuality = eQuality.MEDIUM;
