@@ -613,7 +613,8 @@ public static partial class Scene
 	// A curve through (time, value) pairs
 	static AnimationCurve Curve(params float[] tv) => new AnimationCurve(Enumerable.Range(0, tv.Length / 2).Select(i => new Keyframe(tv[2 * i], tv[2 * i + 1])).ToArray());
 
-	static Material Mat(string name) => new Material(Shader.Find("Standard")) { name = name };
+	// A material of the Standard shader, which has a _Color
+	static Material Mat(string name) => new Material(Shader.Find("Standard")) { name = name, color = Color.white };
 	static Sprite Sprite(string name) => new Sprite { name = name };
 
 	// A placeholder model: a child with a renderer

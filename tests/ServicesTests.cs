@@ -100,6 +100,8 @@ public class ServicesTests
 	{
 		var checker = HostRun.InProcessScene().m_OnlineChecker;
 		string host = Player.PingHost;
+		var reachability = Application.internetReachability;
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;	// a network: the ping is tried
 		Player.PingHost = "no such host";
 		checker.RequestNewCheck();
 		for (int i = 0; i < 300 && checker.State == cOnlineChecker.eState.TESTING; i++) { System.Threading.Thread.Sleep(10); Player.Step(Program.kFrame); }
@@ -110,7 +112,7 @@ public class ServicesTests
 		checker.RequestNewCheck();										// no network: no ping at all
 		Assert.Equal(cOnlineChecker.eState.NOT_CONNECTED, checker.State);
 		Assert.Equal(cOnlineChecker.eTestingState.NONE, checker.TestingState);
-		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Application.internetReachability = reachability;
 	}
 
 	// What the device does: UnityPlayer.UnitySendMessage to a GameObject by name

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
+	public enum WrapMode { Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	[Serializable]
 	public struct Keyframe
@@ -24,36 +24,16 @@ namespace UnityEngine
 	public class AnimationCurve
 	{
 		Keyframe[] m_Keys;
-		public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
 		public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
 		public AnimationCurve(params Keyframe[] keys) { m_Keys = keys.OrderBy(k => k.time).ToArray(); }
 		public Keyframe[] keys { get => (Keyframe[])m_Keys.Clone(); set => m_Keys = value.OrderBy(k => k.time).ToArray(); }
 		public int length => m_Keys.Length;
-		public Keyframe this[int i] => m_Keys[i];
-		public static AnimationCurve Linear(float t0, float v0, float t1, float v1) { float s = (v1 - v0) / (t1 - t0); return new AnimationCurve(new Keyframe(t0, v0, 0, s), new Keyframe(t1, v1, s, 0)); }
-		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
-		public static AnimationCurve Constant(float t0, float t1, float v) => new AnimationCurve(new Keyframe(t0, v), new Keyframe(t1, v));
-		public int AddKey(float time, float value)
-		{
-			int i = AddKey(new Keyframe(time, value));
-			// smooth tangent from the neighbours, as Unity gives a key added this way
-			float s = 0;
-			if (m_Keys.Length > 1)
-			{
-				Keyframe a = m_Keys[Math.Max(0, i - 1)], b = m_Keys[Math.Min(m_Keys.Length - 1, i + 1)];
-				s = b.time > a.time ? (b.value - a.value) / (b.time - a.time) : 0;
-			}
-			m_Keys[i].inTangent = s; m_Keys[i].outTangent = s;
-			return i;
-		}
 		public int AddKey(Keyframe key)
 		{
 			if (m_Keys.Any(k => k.time == key.time)) return -1;
 			m_Keys = m_Keys.Append(key).OrderBy(k => k.time).ToArray();
 			return Array.FindIndex(m_Keys, k => k.time == key.time);
 		}
-		public int MoveKey(int index, Keyframe key) { RemoveKey(index); return AddKey(key); }
-		public void RemoveKey(int index) { var l = m_Keys.ToList(); l.RemoveAt(index); m_Keys = l.ToArray(); }
 		public float Evaluate(float t)
 		{
 			if (m_Keys.Length == 0) return 0;
@@ -72,8 +52,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
-	public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
+	public enum AnimatorUpdateMode { Normal = 0, UnscaledTime = 2 }
 
 	/// <summary>A transition: when its parameter is set (a trigger, a true bool, or an int equal to IntEquals) it leads to state To.</summary>
 	[Serializable]
@@ -115,12 +94,9 @@ namespace UnityEngine
 		public float normalizedTime { get; internal set; }
 		public float length { get; internal set; }
 		public bool loop { get; internal set; }
-		public float speed => 1f;
 		public int fullPathHash => Animator.StringToHash("Base Layer." + m_Name);
-		public int shortNameHash => Animator.StringToHash(m_Name);
 		public int nameHash => fullPathHash;
 		public bool IsName(string name) => name == m_Name || name == "Base Layer." + m_Name;
-		public bool IsTag(string tag) => false;
 	}
 
 	public abstract class StateMachineBehaviour : ScriptableObject
@@ -134,9 +110,7 @@ namespace UnityEngine
 	{
 		public RuntimeAnimatorController runtimeAnimatorController;
 		public AnimatorUpdateMode updateMode;
-		public AnimatorCullingMode cullingMode;
 		public float speed = 1f;
-		public bool applyRootMotion;
 		AnimatorState m_State;
 		float m_Time;
 		readonly Dictionary<string, object> m_Params = new Dictionary<string, object>();
@@ -146,41 +120,17 @@ namespace UnityEngine
 		sealed class Trigger { }
 		static readonly Trigger s_Trigger = new Trigger();
 		public void SetTrigger(string name) => m_Params[name] = s_Trigger;
-		public void SetTrigger(int id) => SetTrigger(NameOf(id));
 		public void ResetTrigger(string name) => m_Params.Remove(name);
-		public void ResetTrigger(int id) => ResetTrigger(NameOf(id));
-		public void SetBool(string name, bool v) => m_Params[name] = v;
-		public void SetBool(int id, bool v) => SetBool(NameOf(id), v);
-		public bool GetBool(string name) => m_Params.TryGetValue(name, out var v) && v is bool b && b;
 		public void SetInteger(string name, int v) => m_Params[name] = v;
-		public void SetInteger(int id, int v) => SetInteger(NameOf(id), v);
-		public int GetInteger(string name) => m_Params.TryGetValue(name, out var v) && v is int i ? i : 0;
-		public void SetFloat(string name, float v) => m_Params[name] = v;
-		public float GetFloat(string name) => m_Params.TryGetValue(name, out var v) && v is float f ? f : 0f;
-		string NameOf(int id) => Controller.States.SelectMany(s => s.Transitions).Concat(Controller.AnyState).Select(t => t.Parameter).FirstOrDefault(p => StringToHash(p) == id) ?? id.ToString();
 		RuntimeAnimatorController Controller => runtimeAnimatorController ?? (runtimeAnimatorController = new RuntimeAnimatorController());
-		public bool isInitialized => m_State != null;
-		public bool HasState(int layer, int hash) => Controller.States.Any(s => StringToHash(s.Name) == hash || StringToHash("Base Layer." + s.Name) == hash);
 
-		public void Play(string state) => Play(state, -1, 0f);
-		public void Play(string state, int layer) => Play(state, layer, 0f);
-		public void Play(string state, int layer, float normalizedTime)
-		{
-			var s = Controller.States.FirstOrDefault(x => x.Name == state);
-			if (s == null) { Debug.LogWarning("Animator.Play: state " + state + " not found"); return; }
-			Enter(s);
-			m_Time = normalizedTime * s.Length;
-		}
-		public void Play(int hash, int layer = -1, float normalizedTime = 0f) { var s = Controller.States.FirstOrDefault(x => StringToHash(x.Name) == hash); if (s != null) Play(s.Name, layer, normalizedTime); }
 		public void Rebind() { m_State = null; m_Time = 0; m_Params.Clear(); }
-		public void Update(float dt) => Advance(dt);
 		public bool IsInTransition(int layer) => false;
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
 			if (m_State == null) Start();
 			return Info();
 		}
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) => default;
 		AnimatorStateInfo Info() => m_State == null ? default : new AnimatorStateInfo { m_Name = m_State.Name, length = m_State.Length, loop = m_State.Loop, normalizedTime = m_State.Length > 0 ? m_Time / m_State.Length : 1f };
 
 		void OnDisable() { Rebind(); }
@@ -225,19 +175,15 @@ namespace UnityEngine
 		}
 	}
 
-	public class AnimationState { public string name; public float speed = 1, time, length = 1, normalizedTime; public WrapMode wrapMode; }
+	public class AnimationState { public string name; public float speed = 1, length = 1; public WrapMode wrapMode; }
 	/// <summary>The legacy Animation component: it keeps which clip plays, for its length.</summary>
 	public class Animation : Behaviour
 	{
 		public List<AnimationState> Clips = new List<AnimationState>();
 		string m_Playing;
 		float m_Until;
-		public bool playAutomatically = true;
 		public bool isPlaying => m_Playing != null && Time.time < m_Until;
 		public AnimationState this[string name] => Clips.FirstOrDefault(c => c.name == name);
-		public bool Play() => Clips.Count > 0 && Play(Clips[0].name);
 		public bool Play(string name) { var c = this[name]; m_Playing = name; m_Until = Time.time + (c?.length ?? 0); return c != null; }
-		public void Stop() => m_Playing = null;
-		public bool IsPlaying(string name) => isPlaying && m_Playing == name;
 	}
 }

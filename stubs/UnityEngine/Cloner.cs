@@ -76,7 +76,7 @@ namespace UnityEngine
 			return s_Fields[t] = l.ToArray();
 		}
 		// The engine's own bookkeeping is rebuilt by the copy, not copied.
-		static bool Skip(FieldInfo f) => f.Name is "m_GameObject" or "m_Parent" or "m_Children" or "m_Awoken" or "m_Started" or "m_OnEnableCalled" or "m_Coroutines" or "m_Invokes" or "m_Destroyed" or "m_Id";
+		static bool Skip(FieldInfo f) => f.Name is "m_GameObject" or "m_Parent" or "m_Children" or "m_Awoken" or "m_Started" or "m_OnEnableCalled" or "m_Coroutines" or "m_Destroyed" or "m_Id";
 
 		static void CopyFields(object src, object dst, Dictionary<object, object> map)
 		{

@@ -9,22 +9,8 @@ namespace UnityEngine
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero => new Vector2(0, 0);
-		public static Vector2 one => new Vector2(1, 1);
-		public static Vector2 up => new Vector2(0, 1);
-		public static Vector2 right => new Vector2(1, 0);
-		public float magnitude => (float)Math.Sqrt(x * x + y * y);
 		public float sqrMagnitude => x * x + y * y;
-		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public float this[int i] { get => i == 0 ? x : y; set { if (i == 0) x = value; else y = value; } }
-		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-		public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
-		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
 		public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
 		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
@@ -43,16 +29,13 @@ namespace UnityEngine
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public static Vector3 up => new Vector3(0, 1, 0);
-		public static Vector3 down => new Vector3(0, -1, 0);
 		public static Vector3 left => new Vector3(-1, 0, 0);
 		public static Vector3 right => new Vector3(1, 0, 0);
 		public static Vector3 forward => new Vector3(0, 0, 1);
-		public static Vector3 back => new Vector3(0, 0, -1);
 		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public Vector3 normalized => Normalize(this);
 		public float this[int i] { get => i == 0 ? x : i == 1 ? y : z; set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; } }
-		public void Set(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public void Normalize() { this = Normalize(this); }
 		public static Vector3 Normalize(Vector3 v) { float m = v.magnitude; return m > 1e-5f ? v / m : zero; }
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
@@ -61,11 +44,6 @@ namespace UnityEngine
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
-		public static Vector3 MoveTowards(Vector3 a, Vector3 b, float maxDelta) { Vector3 d = b - a; float m = d.magnitude; return m <= maxDelta || m == 0 ? b : a + d / m * maxDelta; }
-		public static float Angle(Vector3 a, Vector3 b) { float d = (float)Math.Sqrt(a.sqrMagnitude * b.sqrMagnitude); return d < 1e-15f ? 0 : (float)Math.Acos(Mathf.Clamp(Dot(a, b) / d, -1, 1)) * Mathf.Rad2Deg; }
-		public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
-		public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
-		public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
 		public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -86,7 +64,6 @@ namespace UnityEngine
 		}
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
@@ -95,13 +72,6 @@ namespace UnityEngine
 		public override bool Equals(object o) => o is Vector3 v && this == v;
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
 		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
-	}
-
-	[Serializable]
-	public struct Vector4
-	{
-		public float x, y, z, w;
-		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 	}
 
 	[Serializable]
@@ -132,18 +102,6 @@ namespace UnityEngine
 			if (m00 > m11 && m00 > m22) { float s = (float)Math.Sqrt(1 + m00 - m11 - m22) * 2; return new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s); }
 			if (m11 > m22) { float s = (float)Math.Sqrt(1 + m11 - m00 - m22) * 2; return new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s); }
 			{ float s = (float)Math.Sqrt(1 + m22 - m00 - m11) * 2; return new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s); }
-		}
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-		{
-			float dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-			if (dot < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); dot = -dot; }
-			float wa = 1 - t, wb = t;
-			if (dot < 0.9995f) { float th = (float)Math.Acos(dot), s = (float)Math.Sin(th); wa = (float)Math.Sin((1 - t) * th) / s; wb = (float)Math.Sin(t * th) / s; }
-			var q = new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-			float m = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
 		public Vector3 eulerAngles
 		{
@@ -180,29 +138,10 @@ namespace UnityEngine
 		public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color white => new Color(1, 1, 1, 1);
 		public static Color black => new Color(0, 0, 0, 1);
-		public static Color clear => new Color(0, 0, 0, 0);
-		public static Color red => new Color(1, 0, 0, 1);
-		public static Color green => new Color(0, 1, 0, 1);
-		public static Color blue => new Color(0, 0, 1, 1);
-		public static Color yellow => new Color(1, 0.92f, 0.016f, 1);
-		public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1);
-		public static Color gray => grey;
-		public static Color Lerp(Color a, Color b, float t) { t = Mathf.Clamp01(t); return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t); }
-		public static Color operator *(Color c, float f) => new Color(c.r * f, c.g * f, c.b * f, c.a * f);
-		public static Color operator *(Color c, Color d) => new Color(c.r * d.r, c.g * d.g, c.b * d.b, c.a * d.a);
 		public static bool operator ==(Color a, Color b) => a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a;
 		public static bool operator !=(Color a, Color b) => !(a == b);
 		public override bool Equals(object o) => o is Color c && this == c;
 		public override int GetHashCode() => r.GetHashCode() ^ g.GetHashCode() ^ b.GetHashCode() ^ a.GetHashCode();
-	}
-
-	[Serializable]
-	public struct Color32
-	{
-		public byte r, g, b, a;
-		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-		public static implicit operator Color32(Color c) => new Color32((byte)(Mathf.Clamp01(c.r) * 255), (byte)(Mathf.Clamp01(c.g) * 255), (byte)(Mathf.Clamp01(c.b) * 255), (byte)(Mathf.Clamp01(c.a) * 255));
 	}
 
 	[Serializable]
@@ -211,8 +150,6 @@ namespace UnityEngine
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 		public float xMin => x; public float yMin => y; public float xMax => x + width; public float yMax => y + height;
-		public Vector2 center => new Vector2(x + width / 2, y + height / 2);
-		public Vector2 size => new Vector2(width, height);
 		public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
 		public bool Contains(Vector3 p) => Contains((Vector2)p);
 	}
@@ -221,10 +158,8 @@ namespace UnityEngine
 	{
 		public Vector3 center, extents;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-		public Vector3 size => extents * 2;
 		public Vector3 min => center - extents;
 		public Vector3 max => center + extents;
-		public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
 		public bool Intersects(Bounds o) => min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
 	}
 
@@ -233,32 +168,20 @@ namespace UnityEngine
 		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
-		public const float Epsilon = float.Epsilon;
 		public const float Infinity = float.PositiveInfinity;
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Tan(float f) => (float)Math.Tan(f);
-		public static float Asin(float f) => (float)Math.Asin(f);
-		public static float Acos(float f) => (float)Math.Acos(f);
-		public static float Atan(float f) => (float)Math.Atan(f);
 		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-		public static float Exp(float f) => (float)Math.Exp(f);
-		public static float Log(float f) => (float)Math.Log(f);
-		public static float Log10(float f) => (float)Math.Log10(f);
 		public static float Abs(float f) => Math.Abs(f);
-		public static int Abs(int i) => Math.Abs(i);
 		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
-		public static float Min(params float[] v) { float m = v[0]; foreach (var f in v) m = Math.Min(m, f); return m; }
 		public static float Max(float a, float b) => a > b ? a : b;
 		public static int Max(int a, int b) => a > b ? a : b;
-		public static float Max(params float[] v) { float m = v[0]; foreach (var f in v) m = Math.Max(m, f); return m; }
 		public static float Sign(float f) => f >= 0 ? 1f : -1f;
 		public static float Floor(float f) => (float)Math.Floor(f);
-		public static float Ceil(float f) => (float)Math.Ceiling(f);
-		public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
@@ -266,7 +189,6 @@ namespace UnityEngine
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0, 1);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
 		public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
 		public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0, length);
 		public static float PingPong(float t, float length) { t = Repeat(t, length * 2); return length - Abs(t - length); }
@@ -277,7 +199,6 @@ namespace UnityEngine
 		public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), float.Epsilon * 8);
 		public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2f * t * t * t + 3f * t * t; return to * t + from * (1f - t); }
 		public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime) => SmoothDamp(current, target, ref velocity, smoothTime, Infinity, Time.deltaTime);
-		public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime, float maxSpeed) => SmoothDamp(current, target, ref velocity, smoothTime, maxSpeed, Time.deltaTime);
 		public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime, float maxSpeed, float deltaTime)
 		{
 			// critically damped spring

@@ -29,7 +29,6 @@ namespace UnityEngine
 		}
 		public bool isDone => m_Task.IsCompleted;
 		public int time => m_Task.IsCompleted ? (int)m_Task.Result : -1;
-		public void DestroyPing() { }
 	}
 
 	public sealed class WWW : IDisposable
@@ -57,11 +56,9 @@ namespace UnityEngine
 			});
 		}
 		public bool isDone => m_Task.IsCompleted;
-		public float progress => isDone ? 1 : 0;
 		public string error { get { Wait(); return m_Error; } }
 		public byte[] bytes { get { Wait(); return m_Task.Result ?? new byte[0]; } }
 		public string text => System.Text.Encoding.UTF8.GetString(bytes);
-		public Texture2D texture => new Texture2D(2, 2);
 		void Wait() { try { m_Task.Wait(); } catch (AggregateException) { } }
 		public void Dispose() { }
 	}

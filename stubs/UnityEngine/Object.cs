@@ -8,7 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
 	public class Object
@@ -17,7 +16,6 @@ namespace UnityEngine
 		int m_Id = s_NextId++;
 		internal bool m_Destroyed;
 		public string name { get; set; } = "";
-		public HideFlags hideFlags { get; set; }
 
 		public int GetInstanceID() => m_Id;
 		public override string ToString() => name;
@@ -30,20 +28,12 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) => Alive(o);
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, null, null, worldPositionStays);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, position, rotation);
-		public static Object Instantiate(Object original) => Cloner.Clone(original, null, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, position, rotation);
 
 		public static void Destroy(Object obj) => Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) { if (Alive(obj)) Player.ScheduleDestroy(obj, t); }
 		public static void DestroyObject(Object obj) => Destroy(obj, 0f);
-		public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
 		public static void DestroyImmediate(Object obj) { if (Alive(obj)) Player.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) { }
-		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 		public static Object[] FindObjectsOfType(Type type)
 		{
@@ -71,10 +61,8 @@ namespace UnityEngine
 		internal GameObject(string name, bool bare) { this.name = name; Player.Register(this); }
 
 		public Transform transform => (Transform)m_Components[0];
-		public GameObject gameObject => this;
 		public bool activeSelf => m_ActiveSelf;
 		public bool activeInHierarchy => !m_Destroyed && m_ActiveSelf && (transform.m_Parent != null ? transform.m_Parent.gameObject.activeInHierarchy : !m_IsAsset);
-		public bool isStatic { get; set; }
 
 		public void SetActive(bool value)
 		{
@@ -104,28 +92,16 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type t) => m_Components.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.m_Destroyed);
-		public Component GetComponent(string type) => m_Components.FirstOrDefault(c => c.GetType().Name == type && !c.m_Destroyed);
 		public T[] GetComponents<T>() => m_Components.Where(c => c is T && !c.m_Destroyed).Cast<T>().ToArray();
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-		public Component[] GetComponents(Type t) => m_Components.Where(c => t.IsInstanceOfType(c) && !c.m_Destroyed).ToArray();
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-		public Component GetComponentInChildren(Type t) => (Component)Descend(this, false).SelectMany(g => g.GetComponents(t)).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => Descend(this, includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
 		public T GetComponentInParent<T>()
 		{
 			for (Transform t = transform; t != null; t = t.m_Parent)
 				if (t.gameObject.activeInHierarchy || t.gameObject == this) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
 			return default;
-		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var l = new List<T>();
-			for (Transform t = transform; t != null; t = t.m_Parent) if (includeInactive || t.gameObject.activeInHierarchy) l.AddRange(t.gameObject.GetComponents<T>());
-			return l.ToArray();
 		}
 		static IEnumerable<GameObject> Descend(GameObject g, bool includeInactive)
 		{
@@ -134,8 +110,6 @@ namespace UnityEngine
 			foreach (var c in g.transform.m_Children.ToArray()) foreach (var d in Descend(c.gameObject, includeInactive)) yield return d;
 		}
 
-		public void SendMessage(string method) => SendMessage(method, null, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string method, object value) => SendMessage(method, value, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string method, SendMessageOptions options) => SendMessage(method, null, options);
 		public void SendMessage(string method, object value, SendMessageOptions options)
 		{
@@ -149,16 +123,8 @@ namespace UnityEngine
 			for (Transform t = transform; t != null; t = t.m_Parent) foreach (var mb in t.gameObject.GetComponents<MonoBehaviour>()) got |= Player.Call(mb, method, value, true);
 			if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + method + " has no receiver!");
 		}
-		public void SendMessageUpwards(string method, SendMessageOptions options) => SendMessageUpwards(method, null, options);
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (var mb in GetComponentsInChildren<MonoBehaviour>()) Player.Call(mb, method, value, true);
-		}
 
 		public static GameObject Find(string name) => Player.s_Objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-		public static GameObject FindWithTag(string tag) => Player.s_Objects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Player.s_Objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 	}
 
 	public class Component : Object
@@ -166,27 +132,16 @@ namespace UnityEngine
 		internal GameObject m_GameObject;
 		public GameObject gameObject => m_GameObject;
 		public Transform transform => m_GameObject.transform;
-		public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
 		public bool CompareTag(string t) => m_GameObject.tag == t;
 		public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-		public Component GetComponent(Type t) => m_GameObject.GetComponent(t);
-		public Component GetComponent(string t) => m_GameObject.GetComponent(t);
 		public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-		public void GetComponents<T>(List<T> results) => m_GameObject.GetComponents(results);
 		public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
 		public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => m_GameObject.GetComponentsInChildren(includeInactive, results);
 		public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
-		public void SendMessage(string method) => m_GameObject.SendMessage(method);
-		public void SendMessage(string method, object value) => m_GameObject.SendMessage(method, value);
-		public void SendMessage(string method, object value, SendMessageOptions o) => m_GameObject.SendMessage(method, value, o);
 		public void SendMessage(string method, SendMessageOptions o) => m_GameObject.SendMessage(method, o);
 		public void SendMessageUpwards(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => m_GameObject.SendMessageUpwards(method, value, o);
-		public void SendMessageUpwards(string method, SendMessageOptions o) => m_GameObject.SendMessageUpwards(method, o);
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => m_GameObject.BroadcastMessage(method, value, o);
 	}
 
 	public class Behaviour : Component
@@ -211,16 +166,13 @@ namespace UnityEngine
 		internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal MonoBehaviour m_Owner;
 		internal object m_Waiting;
-		internal float m_WaitUntil;
-		internal bool m_Realtime, m_Done;
+		internal bool m_Done;
 		internal int m_Frame;
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
-		internal readonly List<(string method, float at, float repeat)> m_Invokes = new List<(string, float, float)>();
-		public bool useGUILayout { get; set; }
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -236,18 +188,7 @@ namespace UnityEngine
 			var m = Player.FindMethod(GetType(), method);
 			return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null));
 		}
-		public void StopCoroutine(Coroutine co) { if (co != null) { co.m_Done = true; m_Coroutines.Remove(co); } }
-		public void StopCoroutine(IEnumerator routine) { foreach (var co in m_Coroutines.ToArray()) if (co.m_Stack.Contains(routine)) StopCoroutine(co); }
-		public void StopCoroutine(string method) { foreach (var co in m_Coroutines.ToArray()) if (co.m_Stack.Last().GetType().Name.Contains("<" + method + ">")) StopCoroutine(co); }
 		public void StopAllCoroutines() { foreach (var co in m_Coroutines) co.m_Done = true; m_Coroutines.Clear(); }
-
-		public void Invoke(string method, float time) => m_Invokes.Add((method, Time.time + time, -1));
-		public void InvokeRepeating(string method, float time, float repeatRate) => m_Invokes.Add((method, Time.time + time, repeatRate));
-		public void CancelInvoke() => m_Invokes.Clear();
-		public void CancelInvoke(string method) => m_Invokes.RemoveAll(i => i.method == method);
-		public bool IsInvoking(string method) => m_Invokes.Any(i => i.method == method);
-		public bool IsInvoking() => m_Invokes.Count > 0;
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class ScriptableObject : Object

@@ -36,7 +36,6 @@ namespace UnityEngine
 			hit = new RaycastHit { collider = this, distance = tmin, point = ray.GetPoint(tmin) };
 			return true;
 		}
-		public Vector3 ClosestPoint(Vector3 p) { Bounds b = bounds; return Vector3.Max(b.min, Vector3.Min(b.max, p)); }
 	}
 	public class BoxCollider : Collider
 	{
@@ -45,18 +44,10 @@ namespace UnityEngine
 		protected override Vector3 LocalCenter => center;
 		protected override Vector3 LocalSize => size;
 	}
-	public class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		protected override Vector3 LocalCenter => center;
-		protected override Vector3 LocalSize => Vector3.one * radius * 2;
-	}
 	public class Rigidbody : Component
 	{
 		public bool isKinematic;
 		public bool useGravity = true;
-		public Vector3 velocity;
 	}
 
 	public struct Ray
@@ -71,21 +62,14 @@ namespace UnityEngine
 	{
 		public Collider collider { get; set; }
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 		public float distance { get; set; }
-		public Transform transform => collider != null ? collider.transform : null;
 		public Rigidbody rigidbody => collider != null ? collider.GetComponent<Rigidbody>() : null;
 	}
 
 	public struct LayerMask
 	{
 		static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-		public int value;
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 		public static int NameToLayer(string name) { int i = Array.IndexOf(s_Names, name); return i; }
-		public static string LayerToName(int layer) => layer >= 0 && layer < s_Names.Length ? s_Names[layer] : "";
-		public static int GetMask(params string[] names) => names.Select(NameToLayer).Where(i => i >= 0).Aggregate(0, (m, i) => m | 1 << i);
 	}
 
 	public static class Physics
@@ -102,16 +86,9 @@ namespace UnityEngine
 			}
 			return any;
 		}
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(ray, out _, maxDistance, layerMask);
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask);
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-			=> Player.s_Colliders.Where(c => c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0)
-				.Select(c => c.Raycast(ray, out var h, maxDistance) ? (RaycastHit?)h : null).Where(h => h.HasValue).Select(h => h.Value).OrderBy(h => h.distance).ToArray();
-		public static Collider[] OverlapSphere(Vector3 p, float radius, int layerMask = ~0)
-			=> Player.s_Colliders.Where(c => c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0 && (c.ClosestPoint(p) - p).sqrMagnitude <= radius * radius).ToArray();
 	}
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Depth = 3 }
 
 	/// <summary>A camera's projection only: nothing is rendered.</summary>
 	public class Camera : Behaviour
@@ -121,13 +98,8 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
 		public float depth;
-		public int cullingMask = -1;
-		public Color backgroundColor;
 		public CameraClearFlags clearFlags;
-		public Rect rect = new Rect(0, 0, 1, 1);
 		public static Camera main => Player.s_Behaviours.OfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera"));
-		public static Camera current => main;
-		public static Camera[] allCameras => Player.s_Behaviours.OfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray();
 		public float aspect => (float)Screen.width / Screen.height;
 		public int pixelWidth => Screen.width;
 		public int pixelHeight => Screen.height;
@@ -146,9 +118,7 @@ namespace UnityEngine
 			return transform.position + transform.rotation * l;
 		}
 		public Vector3 WorldToScreenPoint(Vector3 p) { var v = WorldToViewportPoint(p); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
-		public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z));
 		public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-		public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
 		public Ray ViewportPointToRay(Vector3 v)
 		{
 			if (orthographic) return new Ray(ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane)), transform.forward);

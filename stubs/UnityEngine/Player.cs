@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not Unity itself): the player loop that a host drives.
 // It keeps the scene's objects, sends the lifecycle messages (Awake, OnEnable, Start, Update, LateUpdate, OnDisable,
-// OnDestroy, OnApplicationPause/Focus/Quit, OnTriggerEnter/Stay/Exit), runs coroutines and Invoke, steps animators,
+// OnDestroy, OnApplicationPause/Focus/Quit, OnTriggerEnter/Stay/Exit), runs coroutines, steps animators,
 // and takes the host's settings (data folders, screen size, ping host) and input (touches, keys, background).
 using System;
 using System.Collections;
@@ -43,7 +43,6 @@ namespace UnityEngine
 			try { build(); }
 			finally { if (--s_Loading == 0) FlushLoaded(); }
 		}
-		internal static T Load<T>(Func<T> build) { T r = default; Load(() => { r = build(); }); return r; }
 		static void FlushLoaded()
 		{
 			var list = s_Loaded.ToArray();
@@ -127,7 +126,7 @@ namespace UnityEngine
 		{
 			c.m_Destroyed = true;
 			if (c is Behaviour b) s_Behaviours.Remove(b);
-			if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); mb.m_Invokes.Clear(); }
+			if (c is MonoBehaviour mb) mb.StopAllCoroutines();
 			if (c is Collider col) s_Colliders.Remove(col);
 		}
 
@@ -190,12 +189,10 @@ namespace UnityEngine
 			foreach (var b in snapshot)
 				if (b is MonoBehaviour && !b.m_Started && b.isActiveAndEnabled) { b.m_Started = true; Call(b, "Start"); }
 			foreach (var b in snapshot) if (b is MonoBehaviour && b.m_Started && b.isActiveAndEnabled) Call(b, "Update");
-			foreach (var b in snapshot) if (b is MonoBehaviour mb && !mb.m_Destroyed) RunInvokes(mb);
-			foreach (var b in snapshot) if (b is MonoBehaviour mb && !mb.m_Destroyed) RunCoroutines(mb, false);
+			foreach (var b in snapshot) if (b is MonoBehaviour mb && !mb.m_Destroyed) RunCoroutines(mb);
 			foreach (var b in snapshot) if (b is Animator a && a.isActiveAndEnabled) a.Tick();
 			foreach (var b in snapshot) if (b is MonoBehaviour && b.m_Started && b.isActiveAndEnabled) Call(b, "LateUpdate");
 			foreach (var b in snapshot) if (b is Camera c && c.isActiveAndEnabled) foreach (var mb in c.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Call(mb, "OnPostRender");
-			foreach (var b in snapshot) if (b is MonoBehaviour mb && !mb.m_Destroyed) RunCoroutines(mb, true);
 			foreach (var d in s_ToDestroy.ToArray()) if (d.at <= Time.time) { s_ToDestroy.Remove(d); DestroyNow(d.obj); }
 		}
 		/// <summary>Runs frames of dt for the given unscaled seconds.</summary>
@@ -204,36 +201,23 @@ namespace UnityEngine
 			for (float t = 0; t < seconds - 1e-4f && !QuitRequested; t += dt) Step(dt);
 		}
 
-		static void RunInvokes(MonoBehaviour mb)
-		{
-			if (mb.m_Invokes.Count == 0 || !mb.gameObject.activeInHierarchy) return;
-			foreach (var inv in mb.m_Invokes.ToArray())
-			{
-				if (inv.at > Time.time || !mb.m_Invokes.Contains(inv)) continue;
-				mb.m_Invokes.Remove(inv);
-				if (inv.repeat >= 0) mb.m_Invokes.Add((inv.method, inv.at + Math.Max(inv.repeat, 0.0001f), inv.repeat));
-				Call(mb, inv.method);
-			}
-		}
-		static void RunCoroutines(MonoBehaviour mb, bool endOfFrame)
+		static void RunCoroutines(MonoBehaviour mb)
 		{
 			foreach (var co in mb.m_Coroutines.ToArray())
 			{
-				if (co.m_Done || co.m_Frame >= Time.frameCount || (co.m_Waiting is WaitForEndOfFrame) != endOfFrame) continue;
+				if (co.m_Done || co.m_Frame >= Time.frameCount) continue;
 				bool ready = co.m_Waiting switch
 				{
 					Coroutine c => c.m_Done,
 					WWW w => w.isDone,
-					AsyncOperation a => a.isDone,
-					CustomYieldInstruction y => !y.keepWaiting,
-					_ => (co.m_Realtime ? Time.realtimeSinceStartup : Time.time) >= co.m_WaitUntil,
+					_ => true,
 				};
 				if (ready) StepCoroutine(co);
 			}
 		}
 		internal static void StepCoroutine(Coroutine co)
 		{
-			co.m_Waiting = null; co.m_WaitUntil = 0; co.m_Realtime = false; co.m_Frame = Time.frameCount;
+			co.m_Waiting = null; co.m_Frame = Time.frameCount;
 			while (!co.m_Done)
 			{
 				var top = co.m_Stack.Peek();
@@ -250,9 +234,7 @@ namespace UnityEngine
 				switch (top.Current)
 				{
 					case IEnumerator e: co.m_Stack.Push(e); continue;
-					case WaitForSeconds w: co.m_WaitUntil = Time.time + w.m_Seconds; break;
-					case WaitForSecondsRealtime w: co.m_WaitUntil = Time.realtimeSinceStartup + w.m_Seconds; co.m_Realtime = true; break;
-					case object o when o is Coroutine || o is WWW || o is AsyncOperation || o is CustomYieldInstruction || o is WaitForEndOfFrame: co.m_Waiting = o; break;
+					case object o when o is Coroutine || o is WWW: co.m_Waiting = o; break;
 				}
 				return;
 			}

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.NetworkInformation;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -15,10 +16,7 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup => unscaledTime;
-		public static float timeSinceLevelLoad => time;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float smoothDeltaTime => deltaTime;
 		public static int frameCount { get; private set; }
 		internal static void Advance(float dt)
 		{
@@ -31,43 +29,35 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild => false;
 		public static void Log(object message) => Player.LogWriter.WriteLine(message);
-		public static void Log(object message, Object context) => Log(message);
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 		public static void LogWarning(object message) => Player.LogWriter.WriteLine("Warning: " + message);
 		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 		public static void LogException(Exception e) => Console.Error.WriteLine("Exception: " + e);
 		public static void LogException(Exception e, Object context) => LogException(e);
-		public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float d = 0) { }
-		public static void DrawRay(Vector3 a, Vector3 b, Color c = default, float d = 0) { }
-		public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-	public enum SystemLanguage { Arabic = 1, Chinese = 6, English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, Turkish = 37, Unknown = 42 }
+	public enum SystemLanguage { English = 10 }
 
 	public static class Application
 	{
 		public static RuntimePlatform platform => RuntimePlatform.Android;
-		public static bool isMobilePlatform => true;
-		public static bool isEditor => false;
-		public static bool isPlaying => true;
 		public static string persistentDataPath { get { Directory.CreateDirectory(Player.PersistentDataPath); return Player.PersistentDataPath; } }
 		public static string streamingAssetsPath => Player.StreamingAssetsPath;
-		public static string dataPath => Player.StreamingAssetsPath;
-		public static string temporaryCachePath => Path.GetTempPath();
 		public static string version = "1.5.3";
 		public static string bundleIdentifier = "com.brimevex.llamaspit";
-		public static string identifier => bundleIdentifier;
 		public static string productName = "Llama Spit";
-		public static string companyName = "Brimevex";
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
-		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		static NetworkReachability? s_Reachability;
+		/// <summary>From the machine's network (an interface up besides loopback: via LAN, else none), unless a test sets it.</summary>
+		public static NetworkReachability internetReachability
+		{
+			get => s_Reachability ?? (NetworkInterface.GetAllNetworkInterfaces().Any(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+				? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable);
+			set => s_Reachability = value;
+		}
 		public static int targetFrameRate { get; set; } = 30;
-		public static bool runInBackground { get; set; }
 		public static readonly List<string> OpenedURLs = new List<string>();
 		public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("OpenURL " + url); }
 		public static void Quit() { Player.QuitRequested = true; }
@@ -80,38 +70,23 @@ namespace UnityEngine
 		public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
 	}
 
-	public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-
 	public static class Screen
 	{
 		public static int width => Player.ScreenWidth;
 		public static int height => Player.ScreenHeight;
-		public static float dpi => 420f;
 		public static bool fullScreen { get; set; } = true;
-		public static int sleepTimeout { get; set; }
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 		public static Resolution currentResolution => new Resolution { width = Player.ScreenWidth, height = Player.ScreenHeight, refreshRate = 60 };
 		public static void SetResolution(int w, int h, bool full) { Player.ScreenWidth = w; Player.ScreenHeight = h; fullScreen = full; }
 	}
 
 	public static class QualitySettings
 	{
-		static int s_Level = 2;
-		public static int GetQualityLevel() => s_Level;
-		public static void SetQualityLevel(int level) => s_Level = level;
-		public static void SetQualityLevel(int level, bool applyExpensiveChanges) => s_Level = level;
-		public static int vSyncCount { get; set; }
-		public static int antiAliasing { get; set; }
+		public static void SetQualityLevel(int level) { }
 	}
 
 	public static class SystemInfo
 	{
 		public static string operatingSystem => "Android OS 9 / API-28 (stand-in)";
-		public static string deviceModel => "Stand-in device";
-		public static string deviceUniqueIdentifier => "stand-in-device";
-		public static int systemMemorySize => 4096;
-		public static int graphicsMemorySize => 1024;
-		public static int processorCount => Environment.ProcessorCount;
 	}
 
 	/// <summary>Preferences kept in a file under Application.persistentDataPath.</summary>
@@ -128,18 +103,13 @@ namespace UnityEngine
 				return s_Values;
 			}
 		}
-		/// <summary>Forgets what was read, so that the next access reads the file again (a new start of the app).</summary>
-		public static void Reload() => s_Values = null;
 		static void Set(string key, object v) => Values[key] = JsonSerializer.SerializeToElement(v);
 		public static void SetInt(string key, int v) => Set(key, v);
-		public static void SetFloat(string key, float v) => Set(key, v);
 		public static void SetString(string key, string v) => Set(key, v);
 		public static int GetInt(string key, int def = 0) => Values.TryGetValue(key, out var e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int i) ? i : def;
-		public static float GetFloat(string key, float def = 0) => Values.TryGetValue(key, out var e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : def;
 		public static string GetString(string key, string def = "") => Values.TryGetValue(key, out var e) && e.ValueKind == JsonValueKind.String ? e.GetString() : def;
 		public static bool HasKey(string key) => Values.ContainsKey(key);
 		public static void DeleteKey(string key) => Values.Remove(key);
-		public static void DeleteAll() => Values.Clear();
 		public static void Save() { if (s_Values != null) File.WriteAllText(FilePath, JsonSerializer.Serialize(s_Values)); }
 	}
 
@@ -154,18 +124,14 @@ namespace UnityEngine
 			s_Assets.Add((path, asset));
 		}
 		static Object As(Object o, Type t) => t.IsInstanceOfType(o) ? o : o is GameObject g && typeof(Component).IsAssignableFrom(t) ? g.GetComponent(t) : null;
-		public static Object Load(string path) => Load(path, typeof(Object));
 		public static Object Load(string path, Type t) => s_Assets.Where(a => a.path == path).Select(a => As(a.asset, t)).FirstOrDefault(o => o != null);
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-		public static Object[] LoadAll(string folder) => LoadAll(folder, typeof(Object));
 		public static Object[] LoadAll(string folder, Type t)
 		{
 			string prefix = folder.TrimEnd('/') + "/";
 			return s_Assets.Where(a => folder == "" || a.path.StartsWith(prefix)).Select(a => As(a.asset, t)).Where(o => o != null).ToArray();
 		}
 		public static T[] LoadAll<T>(string folder) where T : Object => LoadAll(folder, typeof(T)).Cast<T>().ToArray();
-		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { m_Done = true };
-		public static void UnloadAsset(Object o) { }
 	}
 
 	public static class Random
@@ -185,7 +151,6 @@ namespace UnityEngine
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 rawPosition { get; set; }
 		public Vector2 deltaPosition { get; set; }
@@ -194,7 +159,7 @@ namespace UnityEngine
 		public TouchPhase phase { get; set; }
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Menu = 319, Mouse0 = 323, Mouse1 = 324 }
+	public enum KeyCode { Escape = 27 }
 
 	/// <summary>One finger and the keys, fed by the host between frames.</summary>
 	public static class Input
@@ -204,9 +169,6 @@ namespace UnityEngine
 		internal static readonly List<KeyCode> s_PendingKeys = new List<KeyCode>();
 		static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
 		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported => true;
-		public static bool anyKey => s_Touch.HasValue || s_Down.Count > 0;
-		public static bool anyKeyDown => s_Down.Count > 0 || (s_Touch.HasValue && s_Touch.Value.phase == TouchPhase.Began);
 		internal static void Feed(TouchPhase phase, Vector2 pos) => s_Pending.Add((phase, pos));
 		internal static void NextFrame()
 		{
@@ -230,14 +192,8 @@ namespace UnityEngine
 		}
 		public static int touchCount => s_Touch.HasValue ? 1 : 0;
 		public static Touch GetTouch(int i) => s_Touch ?? throw new ArgumentException("Index out of bounds.");
-		public static Touch[] touches => s_Touch.HasValue ? new[] { s_Touch.Value } : new Touch[0];
 		public static Vector3 mousePosition => s_Touch.HasValue ? (Vector3)s_Touch.Value.position : Vector3.zero;
-		public static bool GetMouseButton(int b) => b == 0 && s_Touch.HasValue;
-		public static bool GetMouseButtonDown(int b) => b == 0 && s_Touch.HasValue && s_Touch.Value.phase == TouchPhase.Began;
-		public static bool GetMouseButtonUp(int b) => b == 0 && s_Touch.HasValue && s_Touch.Value.phase == TouchPhase.Ended;
 		public static bool GetKeyDown(KeyCode k) => s_Down.Contains(k);
-		public static bool GetKeyUp(KeyCode k) => s_Down.Contains(k);
-		public static bool GetKey(KeyCode k) => s_Down.Contains(k);
 	}
 
 	// ---- attributes (the editor's; they change nothing at run time)
@@ -246,36 +202,9 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	[AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
+	[AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : Attribute { public MultilineAttribute() { } }
 
 	// ---- what a coroutine may yield
 	public class YieldInstruction { }
-	public sealed class WaitForSeconds : YieldInstruction { internal float m_Seconds; public WaitForSeconds(float seconds) { m_Seconds = seconds; } }
-	public sealed class WaitForSecondsRealtime : YieldInstruction { internal float m_Seconds; public WaitForSecondsRealtime(float seconds) { m_Seconds = seconds; } }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public abstract class CustomYieldInstruction : System.Collections.IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> m_F; public WaitUntil(Func<bool> f) { m_F = f; } public override bool keepWaiting => !m_F(); }
-	public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> m_F; public WaitWhile(Func<bool> f) { m_F = f; } public override bool keepWaiting => m_F(); }
-
-	public class AsyncOperation : YieldInstruction
-	{
-		internal bool m_Done;
-		public bool isDone => m_Done;
-		public float progress => m_Done ? 1f : 0f;
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
-	}
+	public class AsyncOperation : YieldInstruction { }
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (not Unity itself): Transform and RectTransform, the object tree with local and world placement.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -16,15 +15,9 @@ namespace UnityEngine
 		internal Vector3 m_LocalScale = Vector3.one;
 
 		public Transform parent { get => m_Parent; set => SetParent(value, true); }
-		public Transform root { get { var t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount => m_Children.Count;
 		public Transform GetChild(int i) => m_Children[i];
 		public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
-		public int GetSiblingIndex() => m_Parent != null ? m_Parent.m_Children.IndexOf(this) : 0;
-		public void SetSiblingIndex(int i) { if (m_Parent == null) return; m_Parent.m_Children.Remove(this); m_Parent.m_Children.Insert(Math.Min(i, m_Parent.m_Children.Count), this); }
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -55,7 +48,6 @@ namespace UnityEngine
 		public Transform FindChild(string n) => Find(n);
 
 		public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
-		public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
 		public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
 		public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
 		public Vector3 position
@@ -68,26 +60,16 @@ namespace UnityEngine
 			get => m_Parent != null ? m_Parent.rotation * m_LocalRotation : m_LocalRotation;
 			set => m_LocalRotation = m_Parent != null ? Quaternion.Inverse(m_Parent.rotation) * value : value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => m_Parent != null ? Vector3.Scale(m_Parent.lossyScale, m_LocalScale) : m_LocalScale;
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.LookRotation(forward, value); }
-		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.LookRotation(forward, Vector3.Cross(forward, value)); }
 
 		public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
-		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 s = lossyScale, l = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(Div(l.x, s.x), Div(l.y, s.y), Div(l.z, s.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-		public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
 
-		public void Translate(Vector3 d) => Translate(d, Space.Self);
-		public void Translate(Vector3 d, Space space) => position += space == Space.World ? d : TransformDirection(d);
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
 		public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
 		public void Rotate(Vector3 euler, Space space)
 		{
@@ -95,22 +77,6 @@ namespace UnityEngine
 			if (space == Space.Self) m_LocalRotation = m_LocalRotation * q;
 			else rotation = q * rotation;
 		}
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-		public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-		public void Rotate(Vector3 axis, float angle, Space space)
-		{
-			var q = Quaternion.AngleAxis(angle, axis);
-			if (space == Space.Self) m_LocalRotation = m_LocalRotation * q; else rotation = q * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			var q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-		public void LookAt(Transform target) => LookAt(target.position);
-		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp) { var d = worldPosition - position; if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d, worldUp); }
 		internal static RectTransform BecomeRect(Transform t)
 		{
 			var r = new RectTransform { m_GameObject = t.m_GameObject, name = t.name, m_Parent = t.m_Parent, m_LocalPosition = t.m_LocalPosition, m_LocalRotation = t.m_LocalRotation, m_LocalScale = t.m_LocalScale };
@@ -120,21 +86,15 @@ namespace UnityEngine
 			t.m_GameObject.m_Components[0] = r;
 			return r;
 		}
-		public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null); }
 	}
 
 	public class RectTransform : Transform
 	{
 		public enum Axis { Horizontal = 0, Vertical = 1 }
-		public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
 		public Vector2 anchoredPosition { get => m_LocalPosition; set => m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
 		public Vector3 anchoredPosition3D { get => m_LocalPosition; set => m_LocalPosition = value; }
 		public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 offsetMin { get; set; }
-		public Vector2 offsetMax { get; set; }
 		public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 		public void SetSizeWithCurrentAnchors(Axis axis, float size) => sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
 		public void GetWorldCorners(Vector3[] corners)
@@ -144,11 +104,6 @@ namespace UnityEngine
 			corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
 			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
 			corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-		}
-		public void GetLocalCorners(Vector3[] corners)
-		{
-			Rect r = rect;
-			corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax); corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
 		}
 	}
 }

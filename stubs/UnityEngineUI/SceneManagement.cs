@@ -1,9 +1,9 @@
-// Stand-in for Unity's UnityEngine.SceneManagement: the active scene and the sceneLoaded event (the host builds the scene's objects).
+// Stand-in for Unity's UnityEngine.SceneManagement: the sceneLoaded event (the host builds the scene's objects, no scene is loaded).
 using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
 	public struct Scene
 	{
@@ -12,16 +12,6 @@ namespace UnityEngine.SceneManagement
 
 	public static class SceneManager
 	{
-		static Scene ms_ActiveScene;
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-		public static Scene GetActiveScene() { return ms_ActiveScene; }
-
-		// Makes the scene active and tells the listeners it has loaded
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-		{
-			ms_ActiveScene = new Scene { buildIndex = sceneBuildIndex };
-			if (sceneLoaded != null) sceneLoaded(ms_ActiveScene, mode);
-		}
 	}
 }

@@ -13,8 +13,6 @@ namespace UnityEngine.Events
 		/// <summary>The persistent calls that a scene sets (an object and its method's name); as in Unity, they run before the listeners added at run time.</summary>
 		public readonly List<(Object target, string method)> m_PersistentCalls = new List<(Object target, string method)>();
 		public void AddListener(UnityAction call) { m_Listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { m_Listeners.Remove(call); }
-		public void RemoveAllListeners() { m_Listeners.Clear(); }
 		public void Invoke()
 		{
 			foreach (var (target, method) in m_PersistentCalls) target.GetType().GetMethod(method).Invoke(target, null);
@@ -26,8 +24,6 @@ namespace UnityEngine.Events
 	{
 		List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) { m_Listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_Listeners.Remove(call); }
-		public void RemoveAllListeners() { m_Listeners.Clear(); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in m_Listeners.ToArray()) call(arg0); }
 	}
 }
