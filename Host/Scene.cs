@@ -173,7 +173,7 @@ public static partial class Scene
 		Text(c, "Title", "LLAMA SPIT", 0, 700);
 		var finger = Img(c, "Finger", 0, -300);
 		Text(c, "BestScore", "", 0, 560, T.HUD_HIGH_SCORE); Text(c, "Coins", "", 300, 860, T.HUD_COINS);
-		var top = Row(c, 860, B.TITLE_PRIVACY, B.TITLE_EULA, B.TITLE_VELRORO);
+		var top = Row(c, 860, B.TITLE_PRIVACY, B.TITLE_VELRORO);
 		var bottom = Row(c, -820, B.TITLE_SETTINGS, B.TITLE_CHARACTERS, B.TITLE_WEAPONS);
 		Add<cTutorialCharacterNotification>(bottom[1], n => n.m_Notification = Img(bottom[1].transform, "New", 90, 50).gameObject);
 		var weaponNew = Img(bottom[2].transform, "New", 90, 50).gameObject;
@@ -614,7 +614,8 @@ public static partial class Scene
 	// A curve through (time, value) pairs
 	static AnimationCurve Curve(params float[] tv) => new AnimationCurve(Enumerable.Range(0, tv.Length / 2).Select(i => new Keyframe(tv[2 * i], tv[2 * i + 1])).ToArray());
 
-	static Material Mat(string name) => new Material(Shader.Find("Standard")) { name = name };
+	// A material of the Standard shader, which has a _Color
+	static Material Mat(string name) => new Material(Shader.Find("Standard")) { name = name, color = Color.white };
 	static Sprite Sprite(string name) => new Sprite { name = name };
 
 	// A placeholder model: a child with a renderer
