@@ -174,7 +174,6 @@ namespace UnityEngine
 		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Tan(float f) => (float)Math.Tan(f);
 		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Min(float a, float b) => a < b ? a : b;

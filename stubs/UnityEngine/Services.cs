@@ -138,14 +138,11 @@ namespace UnityEngine
 	{
 		static System.Random s_Random = Player.Seed.HasValue ? new System.Random(Player.Seed.Value) : new System.Random();
 		public static void InitState(int seed) => s_Random = new System.Random(Player.Seed ?? seed);
-		public static int seed { set => InitState(value); }
 		public static float value => (float)s_Random.NextDouble();
 		public static int Range(int min, int max) => max <= min ? min : s_Random.Next(min, max);
 		public static float Range(float min, float max) => min + (float)s_Random.NextDouble() * (max - min);
-		public static Vector2 insideUnitCircle { get { float a = Range(0, 2 * Mathf.PI), r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); } }
 		public static Vector3 onUnitSphere { get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1 || v.sqrMagnitude < 1e-4f); return v.normalized; } }
 		public static Vector3 insideUnitSphere => onUnitSphere * Mathf.Pow(value, 1f / 3f);
-		public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
 	}
 
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
