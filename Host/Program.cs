@@ -66,7 +66,7 @@ public static class Program
 			case "resume": Player.SetPaused(false); Player.Step(kFrame); return "";
 			case "wait": Player.Run(F(1), kFrame); return "";
 			case "show": return Show();
-			case "quit": Player.Quit(); return "";
+			case "quit": return "";		// Main ends the loop and runs the quit sequence
 			default: return "unknown command: " + line.Trim() + "\n";
 		}
 	}
