@@ -73,6 +73,20 @@ public class RewardsTests
 		Master.m_GameManager.StartState(S.TITLE_SCREEN);
 	}
 
+	[Fact]
+	public void AGiftCoinSetsOffFromTheGiftBox()
+	{
+		var pool = Master.m_GameManager.m_UI_3D_ObjectsPool;
+		var box = Master.m_UIManager.GetPage(cPage.ePage.FREE_GIFT_SCREEN).GetComponentInChildren<cGiftScreen>(true).m_GiftBox.transform;
+		var coin = pool.GetObject(cUI_3D_Object.eType.GIFT_BOX_COIN);
+		var parent = coin.transform.parent;
+		coin.Show(0);
+		Assert.Equal((box.position.x, box.position.y), (coin.transform.position.x, coin.transform.position.y));
+		coin.transform.SetParent(parent, false);
+		coin.gameObject.SetActive(false);
+		pool.ReturnObject(coin);
+	}
+
 	// The gacha screen open and waiting, with these coins, losses and llamas
 	static cGachaScreen Gacha(int coins, int lost, IEnumerable<int> unlocked)
 	{

@@ -197,6 +197,8 @@ public class SettingsTutorialTests
 			Assert.Equal(("es_EULA.html", "es_PP.html"), (Page<cEULAScreen>("es_ES"), Page<cPrivacyPolicyScreen>("es_ES")));
 			Assert.Equal(("es_MX_EULA.html", "es_MX_PP.html"), (Page<cEULAScreen>("es_MX"), Page<cPrivacyPolicyScreen>("es_MX")));
 			Assert.Equal(("au_EULA.html", "au_PP.html"), (Page<cEULAScreen>("en_AU"), Page<cPrivacyPolicyScreen>("en_AU")));
+			Assert.Equal(("dk_EULA.html", "dk_PP.html"), (Page<cEULAScreen>("da_DK"), Page<cPrivacyPolicyScreen>("da_DK")));
+			Assert.Equal(("jp_EULA.html", "jp_PP.html"), (Page<cEULAScreen>("ja_JP"), Page<cPrivacyPolicyScreen>("ja_JP")));
 		}
 		finally { AndroidJavaObject.Locale = locale; }
 	}

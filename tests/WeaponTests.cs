@@ -130,6 +130,17 @@ public class WeaponTests
 	}
 
 	[Fact]
+	public void AnEnemyTakesTheHitOfASpitWithNoParent()
+	{
+		var foe = Foe("Formation_Bear0", new Vector3(0, 0, 8));
+		var spit = new GameObject("Spit") { tag = "PlayerProjectile" }.AddComponent<BoxCollider>();
+		foe.OnTriggerEnter(spit);
+		Assert.Equal(1, foe.GetDamage());
+		UnityEngine.Object.Destroy(spit.gameObject);
+		Master.m_GameManager.StartState(cGameManager.eState.TITLE_SCREEN);
+	}
+
+	[Fact]
 	public void APopsicleFreezesAnEnemyInAnIceCubeThatMeltsBackIntoItsPool()
 	{
 		var master = Master;

@@ -120,7 +120,7 @@ public class cSetEnemyBehaviour : cEnemyBehaviour
 
         bool bWasDead = IsDead();
         cProjectile oProjectile = other.gameObject.GetComponent<cProjectile>();
-        if (oProjectile == null)
+        if (oProjectile == null && other.transform.parent != null)
         {
             oProjectile = other.transform.parent.GetComponent<cProjectile>();
         }

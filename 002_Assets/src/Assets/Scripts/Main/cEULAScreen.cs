@@ -29,7 +29,7 @@ public class cEULAScreen : cScreenInitialiser
             pageUpdater.remoteURL = "https://eula-docs.example/docs/pt_br";
             m_FileName = pageUpdater.pageName = "pt_BR_EULA.html";
         }
-        else if( sLocale.IndexOf("dk") == 0)
+        else if( sLocale.IndexOf("da") == 0)
         {
             pageUpdater.remoteURL = "https://eula-docs.example/docs/dk";
             m_FileName = pageUpdater.pageName = "dk_EULA.html";
@@ -54,7 +54,7 @@ public class cEULAScreen : cScreenInitialiser
             pageUpdater.remoteURL = "https://eula-docs.example/docs/it";
             m_FileName = pageUpdater.pageName = "it_EULA.html";
         }
-        else if( sLocale.IndexOf("jp") == 0)
+        else if( sLocale.IndexOf("ja") == 0)
         {
             pageUpdater.remoteURL = "https://eula-docs.example/docs/jp";
             m_FileName = pageUpdater.pageName = "jp_EULA.html";

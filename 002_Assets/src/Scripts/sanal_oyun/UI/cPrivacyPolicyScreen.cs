@@ -28,7 +28,7 @@ public class cPrivacyPolicyScreen : cScreenInitialiser
 			pageUpdater.remoteURL = "https://policy-docs.example/docs/pt_br";
 			m_FileName = pageUpdater.pageName = "pt_BR_PP.html";
 		}
-		else if (locale.IndexOf("dk") == 0)
+		else if (locale.IndexOf("da") == 0)
 		{
 			pageUpdater.remoteURL = "https://policy-docs.example/docs/dk";
 			m_FileName = pageUpdater.pageName = "dk_PP.html";
@@ -53,7 +53,7 @@ public class cPrivacyPolicyScreen : cScreenInitialiser
 			pageUpdater.remoteURL = "https://policy-docs.example/docs/it";
 			m_FileName = pageUpdater.pageName = "it_PP.html";
 		}
-		else if (locale.IndexOf("jp") == 0)
+		else if (locale.IndexOf("ja") == 0)
 		{
 			pageUpdater.remoteURL = "https://policy-docs.example/docs/jp";
 			m_FileName = pageUpdater.pageName = "jp_PP.html";

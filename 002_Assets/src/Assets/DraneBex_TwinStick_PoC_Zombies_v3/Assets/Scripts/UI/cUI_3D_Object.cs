@@ -129,8 +129,8 @@ public class cUI_3D_Object : MonoBehaviour
 
             m_TransformToAnimate.anchoredPosition3D = new Vector3(0,0,-50);
 
-            m_MainSourceVectorPosition = m_TransformToAnimate.anchoredPosition3D;
             transform.SetParent(m_TargetRectTransform.transform, true);
+            m_MainSourceVectorPosition = m_TransformToAnimate.anchoredPosition3D;
         }
 
 		m_TransformToAnimate.anchoredPosition = m_MainSourceVectorPosition;
