@@ -73,6 +73,9 @@ public class ServicesTests
 		save.m_nBestScore = 0;
 		Assert.Equal(new[] { kComeBack, kComeBack, kComeBack }, NotificationsSet(Paused(1)));		// no best score to beat: "come back" only
 		Assert.False(PlayerPrefs.HasKey("Notif_SBT_Ref0"));
+		master.m_NotificationManager.m_UseI2Transalation = false;						// no translation: the words go as they are written
+		Assert.Equal(Enumerable.Repeat("\"Notifications/COME_BACK_BODY\"", 3), NotificationsSet(Paused(1)));
+		master.m_NotificationManager.m_UseI2Transalation = true;
 		comeBack.m_Rules = Rule.REQUIRE_FACEBOOK_LOGIN;
 		Assert.Empty(NotificationsSet(Paused(1)));
 		comeBack.m_Rules = Rule.REQUIRE_NO_FACEBOOK_LOGIN;

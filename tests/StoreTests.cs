@@ -35,6 +35,19 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void ALockedLlamaHasTheLockedTongueInTheStoreAndItsOwnWhenTheStoreIsLeft()
+	{
+		var store = Master.m_CharacterManager.m_CharacterStoreScreen;
+		Material Tongue() => Master.m_CharacterManager.GetCharacter(C.LLAMA_AFRO).GetComponentsInChildren<Renderer>(true).SelectMany(r => r.sharedMaterials).Single(m => m.name.StartsWith("LlamaTongue"));
+		Master.m_GameManager.StartState(cGameManager.eState.CHARACTERS);
+		Player.Run(1f, Program.kFrame);
+		Assert.Same(store.m_LockedLlamaTongue, Tongue());
+		Master.m_GameManager.StartState(cGameManager.eState.TITLE_SCREEN);
+		Player.Run(1f, Program.kFrame);
+		Assert.Same(store.m_NormalLlamaTongue, Tongue());
+	}
+
+	[Fact]
 	public void WeaponStoreSellsAStarterWeaponForCoinsAndReplacesIt()
 	{
 		string save = SaveFolder(400, 0);

@@ -42,7 +42,7 @@ namespace UnityEngine
 			set { sharedMaterial = value; m_Own = false; }
 		}
 		bool m_Own;
-		public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
+		public Material[] materials { get => (Material[])sharedMaterials.Clone(); set => sharedMaterials = value; }	// as in Unity, a copy of the array
 		public void SetPropertyBlock(MaterialPropertyBlock b) { }
 	}
 	public class MeshRenderer : Renderer { }

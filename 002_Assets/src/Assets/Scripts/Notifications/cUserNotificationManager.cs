@@ -491,6 +491,8 @@ namespace ElneRex
 										continue;
 									}
 								}
+								else
+									m_LocalNotifications[i].GetNotificationText (out title, out body, playerName, friendName, scheduleTime);
 
 
 								notification.alertAction = title;

@@ -320,7 +320,9 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 					//Swap tongue material for the locked material
 					if (m_CharacterMaterials[i].m_TongueMaterial != null)
 					{
-						m_CharacterMaterials[i].m_TongueMaterial.m_Renderer.materials[m_CharacterMaterials[i].m_TongueMaterial.m_MaterialSlot] = m_LockedLlamaTongue;
+						Material[] _materials = m_CharacterMaterials[i].m_TongueMaterial.m_Renderer.materials;
+						_materials[m_CharacterMaterials[i].m_TongueMaterial.m_MaterialSlot] = m_LockedLlamaTongue;
+						m_CharacterMaterials[i].m_TongueMaterial.m_Renderer.materials = _materials;
 					}
 
 					//Hide particles if they are a locked character
@@ -599,7 +601,9 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 				//Swap tongue material back to normal material
 				if (m_CharacterMaterials[i].m_TongueMaterial != null)
 				{
-					m_CharacterMaterials[i].m_TongueMaterial.m_Renderer.materials[m_CharacterMaterials[i].m_TongueMaterial.m_MaterialSlot] = m_NormalLlamaTongue;
+					Material[] _materials = m_CharacterMaterials[i].m_TongueMaterial.m_Renderer.materials;
+					_materials[m_CharacterMaterials[i].m_TongueMaterial.m_MaterialSlot] = m_NormalLlamaTongue;
+					m_CharacterMaterials[i].m_TongueMaterial.m_Renderer.materials = _materials;
 				}
 
 				//Show particles again
