@@ -107,6 +107,21 @@ public class WeaponTests
 		Assert.Same(shots[0], weapons.GetProjectile(Pr.SPIT));
 	}
 
+	[Fact]
+	public void AnEffectPoolHandsEachCopyOutOnceThoughItsTemplateIsSavedActive()
+	{
+		const cPoolManager.eType type = cPoolManager.eType.PFX_WEAPON_PICKUP;
+		var pool = Master.m_PoolManager;
+		var template = Resources.Load<GameObject>("Prefabs/PFX/" + type);
+		template.SetActive(true);						// as Unity saves a prefab: each copy wakes as it is made
+		pool.AddToPool(type);
+		template.SetActive(false);
+		GameObject first = pool.GetFromPool<GameObject>(type), second = pool.GetFromPool<GameObject>(type);
+		Assert.NotSame(first, second);
+		pool.ReturnToPool(type, first, false);
+		pool.ReturnToPool(type, second, false);
+	}
+
 	static cSetEnemyBehaviour Foe(string behaviour, Vector3 at)
 	{
 		var foe = Master.m_EnemyManager.GetBehaviour<cSetEnemyBehaviour>(Resources.Load<GameObject>("Behaviours/" + behaviour));

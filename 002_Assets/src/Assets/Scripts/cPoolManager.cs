@@ -95,8 +95,9 @@ public class cPoolManager : MonoBehaviour
 				GameObject instance = Instantiate(template) as GameObject;
 				{
 					instance.transform.parent = this.transform;
-					stack.Push(instance);
-					instance.SetActive(false);
+					instance.SetActive(false);		// an active pooled object pushes itself as it is disabled
+					if(!stack.Contains(instance))
+						stack.Push(instance);
 				} 
 			} //--- end for
 
