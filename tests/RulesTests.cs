@@ -68,6 +68,19 @@ public class RulesTests
 	}
 
 	[Fact]
+	public void AnInertialObjectAtRestKeepsTheRotationItStartedWith()
+	{
+		var go = new GameObject("Inertial");
+		go.SetActive(false);
+		go.transform.localEulerAngles = new Vector3(0, 0, 30);
+		go.AddComponent<cInertialObject>().m_InertialObjects.Add(new cInertia { m_Object = go, m_XMotionAxis = cInertia.eAxis.Z, m_MaxBankAngle = new Vector3(20, 0, 0) });
+		go.SetActive(true);
+		Player.Run(1f, Program.kFrame);
+		Assert.Equal(30f, go.transform.localEulerAngles.z, 3);
+		UnityEngine.Object.Destroy(go);
+	}
+
+	[Fact]
 	public void BezierCurveRunsFromFirstToLastPointInTheObjectsSpace()
 	{
 		var go = new GameObject("curve");

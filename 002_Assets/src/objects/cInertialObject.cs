@@ -72,17 +72,17 @@ public class cInertia
 		{
 			case eAxis.X:
 			{
-				Rotation.x += Mathf.LerpAngle(m_Object.transform.localEulerAngles.x, fRequiredAngle, Time.deltaTime * fLag);
+				Rotation.x += Mathf.LerpAngle(m_Object.transform.localEulerAngles.x - m_DefaultRotation.x, fRequiredAngle, Time.deltaTime * fLag);
 				break;
 			}
 			case eAxis.Y:
 			{
-				Rotation.y += Mathf.LerpAngle(m_Object.transform.localEulerAngles.y, fRequiredAngle, Time.deltaTime * fLag);
+				Rotation.y += Mathf.LerpAngle(m_Object.transform.localEulerAngles.y - m_DefaultRotation.y, fRequiredAngle, Time.deltaTime * fLag);
 				break;
 			}
 			case eAxis.Z:
 			{
-				Rotation.z += Mathf.LerpAngle(m_Object.transform.localEulerAngles.z, fRequiredAngle, Time.deltaTime * fLag);
+				Rotation.z += Mathf.LerpAngle(m_Object.transform.localEulerAngles.z - m_DefaultRotation.z, fRequiredAngle, Time.deltaTime * fLag);
 				break;
 			}
 		}
