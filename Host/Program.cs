@@ -24,7 +24,9 @@ public static class Program
 		{
 			if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) continue;
 			Console.WriteLine("> " + line.Trim());
-			string output = Do(line);
+			string output;
+			try { output = Do(line); }
+			catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException) { output = "the command wants a number or a name: " + line.Trim() + "\n"; }
 			if (output.Length > 0) Console.Write(output);
 			if (line.Trim() == "quit") break;
 		}
