@@ -23,7 +23,7 @@ public class cLlamaCelebrate : MonoBehaviour
 		m_Animator = m_Object.GetComponentInChildren<Animator>();
 
 		// Setup the celebration curves
-		m_ScaleLength = Mathf.Max(0.0f, m_ScaleCurve.keys[m_ScaleCurve.length-1].time);
+		m_ScaleLength = m_ScaleCurve.length > 0 ? Mathf.Max(0.0f, m_ScaleCurve.keys[m_ScaleCurve.length-1].time) : 0.0f;
 	}
 	
 	// Use this for initialization

@@ -110,7 +110,8 @@ public class cObjectDeath : MonoBehaviour
 
 	private void UpdateInvincible()
 	{
-		m_fTimer += Time.deltaTime / Time.timeScale;
+		if (Time.timeScale > 0.0f)
+			m_fTimer += Time.deltaTime / Time.timeScale;
 		if (m_fTimer >= m_InvincibleFlashTime)
 		{
 			m_fTimer = 0.0f;

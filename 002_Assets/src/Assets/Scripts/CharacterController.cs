@@ -1099,7 +1099,7 @@ public class cCharacterController : MonoBehaviour, ICoinMagnet, IWeaponListener
 			if(cMasterManager.GetInstance().m_GameManager.m_iNumberOfRunsThisSession >= m_FidgetSpitRuns)
 			{
 				int randomNum = Random.Range(0, 100);
-				if(randomNum <= m_FidgetSpitChance)
+				if(randomNum < m_FidgetSpitChance)
 				{
 					bDoSpitFidget = true;
 				}

@@ -57,6 +57,7 @@ public class PageUpdater : MonoBehaviour
 		{
 			PageUpdated(false);
 		} //^^^ if
+		request.Dispose();
 	}
 	
 	//--------------------------------------------------------------------------------------------------------------
@@ -117,6 +118,7 @@ public class PageUpdater : MonoBehaviour
 			Debug.Log("File could not be written to " + LocalPath + "!");
 		} //^^^ error
 
+		www.Dispose();
 		StartCoroutine("RefreshPage");
 	}
 	

@@ -227,7 +227,7 @@ public class cGiftScreen : cScreenInitialiser
 
 			bool bStartedCounting = false;
 
-			while(m_CoinSpawnTimer > m_SecondsPerCoin)
+			while(m_CoinsToSpaff > 0 && m_CoinSpawnTimer > m_SecondsPerCoin)
 			{
 				m_CoinSpawnTimer -= m_SecondsPerCoin;
 				m_CoinsToSpaff--;

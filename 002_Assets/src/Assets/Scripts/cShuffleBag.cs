@@ -88,7 +88,7 @@ public class cShuffleBag<T>
 		}
 		
 		// pick an element
-		int currentPosition = m_Random.Next(0,m_Cursor);
+		int currentPosition = m_Random.Next(0,m_Cursor+1);
 		T value = m_Elements[currentPosition];
 		
 		// swap pick element at current cursor postion
@@ -144,7 +144,7 @@ public class cShuffleBag<T>
 	public void GetUnusedItems (ref Dictionary<T, int> unusedItems)
 	{
 		unusedItems.Clear();
-		for(int i = m_Cursor; i >= 0; --i) 
+		for(int i = Math.Min(m_Cursor, m_Elements.Count-1); i >= 0; --i) 
 		{
 			if(unusedItems.ContainsKey(m_Elements[i]) == true) 
 			{

@@ -668,7 +668,7 @@ namespace ElneRex
 				if (int.TryParse(data, out returnVal))
 				{
 					bool didGoOnline = false;
-					if (m_OnlineStatus == eOnlineStatus.ONLINE_STATUS_NONE)
+					if (m_OnlineStatus == eOnlineStatus.ONLINE_STATUS_NONE && returnVal != (int)eOnlineStatus.ONLINE_STATUS_NONE)
 					{
 						didGoOnline = true;
 					}

@@ -203,6 +203,9 @@ namespace ElneRex
 						return false;
 					}
 						
+					if (scheduledDateTime <= comparisonTime)
+						scheduledDateTime = comparisonTime;
+
 					TimeSpan diff = thresholdEndTime - scheduledDateTime;
 					int diffInSeconds = (int)diff.TotalSeconds;
 					int nextTime = UnityEngine.Random.Range(0, diffInSeconds);
@@ -258,7 +261,7 @@ namespace ElneRex
 				switch (m_Rules)
 				{
 					case eNotificationRule.REQUIRE_NO_SOCIAL_LOGIN:
-						if (GetNumberOfConnectedServices() > 1)
+						if (GetNumberOfConnectedServices() > 0)
 							return false;
 						return true;
 

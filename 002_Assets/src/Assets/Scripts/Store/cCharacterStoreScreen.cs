@@ -460,7 +460,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 
 				if (Mathf.Approximately(m_fVelocity,0.0f))
 				{
-					if (m_fCurrentOffset < (0.0f) || m_fCurrentOffset > ((m_nNumberOfCharacters - 1) * m_fCharacterSpacing))
+					if (m_fCurrentOffset > (0.0f) || m_fCurrentOffset < (-((m_nNumberOfCharacters - 1) * m_fCharacterSpacing)))
 					{
 						ActivateSnap();
 					}

@@ -308,7 +308,7 @@ public class cLlamaPodScreen : cScreenInitialiser
 			m_CoinSpawnTimer += Time.deltaTime;
 
 			bool playedSound = false;
-			while (m_CoinSpawnTimer > m_SecondsPerCoin)
+			while (m_CoinsToSpaff > 0 && m_CoinSpawnTimer > m_SecondsPerCoin)
 			{
 				m_CoinSpawnTimer -= m_SecondsPerCoin;
 				m_CoinsToSpaff -= 1;

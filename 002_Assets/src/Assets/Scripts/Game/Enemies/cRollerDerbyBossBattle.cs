@@ -27,7 +27,7 @@ public class cRollerDerbyBossBattle : cBossBattle
 		m_Spawns %= m_ChildrenInSet;
 
 		m_fTimer = 0.0f;
-		if( m_Spawns == m_ChildrenInSet - 1 )
+		if( m_Spawns == 0 )
 		{
 			m_SpawnIndex = 0;
 			m_fTimer = -1.0f;

@@ -554,7 +554,7 @@ public class cWeaponStoreScreen : cScreenInitialiser
 				UpdateButtons();
 				if (Mathf.Approximately(m_fVelocity,0) )
 				{
-					if (m_fCurrentOffset < 0.0f || m_fCurrentOffset > ((m_nNumberOfWeapons-1) * m_fWeaponSpacing))
+					if (m_fCurrentOffset > 0.0f || m_fCurrentOffset < (-(m_nNumberOfWeapons-1) * m_fWeaponSpacing))
 					{
 						this.ActivateSnap();
 					}

@@ -388,6 +388,7 @@ public class cEnemyManager : MonoBehaviour
                 if (cMasterManager.GetInstance().m_DifficultyManager.CanUseDifficulty(Behaviour.m_Difficulty) && m_SetPools[i].GetFree() != null)
                 {
                     sets.Add(m_SetPools[i]);
+                    break;
                 }
             }
         }

@@ -251,6 +251,8 @@ public class cBaristaBehaviour : cBossBehaviour, IWeaponListener
                 {
                     m_fShoutingTimer = -1.0f;
                     m_fShootingTimer = 0.0f;
+                    m_bShouting = false;
+                    m_Barista.m_SpeechBubble.SetActive(false);
 
                     m_LatteWeaponScript.CeaseFire();
                     m_LaserWeaponScript.CeaseFire();

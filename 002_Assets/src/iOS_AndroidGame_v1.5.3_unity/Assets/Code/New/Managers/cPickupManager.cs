@@ -127,8 +127,8 @@ public class cPickupManager : MonoBehaviour {
 		// Set particular pickup type (and get a free one)
 		SetPickup(pickupType);
 
-		// Spawn the pickup
-		if(m_CurrentPickup != null)
+		// Spawn the pickup (unless no free one was found and the current one is still out)
+		if(m_CurrentPickup != null && !m_CurrentPickup.gameObject.activeInHierarchy)
 		{
 			m_CurrentPickup.Spawn();
 			
