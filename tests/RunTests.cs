@@ -64,6 +64,8 @@ public class RunTests
 		Assert.Equal(cGameManager.eState.PAUSED, game.GetState());
 		Player.Step(Program.kFrame);
 		Assert.Equal(0f, Time.timeScale);
+		game.StartState(cGameManager.eState.PLAYING);		// resumed as PAUSE_RESUME does, which takes the pause page away
+		Player.Run(1f, Program.kFrame);
 		game.StartState(cGameManager.eState.TITLE_SCREEN);
 	}
 }

@@ -171,6 +171,8 @@ public class ServicesTests
 		game.StartState(cGameManager.eState.PLAYING);
 		((AndroidJavaRunnable)receiver.Args[0])();							// the device's low battery receiver fires
 		Assert.Equal(cGameManager.eState.PAUSED, game.GetState());
+		game.StartState(cGameManager.eState.PLAYING);		// resumed as PAUSE_RESUME does, which takes the pause page away
+		Player.Run(1f, Program.kFrame);
 		game.StartState(cGameManager.eState.TITLE_SCREEN);
 	}
 
