@@ -14,7 +14,7 @@ public class cAchievementManager : MonoBehaviour
     [HideInInspector]
     public cAchievementPopupScreen m_Popup;
     [HideInInspector]
-    public cAchievementDetails[] m_AchievementDetails = new cAchievementDetails[40];
+    public cAchievementDetails[] m_AchievementDetails = new cAchievementDetails[(int)cSaveDataComponent_Achievements.eAchievements.ACHIEVEMENT_COUNT];
     public float m_PopupLength = 3.0f;
 
     private List<cSaveDataComponent_Achievements.eAchievements> m_UnlockedList = new List<cSaveDataComponent_Achievements.eAchievements>();
@@ -30,9 +30,9 @@ public class cAchievementManager : MonoBehaviour
     {
         // Adjust for score multiplier
         float fScoreMultiplier = cMasterManager.GetInstance().m_TweakablesManager.m_ScoreMultiplier;
-        m_AchievementDetails[18].m_Amount = (int)(m_AchievementDetails[18].m_Amount * fScoreMultiplier);
-        m_AchievementDetails[19].m_Amount = (int)(m_AchievementDetails[19].m_Amount * fScoreMultiplier);
-        m_AchievementDetails[20].m_Amount = (int)(m_AchievementDetails[20].m_Amount * fScoreMultiplier);
+        m_AchievementDetails[(int)cSaveDataComponent_Achievements.eAchievements.SCORE_100_POINTS].m_Amount = (int)(m_AchievementDetails[(int)cSaveDataComponent_Achievements.eAchievements.SCORE_100_POINTS].m_Amount * fScoreMultiplier);
+        m_AchievementDetails[(int)cSaveDataComponent_Achievements.eAchievements.SCORE_500_POINTS].m_Amount = (int)(m_AchievementDetails[(int)cSaveDataComponent_Achievements.eAchievements.SCORE_500_POINTS].m_Amount * fScoreMultiplier);
+        m_AchievementDetails[(int)cSaveDataComponent_Achievements.eAchievements.SCORE_1000_POINTS].m_Amount = (int)(m_AchievementDetails[(int)cSaveDataComponent_Achievements.eAchievements.SCORE_1000_POINTS].m_Amount * fScoreMultiplier);
 
         for (int i = 0; i < m_AchievementDetails.Length; i++)
         {
