@@ -38,7 +38,7 @@ public class cScoringManager : MonoBehaviour {
 		if(PlayerPrefs.HasKey("Notif_SBT_Ref0"))
 		{
 			DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-			int iInterval = (int)(DateTime.UtcNow - epoch).TotalSeconds;
+			int iNow = (int)(DateTime.UtcNow - epoch).TotalSeconds;
 
 			int currentHighScore = cSaveDataComponent_Player.GetInstance().GetSaveData().GetBestScore();
 
@@ -48,9 +48,9 @@ public class cScoringManager : MonoBehaviour {
 
 			for(int i = 0; i < cLocalNotificationScoreBeaten.ms_Instance.m_NotificationIntervalDays.Length; ++i)
 			{
-				int velueToCompare = PlayerPrefs.GetInt("Notif_SBT_Ref"+i.ToString(),iInterval+1);
+				int velueToCompare = PlayerPrefs.GetInt("Notif_SBT_Ref"+i.ToString(),iNow+1);
 				
-				if (iInterval >= velueToCompare && currentHighScore >= cSaveDataComponent_HighScores.GetInstance().GetHighScore(9))
+				if (iNow >= velueToCompare && currentHighScore >= cSaveDataComponent_HighScores.GetInstance().GetHighScore(9))
 				{
 					int newMinScore = (int)(cLocalNotificationScoreBeaten.ms_Instance.m_BeatScoreByPercentage.x * (float)currentHighScore * 0.01f);
 					int newMaxScore = (int)(cLocalNotificationScoreBeaten.ms_Instance.m_BeatScoreByPercentage.y * (float)currentHighScore * 0.01f);
@@ -87,14 +87,14 @@ public class cScoringManager : MonoBehaviour {
 
 	public bool UpdateRank()
 	{
-		long fAccScore = cSaveDataComponent_Player.GetInstance().GetSaveData().GetAccumulatedScore();
+		long lAccScore = cSaveDataComponent_Player.GetInstance().GetSaveData().GetAccumulatedScore();
 
 		int	scoreMultiplier = cMasterManager.GetInstance().m_TweakablesManager.m_ScoreMultiplier;
 
 		bool bRankUp = false;
 
 		// Loop through ranks (starting at the next rank upwards)
-		while(m_CurrentRank < m_PlayerRanks.Length-1 && fAccScore >= (m_PlayerRanks[m_CurrentRank+1].m_ScoreBoundary*scoreMultiplier))
+		while(m_CurrentRank < m_PlayerRanks.Length-1 && lAccScore >= (m_PlayerRanks[m_CurrentRank+1].m_ScoreBoundary*scoreMultiplier))
 		{
 			// Increase rank
 			m_CurrentRank++;
