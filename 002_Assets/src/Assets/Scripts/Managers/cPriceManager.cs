@@ -29,9 +29,9 @@ public class cPriceManager : MonoBehaviour
 		m_ContinueLevels.Sort(delegate(sContinueLevel s1, sContinueLevel s2) { return s1.amount.CompareTo(s2.amount); });
 
 		//Modify continue amounts based on our score multiplier
-		int scorer = cMasterManager.GetInstance().m_TweakablesManager.m_ScoreMultiplier;
-		m_ContinueTopBoundary *= scorer;
-		m_ContinueTopBoundaryScoreIncrement *= scorer;
+		int scoreMultiplier = cMasterManager.GetInstance().m_TweakablesManager.m_ScoreMultiplier;
+		m_ContinueTopBoundary *= scoreMultiplier;
+		m_ContinueTopBoundaryScoreIncrement *= scoreMultiplier;
 
 	}
 
@@ -49,9 +49,9 @@ public class cPriceManager : MonoBehaviour
 			//take the highest pre-defined cost, plus extra per score increment to infinity.
 			if(score >= m_ContinueTopBoundary)
 			{
-				int topAmount = m_ContinueLevels[m_ContinueLevels.Count - 1].cost;
+				int topCost = m_ContinueLevels[m_ContinueLevels.Count - 1].cost;
 				int increment = m_ContinueTopBoundaryCostIncrement;
-				cost = topAmount + increment + ((score-m_ContinueTopBoundary) / m_ContinueTopBoundaryScoreIncrement) * increment;
+				cost = topCost + increment + ((score-m_ContinueTopBoundary) / m_ContinueTopBoundaryScoreIncrement) * increment;
 			}
 			else
 			{
