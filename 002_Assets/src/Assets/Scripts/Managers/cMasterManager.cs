@@ -161,7 +161,7 @@ public class cMasterManager : MonoBehaviour {
 		// Quality/Resolution Check
 		if(UnityEngine.PlayerPrefs.HasKey("QualityLevel"))
 		{
-			SetQualityLevel((eQuality)(Mathf.Clamp(UnityEngine.PlayerPrefs.GetInt("QualityLevel"),0,2)));
+			SetQualityLevel((eQuality)(Mathf.Clamp(UnityEngine.PlayerPrefs.GetInt("QualityLevel"),(int)eQuality.LOW,(int)eQuality.HIGH)));
 		}else{
 			SetupDefaultQuality();
 		}
