@@ -145,14 +145,14 @@ namespace ElneRex
 					{
 						case eScheduleRule.DONT_SHOW_BEFORE:
 							thresholdStartTime = new DateTime(scheduledDateTime.Year, scheduledDateTime.Month, scheduledDateTime.Day);
-							int bb = (int)m_Rules[r].m_Time; 
-							thresholdStartTime = thresholdStartTime.AddSeconds((double)bb);
+							int startSeconds = (int)m_Rules[r].m_Time; 
+							thresholdStartTime = thresholdStartTime.AddSeconds((double)startSeconds);
 							break;
 
 						case eScheduleRule.DONT_SHOW_AFTER:
 							thresholdEndTime = new DateTime(scheduledDateTime.Year, scheduledDateTime.Month, scheduledDateTime.Day);
-							int aa = (int)m_Rules[r].m_Time; 
-							thresholdEndTime = thresholdEndTime.AddSeconds((double)aa);
+							int endSeconds = (int)m_Rules[r].m_Time; 
+							thresholdEndTime = thresholdEndTime.AddSeconds((double)endSeconds);
 							break;
 
 						case eScheduleRule.DONT_SHOW_WITHIN:
