@@ -114,8 +114,8 @@ namespace ElneRex
 			try
 			{
 				AndroidJavaObject jo = RalsaTro_AndroidJava.GetCurrentActivity();
-				AndroidJavaObject pr = new AndroidJavaObject("android.content.Intent", "android.settings.SETTINGS");
-				jo.Call("startActivity", pr);
+				AndroidJavaObject settingsIntent = new AndroidJavaObject("android.content.Intent", "android.settings.SETTINGS");
+				jo.Call("startActivity", settingsIntent);
 			}
 			catch (AndroidJavaException e)
 			{
