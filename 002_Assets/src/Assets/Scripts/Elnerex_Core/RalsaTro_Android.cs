@@ -59,16 +59,13 @@ namespace ElneRex
 
 		public static AndroidJavaClass GetUnityPlayerClass()
 		{
-            AndroidJavaClass unityPlayerClass = NewAndroidJavaClass("com.unity3d.player.UnityPlayer");
-			return unityPlayerClass;
+			return NewAndroidJavaClass("com.unity3d.player.UnityPlayer");
 		}
 
 		public static AndroidJavaObject GetCurrentActivity()
 		{
 			AndroidJavaClass unityPlayerClass = GetUnityPlayerClass();
-			AndroidJavaObject activity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
-
-			return activity;
+			return unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
 		}
 
         public static void ShowNativeAlert(string title, string message, string cancelButton, string otherButton)
