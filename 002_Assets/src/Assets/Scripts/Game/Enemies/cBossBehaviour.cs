@@ -26,25 +26,25 @@ public class cBossBehaviour : cEnemyBehaviour
 		
 		for( int i = 0; i < m_BossObjectTemplates.Length; i++ )
 		{
-			GameObject gameObject = GetExistingBossObject( m_BossObjectTemplates[i], i );
+			GameObject bossObject = GetExistingBossObject( m_BossObjectTemplates[i], i );
 			
-			if( gameObject == null )
+			if( bossObject == null )
 			{
-				gameObject = (GameObject)GameObject.Instantiate( m_BossObjectTemplates[i] );
-				gameObject.SetActive( true );
-				gameObject.SetActive( false );
-				gameObject.transform.SetParent(transform,false);
+				bossObject = GameObject.Instantiate( m_BossObjectTemplates[i] );
+				bossObject.SetActive( true );
+				bossObject.SetActive( false );
+				bossObject.transform.SetParent(transform,false);
 			}
 			
-			m_BossObjects.Add( gameObject );
+			m_BossObjects.Add( bossObject );
 		}
 	}
 	
-	private GameObject GetExistingBossObject( GameObject gameObject, int Index )
+	private GameObject GetExistingBossObject( GameObject Template, int Index )
 	{
 		for( int i = 0; i < m_BossObjects.Count; i++ )
 		{
-			if( m_BossObjectTemplates[i] == gameObject )
+			if( m_BossObjectTemplates[i] == Template )
 			{
 				return m_BossObjects[i];
 			}
@@ -165,9 +165,7 @@ public class cBossBehaviour : cEnemyBehaviour
 
 	override public bool IsDead()
 	{
-		bool value = base.IsDead();
-		
-		return value;
+		return base.IsDead();
 	}
 	
 	override public bool ShouldMoveWhenDead()
