@@ -71,8 +71,7 @@ public class cBossBattle : cEnemyBehaviourSpawner
 	{
 		base.Spawn();
 		
-		GameObject gameObject = GetRandomBossBehaviour();
-		m_BossBehaviour = cMasterManager.GetInstance().m_EnemyManager.GetBossBehaviour( gameObject );
+		m_BossBehaviour = cMasterManager.GetInstance().m_EnemyManager.GetBossBehaviour( GetRandomBossBehaviour() );
 		
 		SetChildSpawnRate( UnityEngine.Random.Range( m_ChildSpawnRates[0].x, m_ChildSpawnRates[0].y ) );
 		
