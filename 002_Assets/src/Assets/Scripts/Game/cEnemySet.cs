@@ -251,14 +251,14 @@ public class cEnemySet : cEnemyBehaviourSpawner
     /// Gets the next set to spawn (eventually)
     /// </summary>
     /// <returns> The enemy set to spawn </returns>
-    public cEnemySet GetNextSet(bool bIgnoreExcludes)
+    public cEnemySet GetNextSet(bool bAddExcludes)
     {
         cEnemyManager oEnemyManager = cMasterManager.GetInstance().m_EnemyManager;
 
         List<cEnemyResourceObjectPool> oSetPools = oEnemyManager.GetSetPools();
         List<cEnemyResourceObjectPool> oAvailableSetPools = new List<cEnemyResourceObjectPool>();
 
-        if (bIgnoreExcludes)
+        if (bAddExcludes)
         {
             // add my excludes (wheee)
             for (int i = 0; i < m_NextSetExclusions.Count; ++i)
