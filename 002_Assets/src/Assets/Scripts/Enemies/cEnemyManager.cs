@@ -34,7 +34,7 @@ public class cEnemyManager : MonoBehaviour
     private cBossBattle     m_BossBattle;
 
     private int             m_ScoreSinceBossBattle;
-    private int[]           m_BossBattleOrder = new int[5];
+    private int[]           m_BossBattleOrder = new int[(int)cBossBattle.eBossBattles.COUNT];
     private int             m_NextBossBattleIndex;
 
     private cClamburglarBehaviour m_Clamburglar;
@@ -137,7 +137,7 @@ public class cEnemyManager : MonoBehaviour
 
                             m_BossBattle.Spawn();
 
-                            m_NextBossBattleIndex = (m_NextBossBattleIndex + 1) % 5;
+                            m_NextBossBattleIndex = (m_NextBossBattleIndex + 1) % (int)cBossBattle.eBossBattles.COUNT;
                         } else
                         {
                             if(m_NextSet == null)
@@ -738,12 +738,12 @@ public class cEnemyManager : MonoBehaviour
     private void RandomiseBosses()
     {
         List<int> bosses = new List<int>();
-        for(int i = 0; i < 5; i++)
+        for(int i = 0; i < (int)cBossBattle.eBossBattles.COUNT; i++)
         {
             bosses.Add(i);
         }
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < (int)cBossBattle.eBossBattles.COUNT; i++)
         {
             m_BossBattleOrder[i] = bosses[Random.Range(0, bosses.Count)];
             bosses.Remove(m_BossBattleOrder[i]);
