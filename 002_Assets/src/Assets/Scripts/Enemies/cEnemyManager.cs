@@ -43,7 +43,7 @@ public class cEnemyManager : MonoBehaviour
 
     private float           m_fSpawnTimer;
 
-    private int             m_TweakScoreMul = 01;
+    private int             m_TweakScoreMul = 1;
 
     private void Awake()
     {
@@ -77,17 +77,17 @@ public class cEnemyManager : MonoBehaviour
 
         for (int i = 0; i < BossBehaviours.Length; i++)
         {
-            m_BossBehaviourPools.Add(new cEnemyResourceObjectPool(transform, BossBehaviours[i], 01));
+            m_BossBehaviourPools.Add(new cEnemyResourceObjectPool(transform, BossBehaviours[i], 1));
         }
 
         for (int i = 0; i < BossBattles.Length; i++)
         {
-            m_BossBattlePools.Add(new cEnemyResourceObjectPool(transform, BossBattles[i], 01));
+            m_BossBattlePools.Add(new cEnemyResourceObjectPool(transform, BossBattles[i], 1));
         }
 
         for (int i = 0; i < ClamburglarBehaviours.Length; i++)
         {
-            m_ClamburglarBehaviourPools.Add(new cEnemyResourceObjectPool(transform, ClamburglarBehaviours[i], 01));
+            m_ClamburglarBehaviourPools.Add(new cEnemyResourceObjectPool(transform, ClamburglarBehaviours[i], 1));
         }
     }
 
