@@ -48,9 +48,7 @@ public class cBaristaBehaviour : cBossBehaviour, IWeaponListener
     {
         base.Update();
 
-        cBossBattle.ePhases ePhase = m_Battle.GetPhase();
-
-        if (ePhase == cBossBattle.ePhases.PHASE_3)
+        if (m_Battle.GetPhase() == cBossBattle.ePhases.PHASE_3)
         {
             // Throw some stuff!
             m_fShootingTimer += Time.deltaTime;
@@ -117,36 +115,36 @@ public class cBaristaBehaviour : cBossBehaviour, IWeaponListener
 
             if (m_Battle.GetPhase() == cBossBattle.ePhases.PHASE_1)
             {
-                float fShootingTime = m_PhaseOneShoutInterval;
+                float fShoutingTime = m_PhaseOneShoutInterval;
                 
                 if (m_bShouting)
                 {
-                    fShootingTime = m_PhaseOneShoutTime;
+                    fShoutingTime = m_PhaseOneShoutTime;
                 }
                 if (!m_bShouldShout)
                 {
-                    fShootingTime = m_bShouting ? m_PhaseOneShotDelay : m_PhaseOneShoutInterval;
+                    fShoutingTime = m_bShouting ? m_PhaseOneShotDelay : m_PhaseOneShoutInterval;
                 }
 
-                if (m_fShoutingTimer >= fShootingTime)
+                if (m_fShoutingTimer >= fShoutingTime)
                 {
                     bShout = true;
                 }
             }
             else if (m_Battle.GetPhase() == cBossBattle.ePhases.PHASE_2)
             {
-                float fShootingTime = m_PhaseTwoShoutInterval;
+                float fShoutingTime = m_PhaseTwoShoutInterval;
                 
                 if (m_bShouting)
                 {
-                    fShootingTime = m_PhaseTwoShoutTime;
+                    fShoutingTime = m_PhaseTwoShoutTime;
                 }
                 if (!m_bShouldShout)
                 {
-                    fShootingTime = m_bShouting ? m_PhaseTwoShotDelay : m_PhaseTwoShoutInterval;
+                    fShoutingTime = m_bShouting ? m_PhaseTwoShotDelay : m_PhaseTwoShoutInterval;
                 }
 
-                if (m_fShoutingTimer >= fShootingTime)
+                if (m_fShoutingTimer >= fShoutingTime)
                 {
                     bShout = true;
                 }
