@@ -70,11 +70,11 @@ public class cEnemyBehaviourPoint
 	{
 		if (this.m_EndPointType == cEnemyBehaviourPoint.eEndPointType.HOMING)
 		{
-			Vector3 position = cMasterManager.GetInstance().m_CharacterManager.m_CharacterController.transform.position;
-			if (EnemyPosition.z - position.z > 1f && this.m_bHoming)
+			Vector3 playerPosition = cMasterManager.GetInstance().m_CharacterManager.m_CharacterController.transform.position;
+			if (EnemyPosition.z - playerPosition.z > 1f && this.m_bHoming)
 			{
 				float fDistance = Vector3.Distance(From, this.m_OriginalPosition);
-				this.m_HomingPosition = position - EnemyPosition;
+				this.m_HomingPosition = playerPosition - EnemyPosition;
 				this.m_HomingPosition.Normalize();
 				this.m_HomingPosition *= fDistance * (1f - fPercentage);
 				this.m_HomingPosition += EnemyPosition;
