@@ -23,8 +23,8 @@ public class cEnemyBehaviour : MonoBehaviour
 			cEnemyBehaviourPoint startPoint = this.m_Points[k];
 			cEnemyBehaviourPoint endPoint = this.m_Points[k + 1];
 			Vector3 offset = endPoint.GetPosition() - startPoint.GetPosition();
-			float travelTime = offset.magnitude / this.m_fTotalDistance;
-			startPoint.SetTravelTime(travelTime * this.m_TravelTime);
+			float fraction = offset.magnitude / this.m_fTotalDistance;
+			startPoint.SetTravelTime(fraction * this.m_TravelTime);
 		}
 	}
 
