@@ -121,9 +121,9 @@ public class cGiantChickenBehaviour : cBossBehaviour
 
   public override System.Collections.Generic.List<GameObject> GetBossObjectTemplates()
   {
-    List<GameObject> BossObjects = base.GetBossObjectTemplates();
-    BossObjects.Add(m_GiantEggTemplate);
-    return BossObjects;
+    List<GameObject> BossObjectTemplates = base.GetBossObjectTemplates();
+    BossObjectTemplates.Add(m_GiantEggTemplate);
+    return BossObjectTemplates;
   }
 
 }
