@@ -445,7 +445,7 @@ public class cCharacterController : MonoBehaviour, ICoinMagnet, IWeaponListener
 		{
 			if(m_CloneObjs[iClone] == false)
 			{
-				m_CloneObjs[iClone] = Instantiate(LlamaModel) as GameObject;
+				m_CloneObjs[iClone] = Instantiate(LlamaModel);
 				Object.DontDestroyOnLoad(m_CloneObjs[iClone]);
 
 				m_Clones[iClone] = m_CloneObjs[iClone].AddComponent<cCharacterClone>();

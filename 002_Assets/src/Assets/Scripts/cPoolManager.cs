@@ -92,7 +92,7 @@ public class cPoolManager : MonoBehaviour
 		{
 			for(int i = 0; i < amount; ++i)
 			{
-				GameObject instance = Instantiate(template) as GameObject;
+				GameObject instance = Instantiate(template);
 				{
 					instance.transform.parent = this.transform;
 					instance.SetActive(false);		// an active pooled object pushes itself as it is disabled
