@@ -33,15 +33,15 @@ public class cGlitterBombProjectile : cProjectile
         base.Update();
 
         m_FlightTimer += Time.deltaTime;
-        float position = Mathf.Min(m_FlightTimer / m_TimeToTarget, 1.0f);
+        float progress = Mathf.Min(m_FlightTimer / m_TimeToTarget, 1.0f);
 
-        float posX = 1.0f - ((1.0f - position) * (1.0f - position));
-        float posZ = position * position;
+        float posX = 1.0f - ((1.0f - progress) * (1.0f - progress));
+        float posZ = progress * progress;
 
         Vector3 pos = new Vector3(m_SourceX + posX * (m_TargetX - m_SourceX), transform.position.y, m_SourceZ + posZ * (m_TargetZ - m_SourceZ));
         transform.position = pos;
 
-        if (position >= 1.0f)
+        if (progress >= 1.0f)
         {
             Kill();
         }
@@ -54,11 +54,11 @@ public class cGlitterBombProjectile : cProjectile
         m_SourceX = transform.position.x;
         m_SourceZ = transform.position.z;
 
-        Vector2 worldVec = new Vector2(UnityEngine.Random.Range(m_TargetRangeX.x, m_TargetRangeX.y), UnityEngine.Random.Range(m_TargetRangeZ.x, m_TargetRangeZ.y));
-        worldVec.x = (worldVec.x + 1.0f) * (Screen.width * 0.5f);
-        worldVec.y = (worldVec.y + 1.0f) * (Screen.height * 0.5f);
+        Vector2 screenPos = new Vector2(UnityEngine.Random.Range(m_TargetRangeX.x, m_TargetRangeX.y), UnityEngine.Random.Range(m_TargetRangeZ.x, m_TargetRangeZ.y));
+        screenPos.x = (screenPos.x + 1.0f) * (Screen.width * 0.5f);
+        screenPos.y = (screenPos.y + 1.0f) * (Screen.height * 0.5f);
 
-        Vector3 pos = cMasterManager.GetInstance().m_EnvironmentManager.GetWorldPosition(worldVec);
+        Vector3 pos = cMasterManager.GetInstance().m_EnvironmentManager.GetWorldPosition(screenPos);
         m_TargetX = pos.x;
         m_TargetZ = pos.z;
 
