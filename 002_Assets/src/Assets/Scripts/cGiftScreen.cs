@@ -208,12 +208,9 @@ public class cGiftScreen : cScreenInitialiser
 		if(Mathf.RoundToInt(m_CoinCounter) != m_CoinsDisplayedOnCounter)
 		{
 			m_CoinsDisplayedOnCounter = Mathf.RoundToInt(m_CoinCounter);
-            cMasterManager master = cMasterManager.GetInstance();
-            if (master.m_TweakablesManager.m_bFontCultureNumbers)
+            if (cMasterManager.GetInstance().m_TweakablesManager.m_bFontCultureNumbers)
             {
-                RalsaTro app = RalsaTro.GetInstance();
-                
-                m_CoinsWonText.text = m_CoinsDisplayedOnCounter.ToString("N0", app.GetCultureInfo());
+                m_CoinsWonText.text = m_CoinsDisplayedOnCounter.ToString("N0", RalsaTro.GetInstance().GetCultureInfo());
             }
             else
             {
