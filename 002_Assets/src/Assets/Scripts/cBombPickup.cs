@@ -84,9 +84,9 @@ public class cBombPickup : cPickup
 		SetState(eState.STATE_FLYING);
 	}
 	
-	public override void Apply(GameObject gameObject)
+	public override void Apply(GameObject Enemy)
 	{
-		cEnemyBehaviour behaviour = gameObject.GetComponentInParent<cEnemyBehaviour>();
+		cEnemyBehaviour behaviour = Enemy.GetComponentInParent<cEnemyBehaviour>();
 		
 		if(behaviour != null && (behaviour.IsBossBehaviour() == false))
 		{

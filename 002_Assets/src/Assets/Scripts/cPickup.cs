@@ -74,7 +74,7 @@ public class cPickup : MonoBehaviour
 	{	
 	}
 	
-	public virtual void Apply(GameObject gameObject)
+	public virtual void Apply(GameObject Target)
 	{	
 	}
 }
