@@ -721,8 +721,7 @@ public class cCharacterController : MonoBehaviour, ICoinMagnet, IWeaponListener
 	{
 		if(bContinue == false)
 		{
-			GameObject LlamaPrefab = cMasterManager.GetInstance().m_CharacterManager.GetEquippedCharacter();
-			SetCharacter(LlamaPrefab);
+			SetCharacter(cMasterManager.GetInstance().m_CharacterManager.GetEquippedCharacter());
 		}
 
 		if(m_BombStatusIndicator)
