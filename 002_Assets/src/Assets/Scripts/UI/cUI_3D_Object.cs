@@ -112,10 +112,10 @@ public class cUI_3D_Object : MonoBehaviour
             m_TransformToAnimate.anchoredPosition3D = Vector3.zero;
             m_MainSourceVectorPosition = Vector3.zero;
 
-            Vector2 UpaPos = WPtoSP(m_TargetRectTransform.position);
-            Vector2 UIpi = WPtoSP(m_SplinePath.transform.position);
+            Vector2 TargetScreenPos = WPtoSP(m_TargetRectTransform.position);
+            Vector2 SplineScreenPos = WPtoSP(m_SplinePath.transform.position);
 
-            Vector2 Difference = UpaPos - UIpi;
+            Vector2 Difference = TargetScreenPos - SplineScreenPos;
 
             Vector3 LastCurvePoint = m_SplinePath.GetControlPoint(m_SplinePath.ControlPointCount - 1);
             LastCurvePoint.x = Difference.x;
