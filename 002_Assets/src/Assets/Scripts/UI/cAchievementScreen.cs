@@ -12,8 +12,7 @@ public class cAchievementScreen : cScreenInitialiser
 
 	void Awake () 
 	{
-        int Lenght = 40;
-		m_AchievementItems = new cAchievementItem[Lenght];
+		m_AchievementItems = new cAchievementItem[(int)cSaveDataComponent_Achievements.eAchievements.ACHIEVEMENT_COUNT];
 		float f = 0;
 		for(int i = 0; i < m_AchievementItems.Length; i++)
         {
