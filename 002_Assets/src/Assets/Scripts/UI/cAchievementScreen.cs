@@ -74,15 +74,15 @@ public class cAchievementScreen : cScreenInitialiser
 
     private void ReSize()
     {
-        float f = 0;
-        int SepcCount = 0;
+        float fHeight = 0;
+        int childCount = 0;
         foreach (RectTransform child in m_ScrollContent)
         {
-            f +=child.sizeDelta.y;
-            SepcCount ++;
+            fHeight +=child.sizeDelta.y;
+            childCount ++;
         }
         VerticalLayoutGroup layoutGroup = m_ScrollContent.GetComponent<VerticalLayoutGroup>();
-        f += SepcCount*layoutGroup.spacing;//MID SPACE 
-        m_ScrollContent.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, f );
+        fHeight += childCount*layoutGroup.spacing;//MID SPACE 
+        m_ScrollContent.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, fHeight );
     }
 }
