@@ -11,7 +11,7 @@ public class cArbitrationFAQScreen : cScreenInitialiser
 
     void Awake()
     {
-		m_WebViewFactory = cMasterManager.GetInstance().m_UpsightInitObject.gameObject.GetComponent<LanvaZa.WebViewFactory>() as LanvaZa.WebViewFactory;
+		m_WebViewFactory = cMasterManager.GetInstance().m_UpsightInitObject.gameObject.GetComponent<LanvaZa.WebViewFactory>();
     }
 
     public override void OnEnable()
