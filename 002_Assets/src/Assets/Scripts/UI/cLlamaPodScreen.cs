@@ -255,9 +255,9 @@ public class cLlamaPodScreen : cScreenInitialiser
 
 			case eState.COIN_SPAFF:
 
-				float gangToAward = (m_nCoinAward - 10) / (250.0f - 10.0f);
+				float awardFraction = (m_nCoinAward - 10) / (250.0f - 10.0f);
 
-				float duration = m_MinDuration + (gangToAward * (m_MaxDuration - m_MinDuration));
+				float duration = m_MinDuration + (awardFraction * (m_MaxDuration - m_MinDuration));
 
 
 				m_ActualCoinsPerCoin = m_CoinsPerVisualCoin;
