@@ -72,8 +72,8 @@ public class cResultsScreen : cScreenInitialiser
             m_UpdatingLlamaPod = true;
             m_LlamaPodProgressStart = playerSaveData.GetLlamaPodProgress();
             int _try_another_to_stop_slips_due_to_rounding = playerSaveData.ConsumeLlamaPodPendingScore();
-            int colsLLD = playerSaveData.GetStatAsInt(cSaveDataComponent_Player.eStats.LLAMAPOD_COLLECTED, cSaveDataComponent_Player.eStatType.SAVE_STAT);
-            m_CurrentLlamaPodCost = cMasterManager.GetInstance().m_TweakablesManager.m_LlamaPodScoreTarget + (colsLLD * cMasterManager.GetInstance().m_TweakablesManager.m_LlamaPodScoreIncrement);
+            int llamaPodsCollected = playerSaveData.GetStatAsInt(cSaveDataComponent_Player.eStats.LLAMAPOD_COLLECTED, cSaveDataComponent_Player.eStatType.SAVE_STAT);
+            m_CurrentLlamaPodCost = cMasterManager.GetInstance().m_TweakablesManager.m_LlamaPodScoreTarget + (llamaPodsCollected * cMasterManager.GetInstance().m_TweakablesManager.m_LlamaPodScoreIncrement);
             m_CurrentLlamaPodCost *= tweaks.m_ScoreMultiplier;
             m_WillCompleteLlamaPod = (m_LlamaPodProgressStart + _try_another_to_stop_slips_due_to_rounding) >= m_CurrentLlamaPodCost;
 
