@@ -71,13 +71,13 @@ public class cResultsScreen : cScreenInitialiser
             //Prepare us to tween the llama-pod progress meter.
             m_UpdatingLlamaPod = true;
             m_LlamaPodProgressStart = playerSaveData.GetLlamaPodProgress();
-            int _try_another_to_stop_slips_due_to_rounding = playerSaveData.ConsumeLlamaPodPendingScore();
+            int llamaPodPendingScore = playerSaveData.ConsumeLlamaPodPendingScore();
             int llamaPodsCollected = playerSaveData.GetStatAsInt(cSaveDataComponent_Player.eStats.LLAMAPOD_COLLECTED, cSaveDataComponent_Player.eStatType.SAVE_STAT);
             m_CurrentLlamaPodCost = cMasterManager.GetInstance().m_TweakablesManager.m_LlamaPodScoreTarget + (llamaPodsCollected * cMasterManager.GetInstance().m_TweakablesManager.m_LlamaPodScoreIncrement);
             m_CurrentLlamaPodCost *= tweaks.m_ScoreMultiplier;
-            m_WillCompleteLlamaPod = (m_LlamaPodProgressStart + _try_another_to_stop_slips_due_to_rounding) >= m_CurrentLlamaPodCost;
+            m_WillCompleteLlamaPod = (m_LlamaPodProgressStart + llamaPodPendingScore) >= m_CurrentLlamaPodCost;
 
-            if (_try_another_to_stop_slips_due_to_rounding > 0)
+            if (llamaPodPendingScore > 0)
             {
                 cMasterManager.GetInstance().m_TutorialManager.ActivateTutorial ( cTutorialManager.eTutorialIndex.TUTORIAL_LLAMAPOD );
 
