@@ -39,8 +39,8 @@ public class cWeaponNameScreen : cScreenInitialiser
 
     private void UpdateTexts()
     {
-        cWeaponManager.eWeapons currentEquippedWeaponIndex = cMasterManager.GetInstance().m_WeaponManager.GetLastWeaponCollected();
-        string weaponName = cMasterManager.GetInstance().m_WeaponManager.GetWeaponName(currentEquippedWeaponIndex);
+        cWeaponManager.eWeapons lastCollectedWeapon = cMasterManager.GetInstance().m_WeaponManager.GetLastWeaponCollected();
+        string weaponName = cMasterManager.GetInstance().m_WeaponManager.GetWeaponName(lastCollectedWeapon);
 
         m_WeaponText.SetText(weaponName);
     }
