@@ -168,7 +168,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 			}
 			else
 			{
-				m_SelectedCharacter = m_nCharacterToIndex[(int)(m_CharacterManager.GetEquippedCharacterIndex())];
+				m_SelectedCharacter = m_nCharacterToIndex[m_CharacterManager.GetEquippedCharacterIndex()];
 			}
 			SetCurrentCharacter(m_SelectedCharacter);
 
