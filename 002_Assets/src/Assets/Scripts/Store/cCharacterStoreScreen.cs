@@ -232,7 +232,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 			{
 				m_CharacterOffsets[i] = new GameObject( "CharSelOffset" + i);
 				m_CharacterOffsets[i].transform.SetParent( m_CharactersHolder.transform, false);
-				m_CharacterOffsets[i].layer = 5;
+				m_CharacterOffsets[i].layer = (int)cMasterManager.eUnityLayer.CHARACTER_MENU;
 			}
 		}
 			for (int i=0; i<m_nNumberOfCharacters; ++i)
@@ -250,7 +250,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 
 				_gamePefab.transform.localScale = new Vector3(_fScale, _fScale, _fScale);
 
-				SetLayerRecursively (_gamePefab , 5);
+				SetLayerRecursively (_gamePefab , (int)cMasterManager.eUnityLayer.CHARACTER_MENU);
 
 				m_CharacterInstances[i] = _gamePefab;
 
@@ -594,7 +594,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 				_CharObject.transform.localEulerAngles = Vector3.zero;
 				_CharObject.transform.localScale = Vector3.one;
 
-				SetLayerRecursively(_CharObject, 9);
+				SetLayerRecursively(_CharObject, (int)cMasterManager.eUnityLayer.CHARACTER);
 
 				_CharObject.SetActive(false);
 
