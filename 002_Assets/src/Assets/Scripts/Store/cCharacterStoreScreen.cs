@@ -237,22 +237,22 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 		}
 			for (int i=0; i<m_nNumberOfCharacters; ++i)
 			{
-				GameObject _gamePefab = m_CharacterManager.GetCharacter( m_StoreCharacters[i]);
-				m_CharacterSourceParents[i] = _gamePefab.transform.parent;
+				GameObject _CharObject = m_CharacterManager.GetCharacter( m_StoreCharacters[i]);
+				m_CharacterSourceParents[i] = _CharObject.transform.parent;
 				m_CharacterOffsets[i].transform.localPosition = new Vector3(m_fCharacterSpacing * i, 0.0f, 0.0f);
 				m_CharacterOffsets[i].transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 				m_CharacterOffsets[i].transform.localEulerAngles = m_OffsetRotation;
 
-				_gamePefab.transform.SetParent(m_CharacterOffsets[i].transform, false);
-				_gamePefab.transform.localPosition = m_CharacterPos;
-				_gamePefab.transform.localEulerAngles = m_CharacterRot;
+				_CharObject.transform.SetParent(m_CharacterOffsets[i].transform, false);
+				_CharObject.transform.localPosition = m_CharacterPos;
+				_CharObject.transform.localEulerAngles = m_CharacterRot;
 				float _fScale = m_CharacterMinScale;
 
-				_gamePefab.transform.localScale = new Vector3(_fScale, _fScale, _fScale);
+				_CharObject.transform.localScale = new Vector3(_fScale, _fScale, _fScale);
 
-				SetLayerRecursively (_gamePefab , (int)cMasterManager.eUnityLayer.CHARACTER_MENU);
+				SetLayerRecursively (_CharObject , (int)cMasterManager.eUnityLayer.CHARACTER_MENU);
 
-				m_CharacterInstances[i] = _gamePefab;
+				m_CharacterInstances[i] = _CharObject;
 
 				if (!m_bCharactersSetUp)
 				{
@@ -260,7 +260,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 					m_CharacterMaterials[i].m_TintedMaterials = new List<cRendererMaterialInfo>();
 					m_CharacterMaterials[i].m_ParticleEffects = new List<cParticleInfo>();
 
-					Renderer[] _rendererArray = _gamePefab.GetComponentsInChildren<Renderer>(true);
+					Renderer[] _rendererArray = _CharObject.GetComponentsInChildren<Renderer>(true);
 					for (int r = 0; r < _rendererArray.Length; ++r)
 					{
 						for (int s = 0; s < _rendererArray[r].materials.Length; ++s)
@@ -304,7 +304,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 					}
 
 					//Remember the particle effects and whether they were enabled
-					ParticleSystem[] _particleArray = _gamePefab.GetComponentsInChildren<ParticleSystem>(true);
+					ParticleSystem[] _particleArray = _CharObject.GetComponentsInChildren<ParticleSystem>(true);
 					for (int p = 0; p < _particleArray.Length; ++p)
 					{
 						cParticleInfo _info = new cParticleInfo();
