@@ -725,7 +725,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 		}
 
 		Camera Cam = cMasterManager.GetInstance().m_UIManager.m_UICamera;
-		float _fCameraXSize = Cam.orthographicSize;
+		float _fCameraHalfHeight = Cam.orthographicSize;
 
 		if (Input.touchCount == 0)
 		{
@@ -739,7 +739,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 			Ray _r = Cam.ScreenPointToRay(_t.position);
 			_r.origin -= Cam.transform.position;
 
-			if (_r.origin.y > -_fCameraXSize * 0.5f && _r.origin.y < _fCameraXSize * 0.6f)
+			if (_r.origin.y > -_fCameraHalfHeight * 0.5f && _r.origin.y < _fCameraHalfHeight * 0.6f)
 			{
 				if (m_bPressed == false)
 				{
@@ -802,7 +802,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 					Ray r = cMasterManager.GetInstance().m_UIManager.m_UICamera.ScreenPointToRay(Input.mousePosition);
 					Vector3 rayActualPos = r.origin - Cam.transform.position;
 
-					if (rayActualPos.y > -_fCameraXSize * 0.5f && rayActualPos.y < _fCameraXSize * 0.6f)
+					if (rayActualPos.y > -_fCameraHalfHeight * 0.5f && rayActualPos.y < _fCameraHalfHeight * 0.6f)
 					{
 						float _fShortestSqDist = 10000000.0f;
 						int _iIndex = -1;
