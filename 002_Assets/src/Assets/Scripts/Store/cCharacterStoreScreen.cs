@@ -449,8 +449,8 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 
 			case eState.SCROLL:
 			{
-				float _fDestVelocity = 0.0f;
-				m_fVelocity = Mathf.SmoothDamp(m_fVelocity, 0.0f, ref _fDestVelocity, m_fVelocityDampTime * Time.deltaTime);
+				float _fSmoothVelocity = 0.0f;
+				m_fVelocity = Mathf.SmoothDamp(m_fVelocity, 0.0f, ref _fSmoothVelocity, m_fVelocityDampTime * Time.deltaTime);
                 m_ScrollStartPosition.x -= m_fVelocity;
                 m_CharactersHolder.transform.localPosition = m_ScrollStartPosition;
 				m_fCurrentOffset = m_CharactersHolder.transform.localPosition.x;
@@ -475,7 +475,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 				}
 				else if (m_fCurrentOffset > 0.0f || m_fCurrentOffset < (-((m_nNumberOfCharacters - 1) * m_fCharacterSpacing)))		// We are past the scroll 'edge'
 				{
-					m_fVelocity = Mathf.SmoothDamp(m_fVelocity, 0.0f, ref _fDestVelocity, m_fVelocityDampTimeEdge * Time.deltaTime);
+					m_fVelocity = Mathf.SmoothDamp(m_fVelocity, 0.0f, ref _fSmoothVelocity, m_fVelocityDampTimeEdge * Time.deltaTime);
 
 					// If the velocity has become low enough initialise a snap.
 					if (Mathf.Abs(m_fVelocity) < 0.5f)
@@ -484,13 +484,13 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 						break;
 					}
 				}
-				else if (Mathf.Abs(_fDestVelocity) < m_fStartScrollSnapBelowVelocity)
+				else if (Mathf.Abs(_fSmoothVelocity) < m_fStartScrollSnapBelowVelocity)
 				{
 					m_ScrollStartPosition = m_CharactersHolder.transform.localPosition;
 
 					SetCurrentCharacter(Mathf.Clamp(Mathf.RoundToInt(-m_fCurrentOffset / m_fCharacterSpacing), 0, m_nNumberOfCharacters - 1));
 
-					if (_fDestVelocity < 0.0f)
+					if (_fSmoothVelocity < 0.0f)
 					{
 						SetCurrentCharacter(Mathf.Clamp(Mathf.RoundToInt(-m_fCurrentOffset / m_fCharacterSpacing), 0, m_nNumberOfCharacters - 1));
 					}
