@@ -566,9 +566,9 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 			}
 			else
 			{
-				float _fDist = 1.0f - (_fDistanceFromCenter / m_CharacterScalePercentage);
-				_fDist = Mathf.SmoothStep(0, 1, _fDist);
-				float _fScale = m_CharacterMinScale + ((m_CharacterMaxScale - m_CharacterMinScale) * _fDist * _CharacterType.m_CharacterSelectScale);
+				float _fScaleLerp = 1.0f - (_fDistanceFromCenter / m_CharacterScalePercentage);
+				_fScaleLerp = Mathf.SmoothStep(0, 1, _fScaleLerp);
+				float _fScale = m_CharacterMinScale + ((m_CharacterMaxScale - m_CharacterMinScale) * _fScaleLerp * _CharacterType.m_CharacterSelectScale);
 				m_CharacterInstances[i].transform.localScale = Vector3.one * _fScale;
 			}
 		}
