@@ -645,8 +645,8 @@ public class cWeaponStoreScreen : cScreenInitialiser
 
 		for ( int i=0; i<m_nNumberOfWeapons; ++i)
 		{
-			float xCarPos = uiCamera.WorldToScreenPoint(m_WeaponInstances[i].transform.position).x;	
-			float distFromCenter = Mathf.Abs(xCarPos-width/2f);
+			float xWeaponPos = uiCamera.WorldToScreenPoint(m_WeaponInstances[i].transform.position).x;	
+			float distFromCenter = Mathf.Abs(xWeaponPos-width/2f);
 			distFromCenter /= (width/2f);
 			if ( distFromCenter >= m_WeaponScalePercentage )
 			{
