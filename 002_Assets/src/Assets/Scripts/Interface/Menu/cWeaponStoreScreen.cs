@@ -760,7 +760,7 @@ public class cWeaponStoreScreen : cScreenInitialiser
 		}
 			
 		Camera uicam = cMasterManager.GetInstance().m_UIManager.m_UICamera;
-		float screenHeightBoth = uicam.orthographicSize;
+		float cameraHalfHeight = uicam.orthographicSize;
 
 		if (Input.touchCount > 0)
 		{
@@ -774,9 +774,9 @@ public class cWeaponStoreScreen : cScreenInitialiser
 				Ray touchray = uicam.ScreenPointToRay(touch.position );
 				touchray.origin -= uicam.transform.position;
 
-				if ( touchray.origin.y > -screenHeightBoth*0.5f)
+				if ( touchray.origin.y > -cameraHalfHeight*0.5f)
 				{
-					if ( touchray.origin.y < (screenHeightBoth*0.6f))
+					if ( touchray.origin.y < (cameraHalfHeight*0.6f))
 					{
 						if ( !m_bPressed ) // No input yet, so setup
 						{
@@ -843,9 +843,9 @@ public class cWeaponStoreScreen : cScreenInitialiser
 						{
 							Ray touchray = cMasterManager.GetInstance().m_UIManager.m_UICamera.ScreenPointToRay(Input.mousePosition); 
 							Vector3 ray = touchray.origin - uicam.transform.position;
-							if ( ray.y > -screenHeightBoth*0.5f)
+							if ( ray.y > -cameraHalfHeight*0.5f)
 							{
-								if ( ray.y < (screenHeightBoth*0.6f))
+								if ( ray.y < (cameraHalfHeight*0.6f))
 								{
 									float lowest = 10000000;
 									int closest = -1;
