@@ -800,11 +800,11 @@ public class cWeaponStoreScreen : cScreenInitialiser
 
 
 
-						float currentOffset = m_fDragOffset;
+						float lastDragOffset = m_fDragOffset;
 						m_DragEndPosition = touchray.origin ;
 						m_fDragOffset = (m_DragEndPosition.x - m_DragStartPosition.x)*150;
 
-						if ( Mathf.Abs(m_fDragOffset) < Mathf.Abs(currentOffset))
+						if ( Mathf.Abs(m_fDragOffset) < Mathf.Abs(lastDragOffset))
 						{
 							ClearAccumulatedData();
 							m_DragStartPosition = m_DragEndPosition ;
