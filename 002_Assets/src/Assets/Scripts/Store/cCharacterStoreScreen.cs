@@ -168,7 +168,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 			}
 			else
 			{
-				m_SelectedCharacter = m_nCharacterToIndex[(int)(m_CharacterManager.GetEquippedCharacterIndex())];
+				m_SelectedCharacter = m_nCharacterToIndex[m_CharacterManager.GetEquippedCharacterIndex()];
 			}
 			SetCurrentCharacter(m_SelectedCharacter);
 
@@ -232,27 +232,27 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 			{
 				m_CharacterOffsets[i] = new GameObject( "CharSelOffset" + i);
 				m_CharacterOffsets[i].transform.SetParent( m_CharactersHolder.transform, false);
-				m_CharacterOffsets[i].layer = 5;
+				m_CharacterOffsets[i].layer = (int)cMasterManager.eUnityLayer.CHARACTER_MENU;
 			}
 		}
 			for (int i=0; i<m_nNumberOfCharacters; ++i)
 			{
-				GameObject _gamePefab = m_CharacterManager.GetCharacter( m_StoreCharacters[i]);
-				m_CharacterSourceParents[i] = _gamePefab.transform.parent;
+				GameObject _CharObject = m_CharacterManager.GetCharacter( m_StoreCharacters[i]);
+				m_CharacterSourceParents[i] = _CharObject.transform.parent;
 				m_CharacterOffsets[i].transform.localPosition = new Vector3(m_fCharacterSpacing * i, 0.0f, 0.0f);
 				m_CharacterOffsets[i].transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 				m_CharacterOffsets[i].transform.localEulerAngles = m_OffsetRotation;
 
-				_gamePefab.transform.SetParent(m_CharacterOffsets[i].transform, false);
-				_gamePefab.transform.localPosition = m_CharacterPos;
-				_gamePefab.transform.localEulerAngles = m_CharacterRot;
+				_CharObject.transform.SetParent(m_CharacterOffsets[i].transform, false);
+				_CharObject.transform.localPosition = m_CharacterPos;
+				_CharObject.transform.localEulerAngles = m_CharacterRot;
 				float _fScale = m_CharacterMinScale;
 
-				_gamePefab.transform.localScale = new Vector3(_fScale, _fScale, _fScale);
+				_CharObject.transform.localScale = new Vector3(_fScale, _fScale, _fScale);
 
-				SetLayerRecursively (_gamePefab , 5);
+				SetLayerRecursively (_CharObject , (int)cMasterManager.eUnityLayer.CHARACTER_MENU);
 
-				m_CharacterInstances[i] = _gamePefab;
+				m_CharacterInstances[i] = _CharObject;
 
 				if (!m_bCharactersSetUp)
 				{
@@ -260,7 +260,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 					m_CharacterMaterials[i].m_TintedMaterials = new List<cRendererMaterialInfo>();
 					m_CharacterMaterials[i].m_ParticleEffects = new List<cParticleInfo>();
 
-					Renderer[] _rendererArray = _gamePefab.GetComponentsInChildren<Renderer>(true);
+					Renderer[] _rendererArray = _CharObject.GetComponentsInChildren<Renderer>(true);
 					for (int r = 0; r < _rendererArray.Length; ++r)
 					{
 						for (int s = 0; s < _rendererArray[r].materials.Length; ++s)
@@ -304,7 +304,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 					}
 
 					//Remember the particle effects and whether they were enabled
-					ParticleSystem[] _particleArray = _gamePefab.GetComponentsInChildren<ParticleSystem>(true);
+					ParticleSystem[] _particleArray = _CharObject.GetComponentsInChildren<ParticleSystem>(true);
 					for (int p = 0; p < _particleArray.Length; ++p)
 					{
 						cParticleInfo _info = new cParticleInfo();
@@ -449,8 +449,8 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 
 			case eState.SCROLL:
 			{
-				float _fDestVelocity = 0.0f;
-				m_fVelocity = Mathf.SmoothDamp(m_fVelocity, 0.0f, ref _fDestVelocity, m_fVelocityDampTime * Time.deltaTime);
+				float _fSmoothVelocity = 0.0f;
+				m_fVelocity = Mathf.SmoothDamp(m_fVelocity, 0.0f, ref _fSmoothVelocity, m_fVelocityDampTime * Time.deltaTime);
                 m_ScrollStartPosition.x -= m_fVelocity;
                 m_CharactersHolder.transform.localPosition = m_ScrollStartPosition;
 				m_fCurrentOffset = m_CharactersHolder.transform.localPosition.x;
@@ -475,7 +475,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 				}
 				else if (m_fCurrentOffset > 0.0f || m_fCurrentOffset < (-((m_nNumberOfCharacters - 1) * m_fCharacterSpacing)))		// We are past the scroll 'edge'
 				{
-					m_fVelocity = Mathf.SmoothDamp(m_fVelocity, 0.0f, ref _fDestVelocity, m_fVelocityDampTimeEdge * Time.deltaTime);
+					m_fVelocity = Mathf.SmoothDamp(m_fVelocity, 0.0f, ref _fSmoothVelocity, m_fVelocityDampTimeEdge * Time.deltaTime);
 
 					// If the velocity has become low enough initialise a snap.
 					if (Mathf.Abs(m_fVelocity) < 0.5f)
@@ -484,13 +484,13 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 						break;
 					}
 				}
-				else if (Mathf.Abs(_fDestVelocity) < m_fStartScrollSnapBelowVelocity)
+				else if (Mathf.Abs(_fSmoothVelocity) < m_fStartScrollSnapBelowVelocity)
 				{
 					m_ScrollStartPosition = m_CharactersHolder.transform.localPosition;
 
 					SetCurrentCharacter(Mathf.Clamp(Mathf.RoundToInt(-m_fCurrentOffset / m_fCharacterSpacing), 0, m_nNumberOfCharacters - 1));
 
-					if (_fDestVelocity < 0.0f)
+					if (_fSmoothVelocity < 0.0f)
 					{
 						SetCurrentCharacter(Mathf.Clamp(Mathf.RoundToInt(-m_fCurrentOffset / m_fCharacterSpacing), 0, m_nNumberOfCharacters - 1));
 					}
@@ -566,9 +566,9 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 			}
 			else
 			{
-				float _fDist = 1.0f - (_fDistanceFromCenter / m_CharacterScalePercentage);
-				_fDist = Mathf.SmoothStep(0, 1, _fDist);
-				float _fScale = m_CharacterMinScale + ((m_CharacterMaxScale - m_CharacterMinScale) * _fDist * _CharacterType.m_CharacterSelectScale);
+				float _fScaleLerp = 1.0f - (_fDistanceFromCenter / m_CharacterScalePercentage);
+				_fScaleLerp = Mathf.SmoothStep(0, 1, _fScaleLerp);
+				float _fScale = m_CharacterMinScale + ((m_CharacterMaxScale - m_CharacterMinScale) * _fScaleLerp * _CharacterType.m_CharacterSelectScale);
 				m_CharacterInstances[i].transform.localScale = Vector3.one * _fScale;
 			}
 		}
@@ -594,7 +594,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 				_CharObject.transform.localEulerAngles = Vector3.zero;
 				_CharObject.transform.localScale = Vector3.one;
 
-				SetLayerRecursively(_CharObject, 9);
+				SetLayerRecursively(_CharObject, (int)cMasterManager.eUnityLayer.CHARACTER);
 
 				_CharObject.SetActive(false);
 
@@ -725,7 +725,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 		}
 
 		Camera Cam = cMasterManager.GetInstance().m_UIManager.m_UICamera;
-		float _fCameraXSize = Cam.orthographicSize;
+		float _fCameraHalfHeight = Cam.orthographicSize;
 
 		if (Input.touchCount == 0)
 		{
@@ -739,7 +739,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 			Ray _r = Cam.ScreenPointToRay(_t.position);
 			_r.origin -= Cam.transform.position;
 
-			if (_r.origin.y > -_fCameraXSize * 0.5f && _r.origin.y < _fCameraXSize * 0.6f)
+			if (_r.origin.y > -_fCameraHalfHeight * 0.5f && _r.origin.y < _fCameraHalfHeight * 0.6f)
 			{
 				if (m_bPressed == false)
 				{
@@ -802,7 +802,7 @@ public class cCharacterStoreScreen : cScreenInitialiser {
 					Ray r = cMasterManager.GetInstance().m_UIManager.m_UICamera.ScreenPointToRay(Input.mousePosition);
 					Vector3 rayActualPos = r.origin - Cam.transform.position;
 
-					if (rayActualPos.y > -_fCameraXSize * 0.5f && rayActualPos.y < _fCameraXSize * 0.6f)
+					if (rayActualPos.y > -_fCameraHalfHeight * 0.5f && rayActualPos.y < _fCameraHalfHeight * 0.6f)
 					{
 						float _fShortestSqDist = 10000000.0f;
 						int _iIndex = -1;

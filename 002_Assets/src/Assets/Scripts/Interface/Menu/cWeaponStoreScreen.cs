@@ -645,8 +645,8 @@ public class cWeaponStoreScreen : cScreenInitialiser
 
 		for ( int i=0; i<m_nNumberOfWeapons; ++i)
 		{
-			float xCarPos = uiCamera.WorldToScreenPoint(m_WeaponInstances[i].transform.position).x;	
-			float distFromCenter = Mathf.Abs(xCarPos-width/2f);
+			float xWeaponPos = uiCamera.WorldToScreenPoint(m_WeaponInstances[i].transform.position).x;	
+			float distFromCenter = Mathf.Abs(xWeaponPos-width/2f);
 			distFromCenter /= (width/2f);
 			if ( distFromCenter >= m_WeaponScalePercentage )
 			{
@@ -760,7 +760,7 @@ public class cWeaponStoreScreen : cScreenInitialiser
 		}
 			
 		Camera uicam = cMasterManager.GetInstance().m_UIManager.m_UICamera;
-		float screenHeightBoth = uicam.orthographicSize;
+		float cameraHalfHeight = uicam.orthographicSize;
 
 		if (Input.touchCount > 0)
 		{
@@ -774,9 +774,9 @@ public class cWeaponStoreScreen : cScreenInitialiser
 				Ray touchray = uicam.ScreenPointToRay(touch.position );
 				touchray.origin -= uicam.transform.position;
 
-				if ( touchray.origin.y > -screenHeightBoth*0.5f)
+				if ( touchray.origin.y > -cameraHalfHeight*0.5f)
 				{
-					if ( touchray.origin.y < (screenHeightBoth*0.6f))
+					if ( touchray.origin.y < (cameraHalfHeight*0.6f))
 					{
 						if ( !m_bPressed ) // No input yet, so setup
 						{
@@ -800,11 +800,11 @@ public class cWeaponStoreScreen : cScreenInitialiser
 
 
 
-						float currentOffset = m_fDragOffset;
+						float lastDragOffset = m_fDragOffset;
 						m_DragEndPosition = touchray.origin ;
 						m_fDragOffset = (m_DragEndPosition.x - m_DragStartPosition.x)*150;
 
-						if ( Mathf.Abs(m_fDragOffset) < Mathf.Abs(currentOffset))
+						if ( Mathf.Abs(m_fDragOffset) < Mathf.Abs(lastDragOffset))
 						{
 							ClearAccumulatedData();
 							m_DragStartPosition = m_DragEndPosition ;
@@ -843,9 +843,9 @@ public class cWeaponStoreScreen : cScreenInitialiser
 						{
 							Ray touchray = cMasterManager.GetInstance().m_UIManager.m_UICamera.ScreenPointToRay(Input.mousePosition); 
 							Vector3 ray = touchray.origin - uicam.transform.position;
-							if ( ray.y > -screenHeightBoth*0.5f)
+							if ( ray.y > -cameraHalfHeight*0.5f)
 							{
-								if ( ray.y < (screenHeightBoth*0.6f))
+								if ( ray.y < (cameraHalfHeight*0.6f))
 								{
 									float lowest = 10000000;
 									int closest = -1;
