@@ -223,10 +223,10 @@ public class cGameManager : MonoBehaviour
 
 			case eState.RESTART:
 			{
-				cUIManager UIManager0 = cMasterManager.GetInstance().m_UIManager;
-				UIManager0.HidePage(cPage.ePage.PAUSE_SCREEN, false);
-				UIManager0.HidePage(cPage.ePage.INCOMING_BOSS_SCREEN, false);
-				UIManager0.HidePage(cPage.ePage.WEAPON_NAME_SCREEN, true);
+				cUIManager UIManager = cMasterManager.GetInstance().m_UIManager;
+				UIManager.HidePage(cPage.ePage.PAUSE_SCREEN, false);
+				UIManager.HidePage(cPage.ePage.INCOMING_BOSS_SCREEN, false);
+				UIManager.HidePage(cPage.ePage.WEAPON_NAME_SCREEN, true);
 
 				m_Score = 0;
 				m_DifficultyManager.Restart();
@@ -660,8 +660,8 @@ public class cGameManager : MonoBehaviour
 
     void TryToggleReplayKitRecording(bool bEnabled)
     {
-        cMasterManager GameManager = cMasterManager.GetInstance();
-        var SaveComponent = GameManager.m_PlayerSave;
+        cMasterManager MasterManager = cMasterManager.GetInstance();
+        var SaveComponent = MasterManager.m_PlayerSave;
         cSaveData SaveData = SaveComponent.GetSaveData();
         bool bPlayerHasEnabled = SaveData.GetPlayerSetting(cSaveDataComponent_Player.ePlayerSettings.PLAYER_HAS_ENABLED_REPLAYKIT);
 
@@ -880,8 +880,8 @@ public class cGameManager : MonoBehaviour
 		    case eState.TITLE_SCREEN:
 		    {
 				    //Handle tutorial conditions like locking shooting
-                    cMasterManager GameManager = cMasterManager.GetInstance();
-				    cTutorialManager TutorialManager = GameManager.m_TutorialManager;
+                    cMasterManager MasterManager = cMasterManager.GetInstance();
+				    cTutorialManager TutorialManager = MasterManager.m_TutorialManager;
 				    if (TutorialManager.IsTutorialActive(cTutorialManager.eTutorialIndex.TUTORIAL_WEAPON_STORE) || TutorialManager.IsTutorialActive(cTutorialManager.eTutorialIndex.TUTORIAL_CHANGE_CHARACTER))
 				    {
 					    //No start on menu
@@ -899,8 +899,8 @@ public class cGameManager : MonoBehaviour
 		    case eState.PLAYING:
 		    {
 				    //Handle tutorial conditions like locking shooting
-                    cMasterManager GameManager = cMasterManager.GetInstance();
-				    cTutorialManager TutorialManager = GameManager.m_TutorialManager;
+                    cMasterManager MasterManager = cMasterManager.GetInstance();
+				    cTutorialManager TutorialManager = MasterManager.m_TutorialManager;
 				    if (TutorialManager.IsBlockingShooting())
 				    {
 					    //No aiming or shooting
