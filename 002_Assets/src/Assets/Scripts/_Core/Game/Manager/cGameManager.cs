@@ -667,16 +667,16 @@ public class cGameManager : MonoBehaviour
 
         if (bPlayerHasEnabled)
         {
-            ElneRex.RalsaTro FFA = ElneRex.RalsaTro.GetInstance();
-            if (FFA.IsReplayKitAvailable() && FFA.IsReplayKitRecording() != bEnabled)
+            ElneRex.RalsaTro RalsaTro = ElneRex.RalsaTro.GetInstance();
+            if (RalsaTro.IsReplayKitAvailable() && RalsaTro.IsReplayKitRecording() != bEnabled)
             {
                 if (bEnabled)
                 {
-					FFA.ReplayKitStartRecording(true);
+					RalsaTro.ReplayKitStartRecording(true);
                 }
                 else 
                 {
-					FFA.ReplayKitStopRecording();
+					RalsaTro.ReplayKitStopRecording();
                 }
             }
         }
