@@ -169,7 +169,7 @@ public class cGameManager : MonoBehaviour
 
 					if (oldState == eState.CHARACTERS)
 					{
-						cMasterManager.GetInstance().m_CharacterManager.m_CharacterStoreScreen.SetLayerRecursively(m_CharacterManager.m_CharacterController.gameObject, 9);
+						cMasterManager.GetInstance().m_CharacterManager.m_CharacterStoreScreen.SetLayerRecursively(m_CharacterManager.m_CharacterController.gameObject, (int)cMasterManager.eUnityLayer.CHARACTER);
 					}
 
 					if( oldState == eState.RESULTS || oldState == eState.GACHA)
