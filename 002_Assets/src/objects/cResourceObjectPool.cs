@@ -16,7 +16,7 @@ public class cResourceObjectPool
 
 		for (int i = 0; i < Copies; i++)
 		{
-			GameObject EnemyObject = GameObject.Instantiate(Prefab) as GameObject;
+			GameObject EnemyObject = GameObject.Instantiate(Prefab);
 			EnemyObject.SetActive(true);
 			EnemyObject.SetActive(false);
 			EnemyObject.transform.SetParent(parent, false);

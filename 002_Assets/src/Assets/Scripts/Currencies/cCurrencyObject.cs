@@ -341,7 +341,7 @@ public class cCurrencyObject : MonoBehaviour {
     {
         m_SpaffState = eSpaffState.SPAFFING;
         m_CurrentSpeed = 0.0f;
-        m_fSpaffAngle = UnityEngine.Random.Range(0.0f, (float)(Mathf.PI * 2.0f));
+        m_fSpaffAngle = UnityEngine.Random.Range(0.0f, Mathf.PI * 2.0f);
         m_fSpaffMultiplier = Random.Range(m_SpaffMultiplier.x, m_SpaffMultiplier.y);
         m_StartSpaffPosition = Position;
         m_fFlashTimer = m_FlashTime;

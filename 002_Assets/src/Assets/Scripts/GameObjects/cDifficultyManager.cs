@@ -22,7 +22,7 @@ public class cDifficultyInfo
 		if (Difficulty <= m_Difficulty)
 		{
 			// All Flags
-			if (m_DifficultyFlags == (int)-1)
+			if (m_DifficultyFlags == -1)
 			{
 				return true;
 			}
