@@ -102,11 +102,11 @@ public class cCurrencyObject : MonoBehaviour {
                 }
 
                 float fHorizontalOffset = m_SpaffMovementHorizontal.Evaluate(fSpaffTime) * m_fSpaffMultiplier;
-                float fZOffset = fHorizontalOffset * Mathf.Cos(m_fSpaffAngle);
+                float fXOffset = fHorizontalOffset * Mathf.Cos(m_fSpaffAngle);
                 float fYOffset = m_SpaffMovementVertical.Evaluate(fSpaffTime);
-                float fXOffset = fHorizontalOffset * Mathf.Sin(m_fSpaffAngle);
+                float fZOffset = fHorizontalOffset * Mathf.Sin(m_fSpaffAngle);
 
-                pos = m_StartSpaffPosition + new Vector3(fZOffset, fYOffset, fXOffset);
+                pos = m_StartSpaffPosition + new Vector3(fXOffset, fYOffset, fZOffset);
             }
             else
             {
