@@ -16,11 +16,11 @@ public class cResourceObjectPool
 
 		for (int i = 0; i < Copies; i++)
 		{
-			GameObject EnemyObject = GameObject.Instantiate(Prefab);
-			EnemyObject.SetActive(true);
-			EnemyObject.SetActive(false);
-			EnemyObject.transform.SetParent(parent, false);
-			m_Pool.Add(EnemyObject);
+			GameObject PooledObject = GameObject.Instantiate(Prefab);
+			PooledObject.SetActive(true);
+			PooledObject.SetActive(false);
+			PooledObject.transform.SetParent(parent, false);
+			m_Pool.Add(PooledObject);
 		}
 	}
 
