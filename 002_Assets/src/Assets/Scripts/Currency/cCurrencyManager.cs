@@ -40,11 +40,11 @@ public class cCurrencyManager : MonoBehaviour
 	//------------------------------------------------------
 	// GetCurrencyObject
 	//------------------------------------------------------
-	public cCurrencyObject GetCurrencyObject(eCurrencies Object)
+	public cCurrencyObject GetCurrencyObject(eCurrencies Currency)
 	{
-		if (Object != eCurrencies.NONE)
+		if (Currency != eCurrencies.NONE)
 		{
-			var Go = m_CurrencyPools[(int)Object].GetFree();
+			var Go = m_CurrencyPools[(int)Currency].GetFree();
 			if (Go != null)
 			{
 				return Go.GetComponent<cCurrencyObject>();
