@@ -76,7 +76,7 @@ public class cLeaderboardScreen : cScreenInitialiser {
         m_OriginalFullScoreX = m_FullScoreText.rectTransform.localPosition.x;
 
         m_LeaderboardEntries = new cLeaderboardEntry[4];
-        m_FullLeaderboardEntries = new cLeaderboardEntry[10];
+        m_FullLeaderboardEntries = new cLeaderboardEntry[cSaveDataComponent_HighScores.NUM_HIGH_SCORES];
 
         m_FullLeaderboardTransform = m_FullLeaderboard.GetComponent<RectTransform>();
         float fFullHalfY = m_FullLeaderboardTransform.rect.height * 0.5f;
@@ -95,7 +95,7 @@ public class cLeaderboardScreen : cScreenInitialiser {
             m_LeaderboardEntries[i] = nextEntry.GetComponent<cLeaderboardEntry>();
         }
 
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < cSaveDataComponent_HighScores.NUM_HIGH_SCORES; i++)
         {
             GameObject nextEntry = Instantiate(m_LeaderboardEntryPrefab);
             nextEntry.transform.SetParent(m_FullLeaderboard.transform, false);
@@ -196,7 +196,7 @@ public class cLeaderboardScreen : cScreenInitialiser {
             m_FullScoreText.text = m_PlayerScoreMultiplied.ToString();
         }
 
-        m_bNewHighScore = (m_CurrentlyEnteringIndex >= 0 && m_CurrentlyEnteringIndex < 10);
+        m_bNewHighScore = (m_CurrentlyEnteringIndex >= 0 && m_CurrentlyEnteringIndex < cSaveDataComponent_HighScores.NUM_HIGH_SCORES);
 
         m_NameEntryLeaderboard.SetActive(m_bNewHighScore);
         m_NameEntryHolder.SetActive(m_bNewHighScore);
@@ -283,7 +283,7 @@ public class cLeaderboardScreen : cScreenInitialiser {
         {
             float fFullHalfY = m_FullLeaderboardTransform.rect.height * 0.5f;
 
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < cSaveDataComponent_HighScores.NUM_HIGH_SCORES; i++)
             {
                 m_FullLeaderboardEntries[i].transform.localPosition = new Vector3(0.0f, m_FullLeaderboardStartY + m_FullLeaderboardSpacing * i + fFullHalfY, 0.0f);
                 m_FullLeaderboardEntries[i].m_ScoreIndex = i;
