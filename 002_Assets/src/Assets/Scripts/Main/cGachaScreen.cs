@@ -148,7 +148,7 @@ public class cGachaScreen : cScreenInitialiser
             {
                 // Force the unlocking of any locked character first
                 m_GachaCharacter = characterManager.GetRandomCharacter( cCharacterManager.eRandom.LOCKED, cCharacterType.eCharacters.LLAMA);
-                if( m_GachaCharacter == 0)
+                if( m_GachaCharacter == cCharacterType.eCharacters.LLAMA)
                 {
                     // Pick any item
                     m_GachaCharacter = characterManager.GetRandomCharacter( cCharacterManager.eRandom.ALL, cCharacterType.eCharacters.LLAMA);
