@@ -415,7 +415,7 @@ public class cButton : MonoBehaviour, IUIBackButtonListener
 		}
 		case eButton.SETTINGS_HOW_TO_PLAY:
 		{
-			cMasterManager.GetInstance().m_PlayerSave.GetSaveData().SetHasCompletedTutorial(0, false);
+			cMasterManager.GetInstance().m_PlayerSave.GetSaveData().SetHasCompletedTutorial((int)cTutorialManager.eTutorialIndex.TUTORIAL_GAMEPLAY_BASICS, false);
 			cMasterManager.GetInstance().m_GameManager.TransitionToState(cGameManager.eState.PLAYING);
 			
 			cAnalyticsManager.GetInstance().TrackSettingsEvent("replay tutorial");
