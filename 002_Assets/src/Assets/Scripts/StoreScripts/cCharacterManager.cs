@@ -208,8 +208,8 @@ public class cCharacterManager : MonoBehaviour
 	//------------------------------------------------------
 	public void CheckForRandomCharacter()
 	{
-		var playerData = cSaveDataComponent_Player.GetInstance().GetSaveData().GetPlayerSetting(cSaveDataComponent_Player.ePlayerSettings.PLAYER_IS_RANDOM);
-		if(playerData)
+		var IsRandom = cSaveDataComponent_Player.GetInstance().GetSaveData().GetPlayerSetting(cSaveDataComponent_Player.ePlayerSettings.PLAYER_IS_RANDOM);
+		if(IsRandom)
 		{
 			EquipCharacter(GetRandomCharacter(eRandom.UNLOCKED));
 		}
